@@ -1,0 +1,10 @@
+public enum EStatisticsRule
+{
+	OVERRIDE_ALWAYS,
+	INCREMENT,
+	KEEP_HIGHEST,
+	KEEP_LOWEST,
+	MULTIPLY,
+	KEEP_IF_DIRTY,
+	NO_RULE
+}

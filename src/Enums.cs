@@ -1,0 +1,15 @@
+public enum InputEvent
+{
+	Down,
+	Up
+}
+
+public enum SimpleInputControl
+{
+	Left,
+	Right,
+	Up,
+	Down,
+	Jump,
+	Attack
+}

@@ -1,0 +1,8 @@
+public enum Fidelity
+{
+	High,
+	Normal,
+	Low,
+	Count,
+	None
+};

@@ -1,0 +1,47 @@
+namespace GameDefines
+{
+	public enum EFighters
+	{
+		DEV_FIGHTER_MINIFIG = 0,
+		DEV_FIGHTER_LARGEFIG, 
+		
+		AQUAMAN,
+		BATMAN,
+		BEASTBOY,
+		BLACK_MANTA,
+		CAPTAIN_COLD,
+		CYBORG,
+		FLASH,
+		GREEN_LANTERN,
+		JOKER,
+		SINESTRO,
+		SUPERMAN,
+		WONDERWOMAN,
+
+		DARKSEID,
+		GRODD,
+		
+		BARON_VON,
+		BLACK_WIDOW,
+		CAPTAIN_USA,
+		HAWKEYE,
+		HYDRA,
+		IRONMAN,
+		LOKI,
+		QUICKSILVER,
+		SCARLET,
+		THOR,
+		ULTRON_PRIME,
+		ULTRON_VIBRANIUM,
+		VISION,
+
+		HULK,
+
+		BATMAN_SPACE,
+
+		WARMACHINE,
+
+		NUM_FIGHTERS = 32,
+		INVALID_FIGHTER = NUM_FIGHTERS, //engine defaults to nullptr 0, this overrides that to a safe value
+	}
+}

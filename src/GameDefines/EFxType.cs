@@ -1,0 +1,30 @@
+namespace GameDefines
+{
+	public enum EFxType
+	{
+		TEXT_IMPACT = 0,
+		LIGHTNING_RED,
+		LIGHTNING_BLUE,
+		TEXT_LIGHTNING,
+		EXPLOSION_ALL,
+		EXPLOSION_ALL_SMALL,
+		BUILDUP_GENERIC,
+		TEXT_EXPLOSION,
+		TEXT_SPEED,
+		TEXT_IMPACT_BOOMER,
+		TEXT_SMASH,
+		IMPACT_GROUNDSMASH,
+		TEXT_SPLASH,
+		TEXT_LASER,
+		TEXT_GUN,
+		TEXT_COLD,
+		MUZZLE_GUN,
+		MUZZLE_COLD,
+		IMPACT_BAD,
+		IMPACT_GOOD,
+		TEXT_KO,
+
+		NUM_FXS,
+		INVALID_FX = NUM_FXS, //engine defaults to nullptr 0, this overrides that to a safe value
+	}
+}

@@ -1,0 +1,45 @@
+namespace GameDefines
+{
+	public enum EPickupType
+	{
+		// POWERBARS
+		SPECIAL_BAR_BLUE = 0,
+		SPECIAL_BAR_GREEN,
+		SPECIAL_BAR_RED,
+		SPECIAL_BAR_YELLOW,
+		SPECIAL_BAR_ORANGE,
+		SPECIAL_BAR_PURPLE,
+		SPECIAL_BAR_WHITE,
+
+		// FOOD
+		DRUMSTICK,
+		FISH,
+		FLOWERS,
+		FRYING_PAN,
+		HAMMER,
+		MALLET,
+		UMBRELLA,
+
+		// MELEE
+		SWORD_KITANA,
+		TRIDENT,
+		WALKIE_TALKIE,
+		WRENCH,
+
+		// RANGED
+		SHOOTER,
+		SWORD_BROAD,
+
+		// SPECIAL ATTACKS
+		HANDGUN,
+		BOW,
+		FREEZEGUN,
+		AXE,
+		SPEAR,
+		STAFF,
+		HAMMER_THOR,
+
+		NUM_PICKUPS,
+		INVALID_PICKUP = NUM_PICKUPS, //engine defaults to nullptr 0, this overrides that to a safe value
+	}
+}

@@ -1,0 +1,4 @@
+public interface IFlowManager
+{
+	LitJson.JsonData FindFlowData(string flowId);
+}

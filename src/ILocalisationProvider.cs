@@ -1,0 +1,4 @@
+public interface ILocalisationProvider
+{
+	string GetString(string path);
+}

@@ -1,0 +1,4 @@
+public interface IOverridable
+{
+	void Override(DeepThought.Neuron node);
+}

@@ -1,0 +1,6 @@
+public interface IQueuedOperation
+{
+	void StartOperation();
+
+	EQueuedOperationStage operationStage { get; set; }
+}

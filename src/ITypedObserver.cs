@@ -1,0 +1,6 @@
+public interface ITypedObserver<K>
+{
+	void Notify(K data);
+
+	void Notify();
+}

@@ -1,0 +1,6 @@
+public enum InitialisationState
+{
+	WAITING_TO_START,
+	INITIALISING,
+	FINISHED,
+}

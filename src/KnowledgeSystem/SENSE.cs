@@ -1,0 +1,10 @@
+namespace KnowledgeSystem
+{
+	public enum SENSE
+	{
+		TOUCH = 0,
+		VISION,
+		HEARING,
+		INVALID,
+	}
+}

@@ -1,0 +1,1 @@
+public delegate void OnTextLoadComplete(string text, params object[] args);

@@ -1,0 +1,9 @@
+public enum PreviewType
+{
+	TEXTURE,
+	VIDEO,
+	GAME_OBJECT,
+	TEXT,
+	AUDIO,
+	ASSET_BUNDLE,
+}

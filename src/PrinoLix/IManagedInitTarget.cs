@@ -1,0 +1,7 @@
+namespace PrinoLix
+{
+	public interface IManagedInitTarget
+	{
+		void Initialize();
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SidebarLayer : ProjectScreenBase
+{
+    protected override void OnShowScreen()
+    {
+        ScreenBranding();
+    }
+}

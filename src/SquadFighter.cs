@@ -1,0 +1,37 @@
+using UnityEngine;
+
+
+public class SquadFighter : SquadBase
+{
+	private static SquadFighter _defaultShipSquad = null;
+	public static SquadFighter _pDefaultSquad
+	{
+		get{
+			if(_defaultShipSquad == null)
+			{
+				GameObject newObj = new GameObject("SquadFighter_DEFAULT");
+				_defaultShipSquad = newObj.AddComponent<SquadFighter>();
+				_defaultShipSquad._pMaxTargetersPerTarget = -1;
+			}
+			
+			return _defaultShipSquad;
+		}
+	}
+
+	public override bool CanMemberBeAddedToThisSquad (ref ActorBase actor)
+	{
+		if(actor == null)
+			return false;
+		return (actor.GetType() == typeof(ActorFighter) || actor.GetType().IsSubclassOf(typeof(ActorFighter)));
+	}
+
+	public override bool CanTargetBeAddedToThisSquad (ref ActorBase actor)
+	{
+		return true;
+	}
+	
+	protected override bool IsValidTarget(int targetIdActor)
+	{
+		return true;
+	}
+}

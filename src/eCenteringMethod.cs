@@ -1,0 +1,5 @@
+public enum eCenteringMethod
+{
+	BOUNDING_BOX,
+	MODEL_PIVOT
+}
