@@ -123,7 +123,7 @@ public class ActorAnimBomb : ActorProjectile
         }
         base.LookUpDataForActorTypeClass();
 
-        if (_type >= GameDefines.EActor.NUM)
+        if (_type >= GameDefines.EProjectileType.NUM_PROJECTILES)
         {
             return;
         }

@@ -132,7 +132,7 @@ public class ActorBoomerang : ActorProjectile
 		
 		base.LookUpDataForActorTypeClass();
 
-		if (_type >= EActorType.NUM_TYPES)
+		if (_type >= GameDefines.EProjectileType.NUM_PROJECTILES)
 		{
 			return;
 		}

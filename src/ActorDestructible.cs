@@ -26,7 +26,7 @@ public class ActorDestructible : ActorMapLimited
 	
 	// Allows rendering of debug info for each ActorDestructible.
 	public bool _renderDebugInfoDestructible = false;
-	public EDestructibleType _type = EDestructibleType.BREAKABLE;
+	public EDestructibleType _type = EDestructibleType.BOX;
 	
 	// Static Stuff
 	private static int NEXT_ID_ACTOR_DESTRUCTIBLE = 0;

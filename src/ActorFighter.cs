@@ -455,7 +455,7 @@ public class ActorFighter : ActorMapLimited
 						if (entryData != null)
 						{
 							int num = (int)entryData;
-							if (name < GameDefines.ESpecialAttackType.NUM_SPECIAL && num > 0)
+							if (name < GameDefines.ESpecialAttackType.NUM_SPECIALATTACKS && num > 0)
 								PoolSpecialAttack._pInstance.PreMakeInstance(name, num);
 						}
 					}

@@ -251,7 +251,7 @@ public class ActorProjectile : ActorMapLimited
 
     public virtual void SpawnAreaDaamge(GameDefines.EAreaDamageType type, int originIndex)
     {
-        if ((int)type >= (int)GameDefines.EAreaDamageType.ACTOR_TYPE_COUNT)
+        if ((int)type >= (int)GameDefines.EAreaDamageType.NUM_AREA_DAMAGES)
             return;
         ActorAreaDamage actor = null;
         PoolAreaDamage._pInstance.GetInstance(type, out actor);
@@ -272,7 +272,7 @@ public class ActorProjectile : ActorMapLimited
     {
         if (_hasLookedUpData)
             return;
-        if ((int)_type >= (int)GameDefines.EPickUpType.ACTOR_TYPE_COUNT)
+        if ((int)_type >= (int)GameDefines.EProjectileType.NUM_PROJECTILES)
             return;
         _hasLookedUpData = true;
         if (_dataProjectileAll == null)

@@ -497,7 +497,7 @@ public class ActorSpecialAttack : ActorMapLimited
             return;
         }
 
-        if ((int)_type >=(int)GameDefines.ESpecialAttackType.NUM_SPECIAL_ATTACK)
+        if ((int)_type >=(int)GameDefines.ESpecialAttackType.NUM_SPECIALATTACKS)
         {
             return;
         }

@@ -116,7 +116,7 @@ public class AnimationEventManagerFighter : MonoBehaviour
 			return;
 		GameDefines.ESfxInstance instance = 
 			GameDefines.GlobalDefines.GetSfxInstanceFromString (instanceString);
-		if (instance >= GameDefines.ESfxInstance.NUM_INSTANCE)
+		if (instance >= GameDefines.ESfxInstance.NUM_INSTANCES)
 		{
 			Debug.LogWarning("AnimationEventManagerFighter::PlaySfx - sfx instance not recognised: " + instanceString);
 			return;

@@ -67,7 +67,7 @@ public class CameraControllerSpecialMove : MonoBehaviour {
 		if (_camera == null) { return; }
 	}
 	
-	public void SetLookAtTransform(Transform lookAtTrans, bool lockOffset) {
+	public void SetLookAtTransform(Transform lookAtTrans, bool lockOffset = false) {
 		_lookAtTrans = lookAtTrans;
 		_lookLookAtTransOffset = lockOffset;
 		if(lockOffset && _lookAtTrans != null) {

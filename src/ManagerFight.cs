@@ -1779,7 +1779,7 @@ public class ManagerFight : MonoBehaviour
 			{
 				Debug.LogError( "kill weapon: " + killWeapon._type );
 
-				if (killWeapon._type == GameDefines.EWeapons.DRUMSTICK)
+				if (killWeapon._type == GameDefines.EWeaponType.DRUMSTICK)
 				{
 					GameDefines.GlobalDefines._drumStickKill = true;
 				}

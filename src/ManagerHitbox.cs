@@ -256,7 +256,7 @@ public class ManagerHitbox : MonoBehaviour {
 		// Execute Hit FX
 		if( damageType != (int)GameDefines.EHitType.IMPULSE_ONLY )
 		{
-			PoolFx._pInstance.FireInstance( (_pAllegiance == EAllegiance.PLAYER ? GameDefines.EFxType.HIT_BY_ENEMY : GameDefines.EFxType.HIT_BY_PLAYER ), pos );
+			PoolFx._pInstance.FireInstance( (_pAllegiance == EAllegiance.PLAYER ? GameDefines.EFxType.IMPACT_BAD : GameDefines.EFxType.IMPACT_GOOD ), pos );
 		}
 		
 

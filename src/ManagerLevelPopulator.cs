@@ -118,7 +118,7 @@ public class ManagerLevelPopulator : InitialisationObject {
 					if(dummyJson != null ) {
 						int amount = (int)dummyJson;
 						
-						if( type < GameDefines.EPickupType.NUM_TYPES && amount > 0 ) {
+						if( type < GameDefines.EPickupType.NUM_PICKUPS && amount > 0 ) {
 							PoolPickUp._pInstance.PreMakeInstance(type, amount);
 						}
 					}

@@ -1012,7 +1012,7 @@ public class ManagerSpecialMove : MonoBehaviour
 			}
 
 			// Special case, fighters from leon on have no special attack
-			if ( _jumpersActive[ i ]._pTypeFighter >= GameDefines.EFighters.FIGHTER_LEON )
+			if ( _jumpersActive[ i ]._pTypeFighter >= GameDefines.EFighters.NUM_FIGHTERS )
 			{
 				continue;
 			}

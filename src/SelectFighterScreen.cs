@@ -175,7 +175,7 @@ public class SelectFighterScreen : ProjectScreenBase
                 return true;
             }
 
-            if (_teamFighters[i]._pFighter < GameDefines.EFighters.BAMF && GameDefines.GlobalDefines._fighters[(int)_teamFighters[i]._pFighter]._swapType == fighter)
+            if (_teamFighters[i]._pFighter < GameDefines.EFighters.NUM_FIGHTERS && GameDefines.GlobalDefines._fighters[(int)_teamFighters[i]._pFighter]._swapType == fighter)
             {
                 return true;
             }

@@ -2,6 +2,7 @@ namespace GameDefines
 {
 	public enum EAttackTypeCharge
 	{
+		NONE = -1,
 		PROJECTILE,
 		THROW,
 		LASER_EYES,

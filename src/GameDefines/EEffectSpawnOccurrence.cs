@@ -7,5 +7,6 @@ namespace GameDefines
 		IN_AIR,
 		NUM_OCCURRENCES,
 		INVALID_OCCURRENCE = NUM_OCCURRENCES, //engine defaults to nullptr 0, this overrides that to a safe value
+		NUM_EFFECT_OCCURRENCE = NUM_OCCURRENCES,
 	}
 }

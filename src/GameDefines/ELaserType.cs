@@ -29,5 +29,6 @@ namespace GameDefines
 
 		NUM_LASERS,
 		INVALID_LASER = NUM_LASERS, //engine defaults to nullptr 0, this overrides that to a safe value
+		NUM_LASR = NUM_LASERS,
 	}
 }

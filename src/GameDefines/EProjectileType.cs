@@ -43,5 +43,6 @@ namespace GameDefines
 
 		NUM_PROJECTILES,
 		INVALID_PROJECTILE = NUM_PROJECTILES, //engine defaults to nullptr 0, this overrides that to a safe value
+		NUM_PROJ = NUM_PROJECTILES,
 	}
 }

@@ -1,0 +1,115 @@
+// Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour (the Unity engine): the script lifecycle, with the
+// messages (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy) found by name as Unity does.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public class Component : Object
+	{
+		internal GameObject _gameObject;
+
+		public GameObject gameObject { get { return _gameObject; } }
+		public Transform transform { get { return _gameObject.transform; } }
+
+		internal override string GetName() { return _gameObject != null ? _gameObject.name : base.GetName(); }
+		internal override void SetName(string value) { if (_gameObject != null) _gameObject.name = value; else base.SetName(value); }
+
+		public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
+		public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
+	}
+
+	public class Behaviour : Component
+	{
+		bool _enabled = true;
+
+		public bool enabled
+		{
+			get { return _enabled; }
+			set
+			{
+				if (_enabled == value)
+					return;
+				_enabled = value;
+				OnEnabledChanged();
+			}
+		}
+
+		internal virtual void OnEnabledChanged() { }
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		static readonly Dictionary<(Type, string), MethodInfo> _messageCache = new Dictionary<(Type, string), MethodInfo>();
+
+		internal bool _awoken;
+		internal bool _started;
+		internal Action _fixedUpdate, _update, _lateUpdate;
+
+		internal bool IsRunning { get { return !_destroyed && _awoken && enabled && _gameObject.activeInHierarchy; } }
+
+		// The named message of this script's class or the nearest base that declares it, whatever its access.
+		internal static MethodInfo FindMessage(Type type, string message)
+		{
+			lock (_messageCache)
+			{
+				if (_messageCache.TryGetValue((type, message), out MethodInfo found))
+					return found;
+				for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+				{
+					found = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+					if (found != null)
+						break;
+				}
+				_messageCache[(type, message)] = found;
+				return found;
+			}
+		}
+
+		internal Action MessageDelegate(string message)
+		{
+			MethodInfo mi = FindMessage(GetType(), message);
+			return mi == null || mi.ReturnType != typeof(void) ? null : (Action)Delegate.CreateDelegate(typeof(Action), this, mi);
+		}
+
+		internal void SendMessageInternal(string message)
+		{
+			MethodInfo mi = FindMessage(GetType(), message);
+			if (mi == null)
+				return;
+			try
+			{
+				mi.Invoke(this, null);
+			}
+			catch (TargetInvocationException e)
+			{
+				Engine.ReportException(e.InnerException ?? e);
+			}
+		}
+
+		// Called when the script's GameObject is (or becomes) active in the hierarchy.
+		internal void OnBecameActive()
+		{
+			if (!_awoken)
+			{
+				_awoken = true;
+				_fixedUpdate = MessageDelegate("FixedUpdate");
+				_update = MessageDelegate("Update");
+				_lateUpdate = MessageDelegate("LateUpdate");
+				Engine._behaviours.Add(this);
+				SendMessageInternal("Awake");
+			}
+			if (enabled && !_destroyed && _gameObject.activeInHierarchy)
+				SendMessageInternal("OnEnable");
+		}
+
+		internal override void OnEnabledChanged()
+		{
+			if (!_awoken || _destroyed || !_gameObject.activeInHierarchy)
+				return;
+			SendMessageInternal(enabled ? "OnEnable" : "OnDisable");
+		}
+	}
+}
