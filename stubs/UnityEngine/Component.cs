@@ -12,6 +12,7 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return _gameObject; } }
 		public Transform transform { get { return _gameObject.transform; } }
+		public Camera camera { get { return _gameObject.GetComponent<Camera>(); } }
 
 		internal override string GetName() { return _gameObject != null ? _gameObject.name : base.GetName(); }
 		internal override void SetName(string value) { if (_gameObject != null) _gameObject.name = value; else base.SetName(value); }

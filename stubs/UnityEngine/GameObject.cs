@@ -10,24 +10,30 @@ namespace UnityEngine
 		internal readonly List<Component> _components = new List<Component>();
 		internal bool _activeSelf = true;
 		internal bool _dontDestroyOnLoad;
+		internal readonly bool _template;
 		Transform _transform;
 
 		public GameObject() : this("New Game Object") { }
 
-		public GameObject(string name)
+		public GameObject(string name) : this(name, false) { }
+
+		// A prefab template (Resources.Load) is never alive: not registered, never active; Instantiate clones it.
+		internal GameObject(string name, bool template)
 		{
 			this.name = name;
+			_template = template;
 			_transform = new Transform();
 			_transform._gameObject = this;
 			_components.Add(_transform);
-			Engine.Register(this);
+			if (!template)
+				Engine.Register(this);
 		}
 
 		public Transform transform { get { return _transform; } }
 
 		public bool activeInHierarchy
 		{
-			get { return _activeSelf && !_destroyed && (_transform.parent == null || _transform.parent.gameObject.activeInHierarchy); }
+			get { return _activeSelf && !_destroyed && !_template && (_transform.parent == null || _transform.parent.gameObject.activeInHierarchy); }
 		}
 
 		public void SetActive(bool value)

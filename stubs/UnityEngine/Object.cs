@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Object (the Unity engine): names, destruction at the end of the frame, Unity's "destroyed equals null".
 namespace UnityEngine
 {
-	public class Object
+	public partial class Object
 	{
 		static int _nextInstanceId = 1;
 

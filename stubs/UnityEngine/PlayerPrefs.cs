@@ -30,7 +30,7 @@ namespace UnityEngine
 			return Values.TryGetValue(key, out string value) ? value : "";
 		}
 
-		internal static void SetString(string key, string value)
+		public static void SetString(string key, string value)
 		{
 			Values[key] = value;
 			File.WriteAllText(FILE_NAME, JsonSerializer.Serialize(Values));

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Resources and TextAsset (the Unity engine): assets are read from the Resources folder beside
-// the program. path.json, path.txt and path.bytes give a TextAsset.
+// the program. path.json, path.txt and path.bytes give a TextAsset; path.prefab a GameObject template (Prefab.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,6 +34,9 @@ namespace UnityEngine
 					break;
 				}
 			}
+			string prefab = Path.Combine(Folder, path + ".prefab");
+			if (asset == null && File.Exists(prefab))
+				asset = Prefab.Load(prefab, Path.GetFileName(path));
 			_loaded[path] = asset;
 			return asset;
 		}

@@ -48,6 +48,13 @@ namespace UnityEngine
 			}
 		}
 
+		// Parents without keeping the world position (building a hierarchy).
+		internal void AttachTo(Transform parent)
+		{
+			_parent = parent;
+			parent._children.Add(this);
+		}
+
 		internal void DetachFromParent()
 		{
 			if (_parent != null)

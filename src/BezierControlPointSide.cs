@@ -1,0 +1,5 @@
+public enum BezierControlPointSide
+{
+	In,
+	Out,
+}

@@ -1,0 +1,6 @@
+public enum EAttackBoxSubType
+{
+	HAND = 0,
+	FOOT,
+	WEAPON,
+}

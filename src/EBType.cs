@@ -1,0 +1,9 @@
+// The layers of a brain's behaviour stack
+public enum EBType
+{
+	ROOT = 0,
+	MOVE,
+	ATTACK,
+	MISC,
+	NUM_BTYPE,
+}

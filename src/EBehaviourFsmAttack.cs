@@ -1,0 +1,5 @@
+public enum EBehaviourFsmAttack
+{
+	ATTACK_BASE = 16,
+	ATTACK_RANGED = 20,
+}

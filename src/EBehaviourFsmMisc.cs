@@ -1,0 +1,4 @@
+public enum EBehaviourFsmMisc
+{
+	FIGHTER_SWAP = 17,
+}

@@ -1,0 +1,6 @@
+// The project names of the behaviours (ids as EBehaviourFsmMove).
+public enum EBehaviourProject
+{
+	ROOT = EBehaviourFsmMove.ROOT_ENEMY,
+	MOVE_IDLE_SYVETRO = EBehaviourFsmMove.MOVE_STAND_STILL,
+}

@@ -1,0 +1,6 @@
+public enum EHitBoxType
+{
+	ATTACK = 0,
+	DEFEND,
+	COLLISION,
+}

@@ -1,0 +1,6 @@
+public enum EPathFinders
+{
+	PATH_FIND_IN_DIR = 0,
+	TO_DEST_IN_DIRECTION = PATH_FIND_IN_DIR,
+	NUM_PATH_FIND_TYPES,
+}

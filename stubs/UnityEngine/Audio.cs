@@ -1,0 +1,26 @@
+// Stand-in for UnityEngine.AudioSource and AudioClip (the Unity engine): no sound is played. Play prints the line
+// "[sound] CLIP NAME" and the source then counts as playing for the clip's length of game time.
+namespace UnityEngine
+{
+	public sealed class AudioClip : Object
+	{
+		public float length { get; internal set; } = 1f;
+	}
+
+	public sealed class AudioSource : Behaviour
+	{
+		float _endTime;
+
+		public AudioClip clip { get; set; }
+		public bool isPlaying { get { return Time.time < _endTime; } }
+		public bool ignoreListenerPause { get; set; }
+
+		public void Play()
+		{
+			_endTime = Time.time + clip.length;
+			Debug.Log("[sound] " + clip.name);
+		}
+
+		public void Stop() { _endTime = Time.time; }
+	}
+}
