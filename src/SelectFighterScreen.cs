@@ -111,6 +111,10 @@ public class SelectFighterScreen : ProjectScreenBase
 
         SoundGUIPress();
 
+        ManagerFight._pInstance.ChooseEnemiesForMatch();
+        ManagerFight._pInstance._pTeamPlayer1 = _teamFighters[0]._pFighter;
+        ManagerFight._pInstance._pTeamPlayer2 = _teamFighters[1]._pFighter;
+        ManagerFight._pInstance._pTeamPlayer3 = _teamFighters[2]._pFighter;
         Facades<FlowFacade>.Instance.FollowLink("Random");
     }
 

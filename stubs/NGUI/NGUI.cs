@@ -54,7 +54,8 @@ public class EventDelegate
 				if (m.Name != method || ps.Length != (arg == null ? 0 : 1))
 					continue;
 				object[] args = arg == null ? null : new[] { ps[0].ParameterType.IsInstanceOfType(arg) ? arg : Convert.ChangeType(arg, ps[0].ParameterType, CultureInfo.InvariantCulture) };
-				m.Invoke(target, args);
+				try { m.Invoke(target, args); }
+				catch (TargetInvocationException e) { Engine.ReportException(e.InnerException); }
 				return;
 			}
 		}

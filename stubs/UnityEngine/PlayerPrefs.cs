@@ -35,5 +35,14 @@ namespace UnityEngine
 			Values[key] = value;
 			File.WriteAllText(FILE_NAME, JsonSerializer.Serialize(Values));
 		}
+
+		public static bool HasKey(string key) { return Values.ContainsKey(key); }
+
+		public static int GetInt(string key)
+		{
+			return Values.TryGetValue(key, out string value) && int.TryParse(value, out int i) ? i : 0;
+		}
+
+		public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
 	}
 }

@@ -54,6 +54,8 @@ namespace UnityEngine
 
 	public class Texture : Object { }
 
+	public sealed class Texture2D : Texture { }
+
 	public class Material : Object
 	{
 		public Color color { get; set; } = Color.white;

@@ -41,9 +41,12 @@ namespace UnityEngine
 			return asset;
 		}
 
+		// Textures are blank placeholders named after their path.
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			Object asset = Load(path);
+			if (asset == null && typeof(Texture).IsAssignableFrom(systemTypeInstance))
+				asset = _loaded[path] = new Texture2D { name = Path.GetFileName(path) };
 			return systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
 		}
 	}

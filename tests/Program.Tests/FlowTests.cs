@@ -16,6 +16,8 @@ public class FlowTests
 
 		flow.Begin();
 		flow.FollowLink("Play");
+		ManagerFight._pInstance.ChooseEnemiesForMatch();
+		ManagerFight._pInstance._pTeamPlayer1 = ManagerFight._pInstance._pTeamPlayer2 = ManagerFight._pInstance._pTeamPlayer3 = GameDefines.EFighters.BATMAN;
 		flow.FollowLink("Fight");
 		flow.FollowLink("Next");
 		Assert.Equal("Game", flow.CurrentLocation);
