@@ -41,7 +41,7 @@ public static class Host
 	public static void Start()
 	{
 		Application.SceneBuilders["FrontEnd"] = () => { };
-		Application.SceneBuilders["CombatArena"] = () => { };
+		Application.SceneBuilders["CombatArena"] = Arena.Build;
 		new GameObject("SFXTriggerManager").AddComponent<SFXTriggerManager>();
 		new GameObject("MusicFlowHandler").AddComponent<MusicFlowHandlerProject>();
 		Facades<FlowFacade>.Instance.Begin();
