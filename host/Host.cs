@@ -137,13 +137,13 @@ public static class Host
 	{
 		StringBuilder line = new StringBuilder();
 		UILabel label = t.GetComponent<UILabel>();
-		if (label != null)
+		if (label != null && label.enabled)
 			line.Append(" \"" + label.text + "\"");
 		UISprite sprite = t.GetComponent<UISprite>();
-		if (sprite != null)
+		if (sprite != null && sprite.enabled)
 			line.Append(" sprite " + sprite.spriteName + (sprite.fillAmount < 1f ? " fill " + sprite.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) : ""));
 		UITexture picture = t.GetComponent<UITexture>();
-		if (picture != null && picture.mainTexture != null)
+		if (picture != null && picture.enabled && picture.mainTexture != null)
 			line.Append(" picture " + picture.mainTexture.name);
 		UIButton button = t.GetComponent<UIButton>();
 		if (button != null)
