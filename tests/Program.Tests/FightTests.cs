@@ -1,0 +1,211 @@
+using UnityEngine;
+using Xunit;
+
+// The fight, run from the start: AQUAMAN, BATMAN and BEASTBOY against three villains picked by the game.
+[Collection("Engine")]
+public class FightTests
+{
+	// Picks the heroes at these places of the select screen's list (AQUAMAN, BATMAN, BEASTBOY ... SUPERMAN is 6).
+	static void StartFight(bool waitForCountdown = true, params int[] heroes)
+	{
+		Engine.Reset();
+		Host.Start();
+		Host.Run("click Play");
+		int shown = 0;
+		foreach (int hero in heroes.Length > 0 ? heroes : new[] { 0, 1, 2 })
+		{
+			for (; shown != hero; shown += hero > shown ? 1 : -1)
+				Host.Run(hero > shown ? "click Right" : "click Left");
+			Host.Run("click Add");
+		}
+		Host.Run("click Fight");
+		Host.Run("click Next");
+		if (waitForCountdown)
+			Host.Run("wait 4.5");
+	}
+
+	static ActorFighter Active(EAllegiance side)
+	{
+		ActorFighter fighter;
+		ManagerFight._pInstance.GetFighterCurrentlyActive(side, out fighter);
+		return fighter;
+	}
+
+	// The enemy stands still (its brain has no behaviours) right in front of the player.
+	static ActorFighter FaceStillEnemy(float distance)
+	{
+		ActorFighter player = Active(EAllegiance.PLAYER), enemy = Active(EAllegiance.ENEMY);
+		enemy._pBrain.RemoveBehaviour(EBType.NUM_BTYPE);
+		enemy.Teleport(new Vector3(2f, 0f, 0f), -Vector3.right);
+		player.Teleport(new Vector3(2f - distance, 0f, 0f), Vector3.right);
+		Engine.Frame();
+		return enemy;
+	}
+
+	[Fact]
+	public void CountdownRunsAndThenTheFightBegins()
+	{
+		StartFight(false);
+		Assert.Contains("Countdown: \"3\"", Host.Show());
+		Host.Run("hold D 1");
+		float x = Active(EAllegiance.PLAYER)._pPosition.x;
+		Assert.Equal(-4f, x, 2);
+		Host.Run("wait 2.5");
+		Assert.Contains("CountdownFinal: sprite Fight", Host.Show());
+		Host.Run("hold D 1.5");
+		Assert.True(Active(EAllegiance.PLAYER)._pPosition.x > x + 1f);
+	}
+
+	[Fact]
+	public void KeysJumpAndJumpAgainInTheAir()
+	{
+		StartFight();
+		ActorFighter player = Active(EAllegiance.PLAYER);
+		Host.Run("key Alpha2");
+		Host.Run("wait 0.3");
+		float firstJump = player._pPosition.y;
+		Host.Run("key Alpha2");
+		Host.Run("wait 0.3");
+		Assert.True(firstJump > 1f);
+		Assert.True(player._pPosition.y > firstJump + 0.5f);
+		Host.Run("wait 2");
+		Assert.Equal(0f, player._pPosition.y, 2);
+	}
+
+	[Fact]
+	public void AttacksChainCrumpleTheEnemyAndDropStudsForTheSuperBar()
+	{
+		StartFight();
+		ActorFighter enemy = FaceStillEnemy(0.8f);
+		float health = enemy._pHealth;
+		for (int i = 0; i < 8; i++)
+		{
+			Host.Run("key Alpha3");
+			Host.Run("wait 0.25");
+		}
+		Assert.True(enemy._pHealth < health - 10f);
+		Assert.Contains("HealthEnemy: sprite HealthBar fill", Host.Show());
+		Assert.IsType<MoveCrumple>(enemy._pMovementSystem._pCurrentMove);
+		Host.Run("wait 1");
+		ActorBaseProject stud = ActorBaseProject._pListActorsProject.Find(a => a is ActorPickUp && a._pIsInUse);
+		Active(EAllegiance.PLAYER).Teleport(stud._pPosition - new Vector3(0f, stud._pPosition.y, 1f), Vector3.right);
+		Host.Run("wait 1.5");
+		Assert.True(ManagerFight._pInstance.GetSuperValueForTeam(EAllegiance.PLAYER) > 0f);
+	}
+
+	[Fact]
+	public void HeldAttackChargesAndFiresAProjectileThatHits()
+	{
+		StartFight();
+		ActorFighter enemy = FaceStillEnemy(4f);
+		float health = enemy._pHealth;
+		Host.Run("hold Alpha3 1.5");
+		Host.Run("wait 1");
+		Assert.True(enemy._pHealth < health);
+	}
+
+	[Fact]
+	public void ChargeAttacksFireLasersAndAreaDamageThatHit()
+	{
+		StartFight(true, 6, 7, 0);
+		ActorFighter enemy = FaceStillEnemy(4f);
+		float health = enemy._pHealth;
+		Host.Run("hold Alpha3 1.5");
+		Host.Run("wait 1");
+		Assert.True(enemy._pHealth < health);
+
+		StartFight(true, 2, 3, 4);
+		enemy = FaceStillEnemy(1.5f);
+		health = enemy._pHealth;
+		Host.Run("hold Alpha3 1.5");
+		Host.Run("wait 1");
+		Assert.True(enemy._pHealth < health);
+	}
+
+	[Fact]
+	public void ABoxBreaksAndItsWeaponIsPickedUpAndUsed()
+	{
+		StartFight();
+		ActorFighter player = Active(EAllegiance.PLAYER), enemy = Active(EAllegiance.ENEMY);
+		enemy._pBrain.RemoveBehaviour(EBType.NUM_BTYPE);
+		enemy.Teleport(new Vector3(5f, 0f, 5f), Vector3.right);
+		ActorDestructible box = (ActorDestructible)ActorBaseProject._pListActorsProject.Find(a => a is ActorDestructible && a._pIsInUse);
+		player.Teleport(box._pPosition - new Vector3(0.8f, 0f, 0f), Vector3.right);
+		for (int i = 0; i < 12 && box._pIsInUse; i++)
+		{
+			Host.Run("key Alpha3");
+			Host.Run("wait 0.25");
+		}
+		Assert.False(box._pIsInUse);
+		Host.Run("wait 2");
+		Assert.True(player._pHasWeapon);
+		Host.Run("key Alpha3");
+		Host.Run("wait 0.1");
+		MoveBase move = player._pMovementSystem._pCurrentMove;
+		Assert.True(move is MoveAttackWeaponMelee || move is MoveAttackWeaponRanged);
+	}
+
+	[Fact]
+	public void SwapKeyTagsInTheNextTeamMate()
+	{
+		StartFight();
+		Host.Run("key Alpha1");
+		Host.Run("wait 2");
+		Assert.Equal(GameDefines.EFighters.BATMAN, Active(EAllegiance.PLAYER)._pTypeFighter);
+	}
+
+	[Fact]
+	public void TheAiApproachesAndAttacks()
+	{
+		StartFight();
+		ActorFighter player = Active(EAllegiance.PLAYER);
+		float health = player._pHealth;
+		Host.Run("wait 10");
+		Assert.True(player._pHealth < health);
+		Assert.True(ManagerFight._pInstance.GetSuperValueForTeam(EAllegiance.ENEMY) > 0f);
+	}
+
+	[Fact]
+	public void TheAiSwapsWhenItsFighterIsHurt()
+	{
+		StartFight();
+		ActorFighter enemy = Active(EAllegiance.ENEMY);
+		enemy.TakeDamage(45f, enemy._pPosition, Vector3.up);
+		Host.Run("wait 3");
+		Assert.NotEqual(enemy, Active(EAllegiance.ENEMY));
+	}
+
+	[Fact]
+	public void AFullSuperBarRunsTheTeamSpecialMove()
+	{
+		StartFight();
+		ActorFighter enemy = Active(EAllegiance.ENEMY);
+		float health = enemy._pHealth;
+		ManagerFight._pInstance.RegisterSuperCollected(Active(EAllegiance.PLAYER)._pIdActor, EAllegiance.PLAYER, 100f);
+		Host.Run("key Alpha1");
+		Host.Run("wait 1");
+		Assert.True(GameDefines.GlobalDefines._pSpecialMoveActive);
+		Host.Run("wait 20");
+		Assert.False(GameDefines.GlobalDefines._pSpecialMoveActive);
+		Assert.True(enemy._pHealth < health);
+	}
+
+	[Fact]
+	public void AKnockOutBringsInTheNextFighterAndTheLastEndsTheFight()
+	{
+		StartFight();
+		ActorFighter first = Active(EAllegiance.ENEMY);
+		first.TakeDamage(first._pHealth, first._pPosition, Vector3.up);
+		Host.Run("wait 4");
+		Assert.NotEqual(first, Active(EAllegiance.ENEMY));
+		for (int i = 0; i < 2; i++)
+		{
+			ActorFighter enemy = Active(EAllegiance.ENEMY);
+			enemy.TakeDamage(enemy._pHealth, enemy._pPosition, Vector3.up);
+			Host.Run(i == 0 ? "wait 4" : "wait 1");
+		}
+		Assert.Contains("FinishMessage: \"YOU WIN!\"", Host.Show());
+		Host.Run("wait 5");
+		Assert.Equal("Results", Facades<FlowFacade>.Instance.CurrentLocation);
+	}
+}
