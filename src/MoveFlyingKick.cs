@@ -1,4 +1,5 @@
-//Attack from the jump loop: a kick diving down towards the target
+//Attack from the jump loop: a kick diving down towards the target. The other attacks that the jump loop hands on
+//(MoveFlyingPunch, MoveInAirChargeAttack, MoveSmashDown) are this move with their own flight.
 using UnityEngine;
 using GameDefines;
 
@@ -8,19 +9,20 @@ public class MoveFlyingKick : MoveFighter
 	public new const int			MOVE_PRIORITY = 5;
 	public new const uint			MOVE_STATIC_HASH = 3858891746;	//Crc.CreateHash("MoveFlyingKick");
 	
-	private const float				DIST_FROMGROUND_TO_FINISH = 0.1f;
+	protected const float			DIST_FROMGROUND_TO_FINISH = 0.1f;
 	private const float				SPEED_HORIZ = 7.5f;
 	private const float				SPEED_DIVE = 9.0f;
 	
-	private bool 	_complete 			= false;					//If completed
+	protected bool 	_complete 			= false;					//If completed
+	protected int	_attackType			= 0;						//EAttackTypeAir the jump loop waits for
 	
 	//Attack damage of jump attack
 	private float	_attackDamage		= 3.0f;
 	private	float	_attackImpulse		= 3.0f;
 	private int		_attackPickUpDrop	= 0;
 	
-	private Vector3	_dirKick			= Vector3.forward;
-	private	Vector3	_dummyVector		= Vector3.zero;
+	protected Vector3	_dirAttack		= Vector3.forward;
+	protected Vector3	_dummyVector	= Vector3.zero;
 	
 	public MoveFlyingKick(MovementSystemFighter movementSystem) : base(movementSystem) {}
 	
@@ -31,6 +33,10 @@ public class MoveFlyingKick : MoveFighter
 	public override uint 	_pHashId			{ get { return MOVE_STATIC_HASH; } }
 	
 	public override bool	_pHasCompleted		{ get { if (!_pHasOwnerValid) return true; else return _complete; } }
+	
+	protected virtual string	_pAttackDataNode	{ get { return "InAir"; } }		//Same attack data as the jump loop's
+	protected virtual float		_pSpeedHoriz		{ get { return SPEED_HORIZ; } }
+	protected virtual float		_pSpeedDive			{ get { return SPEED_DIVE; } }
 	
 	#endregion MoveInterface
 	
@@ -43,7 +49,7 @@ public class MoveFlyingKick : MoveFighter
 		if (_pHasOwnerValid && _actorFighterOwner._pDataActor != null)
 		{
 			LitJson.JsonData data = _actorFighterOwner._pDataActor.TryGet("AttackData");
-			if (data != null)				data = data.TryGet("InAir");				//Same attack data as the jump loop's
+			if (data != null)				data = data.TryGet(_pAttackDataNode);
 			if ((data != null) && (data.Count > 0) && (data[0] != null))
 			{
 				LitJson.JsonData damage = data[0].TryGet("Damage");
@@ -58,6 +64,12 @@ public class MoveFlyingKick : MoveFighter
 		}
 	}
 	
+	//Whether this move is the attack the jump loop waits for
+	protected virtual bool IsAttackOfThisMove(int attackType)
+	{
+		return attackType == (int)EAttackTypeAir.FLYING_KICK;
+	}
+	
 	//The jump loop has sped up its roll and waits for this attack
 	protected override bool ShouldStart()
 	{
@@ -65,7 +77,8 @@ public class MoveFlyingKick : MoveFighter
 		
 		if (_pMoveSys._pCurrentMoveHash != MoveJumpLoop.MOVE_STATIC_HASH)	return false;
 		
-		return ((MoveJumpLoop)_pMoveSys._pCurrentMove)._pWaitingForAttackToStart == (int)EAttackTypeAir.FLYING_KICK;
+		_attackType = ((MoveJumpLoop)_pMoveSys._pCurrentMove)._pWaitingForAttackToStart;
+		return IsAttackOfThisMove(_attackType);
 	}
 	
 	public override bool	Start()
@@ -74,13 +87,13 @@ public class MoveFlyingKick : MoveFighter
 		if (!_pSystemsCheckFull)							return false;
 		
 		_complete 	= false;
-		_dirKick	= _actorFighterOwner._pHasTargetValid ? _actorFighterOwner._pBrain._pTargetInfo._dirToTargetFlat : _actorFighterOwner._pForward;
+		_dirAttack	= _actorFighterOwner._pHasTargetValid ? _actorFighterOwner._pBrain._pTargetInfo._dirToTargetFlat : _actorFighterOwner._pForward;
 		
 		if (base.Start())
 		{
-			_pAnimator.SetInteger(GlobalDefines.ANIM_PARAM_INT_ATTACK, (int)EAttackTypeAir.FLYING_KICK);
+			_pAnimator.SetInteger(GlobalDefines.ANIM_PARAM_INT_ATTACK, _attackType);
 			_pHitManager.StartAttacking((int)ENMHITTYPE.Type_Melee, _attackDamage, _attackImpulse, _attackPickUpDrop);
-			_actorFighterOwner._pForward = _dirKick;
+			_actorFighterOwner._pForward = _dirAttack;
 			
 			return true;
 		}
@@ -113,8 +126,8 @@ public class MoveFlyingKick : MoveFighter
 		if (!_pHasOwnerValid)								return;
 		
 		//Dive forwards down to the floor
-		_dummyVector = _actorFighterOwner._pPosition + (_dirKick * (SPEED_HORIZ * Time.fixedDeltaTime));
-		_dummyVector.y = Mathf.Max(_dummyVector.y - (SPEED_DIVE * Time.fixedDeltaTime), _actorFighterOwner._pMapFloorHeight);
+		_dummyVector = _actorFighterOwner._pPosition + (_dirAttack * (_pSpeedHoriz * Time.fixedDeltaTime));
+		_dummyVector.y = Mathf.Max(_dummyVector.y - (_pSpeedDive * Time.fixedDeltaTime), _actorFighterOwner._pMapFloorHeight);
 		_actorFighterOwner._pPosition = _dummyVector;
 		_dummyVector = Vector3.zero;
 	}
