@@ -3,8 +3,9 @@ using UnityEngine;
 using LitJson;
 
 /// <summary>
-/// The game's flow, read from Resources/Flow: the locations the player can be at, the view (screen prefab) each shows
-/// and the scene it loads, and the named links from each location to the next. Views are made once and kept.
+/// The game's flow, read from Resources/Flow: the locations the player can be at, the view (screen prefab) each shows,
+/// the scene it loads and what it asks of the game, and the named links from each location to the next. Views are made
+/// once and kept.
 /// </summary>
 public class FlowFacade
 {
@@ -49,6 +50,26 @@ public class FlowFacade
 			_shownView.SetActive(false);
 		}
 		CurrentLocation = location;
+
+		// What the location's data asks of the game: the pause holds the fight (the HUD's countdown lets it go on when it
+		// shows again), "Tutorial" starts the tutorial (true) or stops one left running (false).
+		if (data.TryGet("HoldsGame") != null)
+		{
+			Time.timeScale = 0.0f;
+			GameDefines.GlobalDefines._pPauseScreenActive = true;
+		}
+		JsonData tutorial = data.TryGet("Tutorial");
+		if (tutorial != null && (bool)tutorial != GameDefines.GlobalDefines._pTutorialActive)
+		{
+			if ((bool)tutorial)
+			{
+				ManagerTutorial._pInstance.StartTutorial();
+			}
+			else
+			{
+				ManagerTutorial._pInstance.StopTutorial();
+			}
+		}
 
 		JsonData scene = data.TryGet("Scene");
 		if (scene != null)
