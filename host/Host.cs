@@ -1,13 +1,17 @@
 // The start: does what the Unity player does for this game and no more. It makes what the first scene holds, registers
 // a builder for each scene the flow loads, shows the flow's first location and runs the engine's frame loop on commands
-// read from a script file (the first argument) or from standard input, one a line:
+// read from a script file (the first argument) or from standard input, one a line. `--mobile` starts it as a phone would
+// (GlobalDefines.IS_MOBILE: the fight shows its touch controls).
 //   wait S         run S seconds of frames
 //   key NAME       press a KeyCode for one frame
 //   hold NAME S    hold a KeyCode for S seconds
 //   click NAME     click the button with that GameObject name on the shown screens
+//   press NAME     press the touch widget (a widget that is not a button) of that name on the shown screens
+//   release NAME   lift the touch off it (ending a drag)
+//   drag NAME X Y  drag the touch on it by X, Y pixels
 //   show           print the shown location and, for each shown screen, its labels, sprites, pictures and buttons
 //   quit           stop
-// Debug.Log output is printed as it happens.
+// Debug.Log output and the `[sound] NAME` lines of what the game plays are printed as they happen.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -19,8 +23,9 @@ public static class Host
 {
 	public static int Main(string[] args)
 	{
-		TextReader commands = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
-		Start();
+		string script = Array.Find(args, a => a != "--mobile");
+		TextReader commands = script != null ? new StreamReader(script) : Console.In;
+		Start(Array.IndexOf(args, "--mobile") >= 0);
 		string line;
 		while ((line = commands.ReadLine()) != null)
 		{
@@ -37,13 +42,15 @@ public static class Host
 		return 0;
 	}
 
-	// What the first scene holds, the scenes the flow loads, and the flow's first location.
-	public static void Start()
+	// What the first scene holds (on a phone or not), the scenes the flow loads, and the flow's first location.
+	public static void Start(bool mobile = false)
 	{
-		Application.SceneBuilders["FrontEnd"] = () => { };
-		Application.SceneBuilders["CombatArena"] = Arena.Build;
+		GameDefines.GlobalDefines.IS_MOBILE = mobile;
 		new GameObject("SFXTriggerManager").AddComponent<SFXTriggerManager>();
-		new GameObject("MusicFlowHandler").AddComponent<MusicFlowHandlerProject>();
+		MusicFlowHandlerProject music = new GameObject("MusicFlowHandler").AddComponent<MusicFlowHandlerProject>();
+		// the front-end scene plays the front end's music (the connection named as the scene)
+		Application.SceneBuilders["FrontEnd"] = () => music.PlaySoundConnection(MusicFlowHandlerProject.EMusicInstance.FRONT_END);
+		Application.SceneBuilders["CombatArena"] = Arena.Build;
 		Facades<FlowFacade>.Instance.Begin();
 		Engine.Frame();
 	}
@@ -57,17 +64,24 @@ public static class Host
 		switch (words[0])
 		{
 			case "wait":
-				Engine.Run(Seconds(words[1]));
+				Engine.Run(Number(words[1]));
 				break;
 			case "key":
 				Hold(Key(words[1]), Engine.FRAME_TIME);
 				break;
 			case "hold":
-				Hold(Key(words[1]), Seconds(words[2]));
+				Hold(Key(words[1]), Number(words[2]));
 				break;
 			case "click":
 				if (!Click(words[1]))
 					Console.WriteLine("? no button " + words[1] + " shown");
+				break;
+			case "press":
+			case "release":
+				Touch(words[1], "OnPress", words[0] == "press");
+				break;
+			case "drag":
+				Touch(words[1], "OnDrag", new Vector2(Number(words[2]), Number(words[3])));
 				break;
 			case "show":
 				Console.Write(Show());
@@ -81,7 +95,7 @@ public static class Host
 		return true;
 	}
 
-	static float Seconds(string word) { return float.Parse(word, CultureInfo.InvariantCulture); }
+	static float Number(string word) { return float.Parse(word, CultureInfo.InvariantCulture); }
 
 	static KeyCode Key(string word) { return Enum.Parse<KeyCode>(word, true); }
 
@@ -107,6 +121,31 @@ public static class Host
 			}
 		}
 		return false;
+	}
+
+	static GameObject _dragged = null;
+
+	// Touches (as NGUI does) the shown touch widget of that name, then runs a frame: a drag starts with OnDragStart and
+	// the release after it sends OnDragEnd.
+	static void Touch(string name, string message, object argument)
+	{
+		GameObject widget = null;
+		foreach (ScreenBase screen in ShownScreens())
+			widget ??= Array.Find(screen.GetComponentsInChildren<Transform>(false), t => t.name == name && t.GetComponent<UIButton>() == null)?.gameObject;
+		if (widget == null)
+		{
+			Console.WriteLine("? no touch widget " + name + " shown");
+			return;
+		}
+		if (message == "OnDrag" && _dragged != widget)
+			UICamera.Notify(_dragged = widget, "OnDragStart", null);
+		if (message == "OnPress" && !(bool)argument && _dragged == widget)
+		{
+			_dragged = null;
+			UICamera.Notify(widget, "OnDragEnd", null);
+		}
+		UICamera.Notify(widget, message, argument);
+		Engine.Frame();
 	}
 
 	public static string Show()

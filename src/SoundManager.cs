@@ -1,5 +1,7 @@
+using UnityEngine;
+
 /// <summary>
-/// The game's sound as a whole: the mute button turns it off and on again. What plays sound checks _pIsMuted.
+/// The game's sound as a whole: the mute button turns it off and on again (the listener's volume, so every source).
 /// </summary>
 public static class SoundManager
 {
@@ -8,5 +10,6 @@ public static class SoundManager
 	public static void Mute()
 	{
 		_pIsMuted = !_pIsMuted;
+		AudioListener.volume = _pIsMuted ? 0f : 1f;
 	}
 }

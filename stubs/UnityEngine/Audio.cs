@@ -1,10 +1,17 @@
-// Stand-in for UnityEngine.AudioSource and AudioClip (the Unity engine): no sound is played. Play prints the line
-// "[sound] CLIP NAME" and the source then counts as playing for the clip's length of game time.
+// Stand-in for UnityEngine.AudioSource, AudioClip and AudioListener (the Unity engine): no sound is played. Play prints
+// the line "[sound] CLIP NAME" (none while the listener's volume is 0) and the source then counts as playing for the
+// clip's length of game time.
 namespace UnityEngine
 {
 	public sealed class AudioClip : Object
 	{
 		public float length { get; internal set; } = 1f;
+	}
+
+	public sealed class AudioListener : Behaviour
+	{
+		// The volume of everything heard: 0 mutes the game.
+		public static float volume { get; set; } = 1f;
 	}
 
 	public sealed class AudioSource : Behaviour
@@ -18,7 +25,8 @@ namespace UnityEngine
 		public void Play()
 		{
 			_endTime = Time.time + clip.length;
-			Debug.Log("[sound] " + clip.name);
+			if (AudioListener.volume > 0f)
+				Debug.Log("[sound] " + clip.name);
 		}
 
 		public void Stop() { _endTime = Time.time; }
