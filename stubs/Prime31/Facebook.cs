@@ -1,0 +1,55 @@
+// Stand-in for Prime31's Facebook plugin (the native Facebook SDK on iOS and Android), the members that
+// FacebookBackend_Prime31 calls: the session that the device holds, signed in as Facebook's test user
+// (FacebookTestUser), and the plugin's Graph API calls for the user and the user's friends, answered to the completion
+// handler as (error, result).
+using System;
+using System.Collections.Generic;
+
+public class Facebook
+{
+	static Facebook _instance;
+
+	public static Facebook instance { get { return _instance ?? (_instance = new Facebook()); } }
+
+	// The session's access token.
+	public string accessToken { get; private set; }
+
+	Facebook()
+	{
+		accessToken = "device-" + FacebookTestUser.ID;
+	}
+
+	// GET /me
+	public void getMe(Action<string, FacebookMeResult> completionHandler)
+	{
+		completionHandler(null, new FacebookMeResult { id = FacebookTestUser.ID, name = FacebookTestUser.NAME, first_name = FacebookTestUser.FIRST_NAME, last_name = FacebookTestUser.LAST_NAME, email = FacebookTestUser.EMAIL });
+	}
+
+	// GET /me/friends
+	public void getFriends(Action<string, FacebookFriendsResult> completionHandler)
+	{
+		FacebookFriendsResult result = new FacebookFriendsResult { data = new List<FacebookFriend>() };
+		for (int i = 0; i < FacebookTestUser.FRIENDS.GetLength(0); i++)
+			result.data.Add(new FacebookFriend { id = FacebookTestUser.FRIENDS[i, 0] });
+		completionHandler(null, result);
+	}
+}
+
+public class FacebookMeResult
+{
+	public string id;
+	public string name;
+	public string first_name;
+	public string last_name;
+	public string email;
+}
+
+public class FacebookFriendsResult
+{
+	public List<FacebookFriend> data;
+}
+
+public class FacebookFriend
+{
+	public string id;
+}

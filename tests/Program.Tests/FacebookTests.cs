@@ -1,0 +1,87 @@
+using LitJson;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class FacebookTests
+{
+	[Fact]
+	public void OnTheWebTheTestUserSignsInAndTheBackendGetsTheUserAndFriendsSharesAndInvites()
+	{
+		Engine.Reset();
+		FacebookExample.Make();
+		IFacebookBackend web = new FacebookBackend_Mirevex_Web();
+		web.InitBackend();
+		web.InitFacebook(null);
+		bool loggedIn = false;
+		JsonData me = null, friends = null, invite = null;
+
+		web.Login(new[] { "email" }, () => loggedIn = web._pIsLoggedIn);
+		web.GetUserInfo(data => me = data);
+		web.GetFriends(data => friends = data);
+		web.Share("Victory", "Caption", "My team won.", "http://www.lego.com", "http://www.lego.com/a.png");
+		MirevexFacebook._pInstance.Invite(data => invite = data);	// the web backend's Invite is empty
+
+		Assert.True(loggedIn);
+		Assert.Equal(FacebookTestUser.NAME, (string)me["data"]["name"]);
+		Assert.Equal(3, friends["data"].Count);
+		Assert.Equal("Victory", (string)FacebookWebPage.Posts[0]["name"]);
+		Assert.Equal("My team won.", (string)FacebookWebPage.Posts[0]["caption"]);	// the summary is the post's caption
+		Assert.Equal(3, invite["data"]["to"].Count);
+
+		web.Logout();
+		web.GetUserInfo(data => me = data);
+		Assert.False(web._pIsLoggedIn);
+		Assert.Equal("no user info", (string)me["error"]);
+	}
+
+	[Fact]
+	public void ThePrime31BackendGetsTheDevicesUserAndFriends()
+	{
+		Engine.Reset();
+		IFacebookBackend prime31 = new FacebookBackend_Prime31();
+		JsonData me = null, friends = null;
+
+		prime31.Login(new[] { "email" }, null);
+		prime31.GetUserInfo(data => me = data);
+		prime31.GetFriends(data => friends = data);
+		prime31.Share("Victory", "Caption", "My team won.", "http://www.lego.com", "http://www.lego.com/a.png");
+		prime31.Invite("Come and fight!");
+
+		Assert.Equal(FacebookTestUser.EMAIL, (string)me["data"]["email"]);
+		Assert.Equal(FacebookTestUser.FRIENDS[0, 0], (string)friends["data"][0]);
+		Assert.Equal(3, friends["data"].Count);
+	}
+
+	[Fact]
+	public void InTheEditorMirevexFacebookAnswersFromItsFakeDataAfterTheRequestTime()
+	{
+		Engine.Reset();
+		Application.isEditor = true;
+		try
+		{
+			MirevexFacebook facebook = FacebookExample.Make();
+			IFacebookBackend web = new FacebookBackend_Mirevex_Web();
+			web.InitFacebook(null);
+			Engine.Run(2f);
+			Assert.True(facebook._pIsInitialized);	// initialize, auth status, user info and friends answered in turn
+			Assert.Equal(FacebookTestUser.NAME, facebook._pUserName);
+
+			bool loggedIn = false;
+			JsonData friends = null, invite = null;
+			web.Login(null, () => loggedIn = web._pIsLoggedIn);
+			web.GetFriends(data => friends = data);
+			facebook.Invite(data => invite = data);
+			Assert.False(loggedIn);
+			Engine.Run(2f);
+
+			Assert.True(loggedIn);
+			Assert.Equal(3, friends["data"].Count);
+			Assert.True((bool)invite["fake"]);
+		}
+		finally
+		{
+			Application.isEditor = false;
+		}
+	}
+}
