@@ -54,7 +54,11 @@ namespace UnityEngine
 
 	public class Texture : Object { }
 
-	public sealed class Texture2D : Texture { }
+	public sealed class Texture2D : Texture
+	{
+		// A placeholder has no pixels to encode.
+		public byte[] EncodeToPNG() { return new byte[0]; }
+	}
 
 	public class Material : Object
 	{
