@@ -67,14 +67,8 @@ public static class FacebookExample
 					Wait(() => false);
 					break;
 				case "invite":
-					// FacebookBackend_Mirevex_Web.Invite is empty in the first commit: on the web, the invite is MirevexFacebook's
-					if (prime31)
-						backend.Invite("Come and fight with my team!");
-					else
-					{
-						MirevexFacebook._pInstance.Invite(Answer);
-						Print("invite");
-					}
+					backend.Invite("Come and fight with my team!");
+					Wait(() => false);
 					break;
 				case "like":
 					MirevexFacebook._pInstance.Like(Answer);

@@ -11,6 +11,8 @@
 //   drag NAME X Y  drag the touch on it by X, Y pixels
 //   show           print the shown location and, for each shown screen, its labels, sprites, pictures and buttons
 //   quit           stop
+//   facebook ..., legoid ..., build, encrypt, decrypt, dragtest, pathtest, swapper, debugcamera: the parts that no
+//                  screen reaches (FacebookExample.cs, LegoIdExample.cs, RestExample.cs; see the README)
 // Debug.Log output and the `[sound] NAME` lines of what the game plays are printed as they happen.
 using System;
 using System.Collections.Generic;
@@ -89,7 +91,9 @@ public static class Host
 			case "quit":
 				return false;
 			default:
-				Console.WriteLine("? " + line);
+				// the parts that no screen reaches: Facebook, LEGO ID and the rest (their own files)
+				if (!FacebookExample.Run(words) && !LegoIdExample.Run(words) && !RestExample.Run(words))
+					Console.WriteLine("? " + line);
 				break;
 		}
 		return true;

@@ -16,6 +16,7 @@ public class CharacterSwapperCombatArena : MonoBehaviour {
 		PoolFighter._pInstance.GetFighterOfType(_fighterToHold, ref _fighterHeld);
 		if(_fighterHeld == null)
 			return;
+		_fighterHeld.Initialise();
 		_fighterHeld.transform.position = transform.position;
 		_fighterHeld.transform.forward = transform.forward;
 		_fighterHeld.transform.parent = transform;

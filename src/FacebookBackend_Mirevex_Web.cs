@@ -68,6 +68,10 @@ public class FacebookBackend_Mirevex_Web : IFacebookBackend
 
     void IFacebookBackend.Invite(string message)
     {
+        if(MirevexFacebook._pInstance != null)
+        {
+            MirevexFacebook._pInstance.Invite(null);
+        }
     }
 
     void IFacebookBackend.Logout()

@@ -27,6 +27,7 @@ public class FacebookBackend_Prime31 : IFacebookBackend
             { "caption", caption },
             { "description", summary }
         };
+        Facebook.instance.showDialog("feed", share);
     }
 
     void IFacebookBackend.ShareAction(string action, Dictionary<string, string> actionProperties)
@@ -40,6 +41,7 @@ public class FacebookBackend_Prime31 : IFacebookBackend
         {
             { "message", message }
         };
+        Facebook.instance.showDialog("apprequests", inviteProperties);
     }
 
     void IFacebookBackend.Login(string[] extPerms, Action callback)
@@ -47,6 +49,7 @@ public class FacebookBackend_Prime31 : IFacebookBackend
         Debug.Log("Signing in to Facebook.");
 
 		_hasLoggedIn = false;
+		Facebook.instance.login(extPerms, delegate(bool loggedIn) { _hasLoggedIn = loggedIn; if (callback != null) callback(); });
     }
 
     void IFacebookBackend.Logout()

@@ -16,8 +16,9 @@ public static class FacebookWebPage
 	static readonly Dictionary<string, string[]> _followers = new Dictionary<string, string[]>();	// event: object, method
 	static readonly List<string> _likes = new List<string>();
 
-	// The posts the app has put on the test user's wall.
+	// The posts the app has put on the test user's wall, and the app requests it has sent.
 	public static readonly List<JsonData> Posts = new List<JsonData>();
+	public static readonly List<JsonData> Requests = new List<JsonData>();
 
 	// The page loads (again): nobody signed in, nothing done yet; its functions are there for the player to call.
 	public static void Load()
@@ -27,6 +28,7 @@ public static class FacebookWebPage
 		_followers.Clear();
 		_likes.Clear();
 		Posts.Clear();
+		Requests.Clear();
 		Application.PageFunctions["AfbFollowEvent"] = args => _followers[(string)args[0]] = new[] { (string)args[1], (string)args[2] };
 		Application.PageFunctions["AfbRequestData"] = RequestData;
 		Application.PageFunctions["AfbRequestAction"] = RequestAction;
@@ -104,6 +106,7 @@ public static class FacebookWebPage
 			data = new JsonData();
 			data["request"] = new JsonData((++_nextId).ToString());
 			data["to"] = to;
+			Requests.Add(data);
 		}
 		else if (action == "like")
 		{

@@ -1,8 +1,10 @@
 // Stand-in for Prime31's Facebook plugin (the native Facebook SDK on iOS and Android), the members that
 // FacebookBackend_Prime31 calls: the session that the device holds, signed in as Facebook's test user
 // (FacebookTestUser), and the plugin's Graph API calls for the user and the user's friends, answered to the completion
-// handler as (error, result).
+// handler as (error, result); signing in with permissions and the dialogs (feed, app requests) it shows, kept in
+// `dialogs`.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 public class Facebook
@@ -17,6 +19,24 @@ public class Facebook
 	Facebook()
 	{
 		accessToken = "device-" + FacebookTestUser.ID;
+	}
+
+	// The dialogs shown, by method, with their parameters.
+	public readonly List<KeyValuePair<string, IDictionary>> dialogs = new List<KeyValuePair<string, IDictionary>>();
+
+	// Opens the session with these permissions: the device's user grants them.
+	public void login(string[] permissions, Action<bool> completionHandler)
+	{
+		completionHandler(true);
+	}
+
+	public void showDialog(string method, IDictionary parameters)
+	{
+		dialogs.Add(new KeyValuePair<string, IDictionary>(method, parameters));
+		string shown = "Prime31 dialog " + method + ":";
+		foreach (DictionaryEntry entry in parameters)
+			shown += " " + entry.Key + "=" + entry.Value;
+		UnityEngine.Debug.Log(shown);
 	}
 
 	// GET /me

@@ -14,20 +14,20 @@ public class FacebookTests
 		web.InitBackend();
 		web.InitFacebook(null);
 		bool loggedIn = false;
-		JsonData me = null, friends = null, invite = null;
+		JsonData me = null, friends = null;
 
 		web.Login(new[] { "email" }, () => loggedIn = web._pIsLoggedIn);
 		web.GetUserInfo(data => me = data);
 		web.GetFriends(data => friends = data);
 		web.Share("Victory", "Caption", "My team won.", "http://www.lego.com", "http://www.lego.com/a.png");
-		MirevexFacebook._pInstance.Invite(data => invite = data);	// the web backend's Invite is empty
+		web.Invite("Come and fight!");
 
 		Assert.True(loggedIn);
 		Assert.Equal(FacebookTestUser.NAME, (string)me["data"]["name"]);
 		Assert.Equal(3, friends["data"].Count);
 		Assert.Equal("Victory", (string)FacebookWebPage.Posts[0]["name"]);
 		Assert.Equal("My team won.", (string)FacebookWebPage.Posts[0]["caption"]);	// the summary is the post's caption
-		Assert.Equal(3, invite["data"]["to"].Count);
+		Assert.Equal(3, FacebookWebPage.Requests[0]["to"].Count);
 
 		web.Logout();
 		web.GetUserInfo(data => me = data);
@@ -36,13 +36,14 @@ public class FacebookTests
 	}
 
 	[Fact]
-	public void ThePrime31BackendGetsTheDevicesUserAndFriends()
+	public void ThePrime31BackendSignsInGetsTheUserAndFriendsSharesAndInvites()
 	{
 		Engine.Reset();
 		IFacebookBackend prime31 = new FacebookBackend_Prime31();
 		JsonData me = null, friends = null;
+		bool loggedIn = false;
 
-		prime31.Login(new[] { "email" }, null);
+		prime31.Login(new[] { "email" }, () => loggedIn = prime31._pIsLoggedIn);
 		prime31.GetUserInfo(data => me = data);
 		prime31.GetFriends(data => friends = data);
 		prime31.Share("Victory", "Caption", "My team won.", "http://www.lego.com", "http://www.lego.com/a.png");
@@ -51,6 +52,9 @@ public class FacebookTests
 		Assert.Equal(FacebookTestUser.EMAIL, (string)me["data"]["email"]);
 		Assert.Equal(FacebookTestUser.FRIENDS[0, 0], (string)friends["data"][0]);
 		Assert.Equal(3, friends["data"].Count);
+		Assert.True(loggedIn);
+		Assert.Equal("feed", Facebook.instance.dialogs[Facebook.instance.dialogs.Count - 2].Key);
+		Assert.Equal("Come and fight!", Facebook.instance.dialogs[Facebook.instance.dialogs.Count - 1].Value["message"]);
 	}
 
 	[Fact]

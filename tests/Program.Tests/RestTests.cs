@@ -86,7 +86,7 @@ public class RestTests
 
 	// Needs the mend of CharacterSwapperCombatArena.Start (Initialise the fighter it takes from the pool, as
 	// ManagerFight does): without it the held fighter never runs, so the swap undoes itself on the next frame.
-	[Fact(Skip = "needs the CharacterSwapperCombatArena.Start mend")]
+	[Fact]
 	public void CharacterSwapperHandsItsFighterToThePlayerWhoWalksIntoIt()
 	{
 		StartFight();
