@@ -52,23 +52,15 @@ public class FlowFacade
 		CurrentLocation = location;
 
 		// What the location's data asks of the game: the pause holds the fight (the HUD's countdown lets it go on when it
-		// shows again), "Tutorial" starts the tutorial (true) or stops one left running (false).
+		// shows again); the front end ends a tutorial left running (quit from the pause).
 		if (data.TryGet("HoldsGame") != null)
 		{
 			Time.timeScale = 0.0f;
 			GameDefines.GlobalDefines._pPauseScreenActive = true;
 		}
-		JsonData tutorial = data.TryGet("Tutorial");
-		if (tutorial != null && (bool)tutorial != GameDefines.GlobalDefines._pTutorialActive)
+		if (data.TryGet("EndsTutorial") != null && GameDefines.GlobalDefines._pTutorialActive)
 		{
-			if ((bool)tutorial)
-			{
-				ManagerTutorial._pInstance.StartTutorial();
-			}
-			else
-			{
-				ManagerTutorial._pInstance.StopTutorial();
-			}
+			ManagerTutorial._pInstance.StopTutorial();
 		}
 
 		JsonData scene = data.TryGet("Scene");

@@ -9,6 +9,7 @@ public class TutorialScreen : ScreenBase
 
     protected override void OnShowScreen()
     {
+        ManagerTutorial._pInstance.StartTutorial();
     }
 
     private void SetSprite(UISprite obj, string image)
