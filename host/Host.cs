@@ -113,18 +113,24 @@ public static class Host
 	// Clicks (as NGUI does) the shown button of that name, then runs a frame.
 	public static bool Click(string name)
 	{
+		GameObject button = FindShown(name, true);
+		if (button == null)
+			return false;
+		UICamera.Notify(button, "OnClick", null);
+		Engine.Frame();
+		return true;
+	}
+
+	// The first active object of that name on the shown screens that is (or is not) a button.
+	static GameObject FindShown(string name, bool button)
+	{
 		foreach (ScreenBase screen in ShownScreens())
 		{
-			foreach (UIButton button in screen.GetComponentsInChildren<UIButton>(false))
-			{
-				if (button.name != name)
-					continue;
-				UICamera.Notify(button.gameObject, "OnClick", null);
-				Engine.Frame();
-				return true;
-			}
+			Transform found = Array.Find(screen.GetComponentsInChildren<Transform>(false), t => t.name == name && (t.GetComponent<UIButton>() != null) == button);
+			if (found != null)
+				return found.gameObject;
 		}
-		return false;
+		return null;
 	}
 
 	static GameObject _dragged = null;
@@ -133,9 +139,7 @@ public static class Host
 	// the release after it sends OnDragEnd.
 	static void Touch(string name, string message, object argument)
 	{
-		GameObject widget = null;
-		foreach (ScreenBase screen in ShownScreens())
-			widget ??= Array.Find(screen.GetComponentsInChildren<Transform>(false), t => t.name == name && t.GetComponent<UIButton>() == null)?.gameObject;
+		GameObject widget = FindShown(name, false);
 		if (widget == null)
 		{
 			Console.WriteLine("? no touch widget " + name + " shown");

@@ -6,7 +6,6 @@
 // on the main thread in the next frame, and a call not yet served can be canceled.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Text;
 using System.Text.Json;
 using UnityEngine;
@@ -354,22 +353,7 @@ public static class LEGOIDService
 		GameObject target = _callbackMethods != null ? GameObject.Find(_callbackObject) : null;
 		if (target == null)
 			return;
-		string name = _callbackMethods[(int)answer];
-		foreach (Component c in target._components.ToArray())
-		{
-			MethodInfo method = !(c is MonoBehaviour) ? null : c.GetType().GetMethod(name,
-				BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(string) }, null);
-			if (method == null)
-				continue;
-			try
-			{
-				method.Invoke(c, new object[] { message });
-			}
-			catch (TargetInvocationException e)
-			{
-				Engine.ReportException(e.InnerException ?? e);
-			}
-		}
+		target.SendMessage(_callbackMethods[(int)answer], message);
 	}
 
 	#endregion

@@ -2,8 +2,6 @@
 // delegates and event messages that src uses. Nothing is drawn: widgets hold their state for the host to print.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
-using System.Reflection;
 using UnityEngine;
 using AnimationOrTween;
 
@@ -32,7 +30,7 @@ public class EventDelegate
 	public void Execute()
 	{
 		if (target != null)
-			Call(target, methodName, parameter);
+			target.CallMessage(methodName, parameter);
 	}
 
 	public static void Execute(List<EventDelegate> list)
@@ -42,24 +40,6 @@ public class EventDelegate
 		foreach (EventDelegate del in list.ToArray())
 			del.Execute();
 	}
-
-	// Calls the named method of the script (any access) that takes the argument (or none, without one).
-	internal static void Call(MonoBehaviour target, string method, object arg)
-	{
-		for (Type t = target.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-		{
-			foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-			{
-				ParameterInfo[] ps = m.GetParameters();
-				if (m.Name != method || ps.Length != (arg == null ? 0 : 1))
-					continue;
-				object[] args = arg == null ? null : new[] { ps[0].ParameterType.IsInstanceOfType(arg) ? arg : Convert.ChangeType(arg, ps[0].ParameterType, CultureInfo.InvariantCulture) };
-				try { m.Invoke(target, args); }
-				catch (TargetInvocationException e) { Engine.ReportException(e.InnerException); }
-				return;
-			}
-		}
-	}
 }
 
 // NGUI's input: it sends touches and clicks (OnClick, OnPress, OnDrag...) to the GameObject under the pointer.
@@ -68,13 +48,8 @@ public class UICamera : MonoBehaviour
 	// Sends the message, with its argument if any, to every script on the GameObject, as Unity's SendMessage does.
 	public static void Notify(GameObject go, string funcName, object obj)
 	{
-		if (go == null || !go.activeInHierarchy)
-			return;
-		foreach (Component c in go._components.ToArray())
-		{
-			if (c is MonoBehaviour mb && !mb._destroyed)
-				EventDelegate.Call(mb, funcName, obj);
-		}
+		if (go != null && go.activeInHierarchy)
+			go.SendMessage(funcName, obj);
 	}
 }
 

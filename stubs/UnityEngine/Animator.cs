@@ -138,7 +138,7 @@ namespace UnityEngine
 				foreach ((float at, string method, object argument) in state._events)
 				{
 					if (loop + at >= from && loop + at < to)
-						UICamera.Notify(gameObject, method, argument);	// Unity's SendMessage
+						gameObject.SendMessage(method, argument);
 				}
 			}
 			return time + dt;

@@ -2,6 +2,7 @@
 // messages (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy) found by name as Unity does.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 
 namespace UnityEngine
@@ -73,6 +74,25 @@ namespace UnityEngine
 		{
 			MethodInfo mi = FindMessage(GetType(), message);
 			return mi == null || mi.ReturnType != typeof(void) ? null : (Action)Delegate.CreateDelegate(typeof(Action), this, mi);
+		}
+
+		// Calls the named method of this script (any access, declared here or in a base) that takes the argument, converted
+		// to its parameter's type (or takes none, without one), as Unity's SendMessage does for each script.
+		internal void CallMessage(string method, object arg)
+		{
+			for (Type t = GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					ParameterInfo[] ps = m.GetParameters();
+					if (m.Name != method || ps.Length != (arg == null ? 0 : 1))
+						continue;
+					object[] args = arg == null ? null : new[] { ps[0].ParameterType.IsInstanceOfType(arg) ? arg : Convert.ChangeType(arg, ps[0].ParameterType, CultureInfo.InvariantCulture) };
+					try { m.Invoke(this, args); }
+					catch (TargetInvocationException e) { Engine.ReportException(e.InnerException); }
+					return;
+				}
+			}
 		}
 
 		internal void SendMessageInternal(string message)

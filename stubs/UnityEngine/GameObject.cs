@@ -159,22 +159,14 @@ namespace UnityEngine
 				child.gameObject.CollectInChildren(list, includeInactive);
 		}
 
-		// Calls the method of that name which takes the value, on every script of this object (any access), as Unity does.
+		// Calls the method of that name which takes the value (or none, without one), on every script of this object (any
+		// access), as Unity does.
 		public void SendMessage(string methodName, object value)
 		{
 			foreach (Component c in _components.ToArray())
 			{
-				if (!(c is MonoBehaviour mb) || mb._destroyed)
-					continue;
-				for (Type t = mb.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-				{
-					MethodInfo mi = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, new[] { value.GetType() }, null);
-					if (mi == null)
-						continue;
-					try { mi.Invoke(mb, new[] { value }); }
-					catch (TargetInvocationException e) { Engine.ReportException(e.InnerException); }
-					break;
-				}
+				if (c is MonoBehaviour mb && !mb._destroyed)
+					mb.CallMessage(methodName, value);
 			}
 		}
 

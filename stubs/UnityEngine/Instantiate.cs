@@ -110,9 +110,7 @@ namespace UnityEngine
 				return value;
 			if (!type.IsDefined(typeof(SerializableAttribute), false))
 				return null;
-			object instance = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
-				? Activator.CreateInstance(type, true)
-				: System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+			object instance = Prefab.New(type);
 			foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			{
 				if (IsSerialized(f))

@@ -161,7 +161,8 @@ namespace UnityEngine
 			return d;
 		}
 
-		static object New(Type type)
+		// An instance made as a deserialiser makes one: by its parameterless constructor where it has one.
+		internal static object New(Type type)
 		{
 			return type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
 				? Activator.CreateInstance(type, true)
