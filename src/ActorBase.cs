@@ -140,17 +140,7 @@ public class ActorBase : MonoBehaviour
 		if(_pHealth <= 0f) { OnDeath(quiet); }
 	}
 
-	protected virtual void UpdateInCameraView() {
-		Camera cameraMain = Camera.main;
-		if(cameraMain == null) {
-			_isInCameraViewPart = _isInCameraViewFull = false;
-			return;
-		}
-		Vector3 posView = cameraMain.WorldToViewportPoint(transform.position);
-		_isInCameraViewPart = posView.z > 0f && posView.x >= 0f && posView.x <= 1f && posView.y >= 0f && posView.y <= 1f;
-		_isInCameraViewFull = _isInCameraViewPart;
-	}
-
+	protected virtual void UpdateInCameraView() { }	// each actor class judges its own view
 	protected virtual void LookUpDataForActorTypeClass() { }
 	protected virtual void CreateBrainForActorTypeClass() { }
 	protected virtual void CreateMovementSystemForActorTypeClass() { }
