@@ -77,7 +77,7 @@ namespace UnityEngine
 			}
 		}
 
-		static bool IsSerialized(FieldInfo f)
+		internal static bool IsSerialized(FieldInfo f)
 		{
 			if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized)
 				return false;

@@ -83,7 +83,7 @@ namespace UnityEngine
 			for (Type t = target.GetType(); t != null; t = t.BaseType)
 			{
 				FieldInfo f = t.GetField(name, DECLARED);
-				if (f != null && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+				if (f != null && Object.IsSerialized(f))
 				{
 					f.SetValue(target, value(f.FieldType));
 					return;
