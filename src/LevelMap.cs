@@ -70,11 +70,12 @@ public class LevelMap : MonoBehaviour
 
 	#region PUBLIC METHODS
 
-	// the position whose cell holds the given world position; false if it is off the map
+	// the position whose cell holds the given world position (the map's far edges, where an actor without a radius
+	// may be limited to, are in its last cells); false if it is off the map
 	public bool LookUpPosData(Vector3 position, ref LevelMap.PosData posData)
 	{
-		int x = CellIndex(position.x - _origin.x);
-		int z = CellIndex(position.z - _origin.z);
+		int x = CellIndex(position.x - _origin.x, _numCellsX);
+		int z = CellIndex(position.z - _origin.z, _numCellsZ);
 		posData = GetPosData(x, z);
 		return posData != null;
 	}
@@ -104,8 +105,8 @@ public class LevelMap : MonoBehaviour
 			mapData = new CharacterMapData();
 		}
 
-		int x = Mathf.Clamp(CellIndex(position.x - _origin.x), 0, _numCellsX - 1);
-		int z = Mathf.Clamp(CellIndex(position.z - _origin.z), 0, _numCellsZ - 1);
+		int x = Mathf.Clamp(CellIndex(position.x - _origin.x, _numCellsX), 0, _numCellsX - 1);
+		int z = Mathf.Clamp(CellIndex(position.z - _origin.z, _numCellsZ), 0, _numCellsZ - 1);
 		PosData posData = GetPosData(x, z);
 
 		mapData._mapPosData = posData;
@@ -162,9 +163,9 @@ public class LevelMap : MonoBehaviour
 		}
 	}
 
-	private int CellIndex(float offset)
+	private int CellIndex(float offset, int numCells)
 	{
-		return Mathf.FloorToInt(offset / _cellSize + 0.5f);
+		return (offset / _cellSize == numCells - 0.5f) ? numCells - 1 : Mathf.FloorToInt(offset / _cellSize + 0.5f);
 	}
 
 	private PosData GetPosData(int x, int z)

@@ -82,6 +82,8 @@ public class PathTests
 		Assert.False(corner._links[2]._pIsPotential);
 		Assert.False(map.LookUpPosData(new Vector3(-0.6f, 0f, 0f), ref corner));
 		Assert.Null(corner);
+		Assert.True(map.LookUpPosData(new Vector3(4.5f, 0f, 3.5f), ref corner));	// the far edges, as the limits allow
+		Assert.Equal(new Vector2(4f, 3f), corner._coOrd);
 	}
 
 	[Fact]
