@@ -511,6 +511,7 @@ public abstract class BehaveMoveToDestTraversePath : BehaveBase
             }
 
             // Unable to find destination.
+            _inError = true;
             SwitchToState(STATE.MTDID_WAITING);
             return;
         }

@@ -166,6 +166,24 @@ public class FightTests
 	}
 
 	[Fact]
+	public void AnAiThatFindsNoPathToAPickUpGivesItUp()
+	{
+		StartFight();
+		ActorFighter enemy = FaceStillEnemy(3f);
+		ActorPickUp pickUp;
+		PoolPickUp._pInstance.GetInstance(GameDefines.EPickupType.SPECIAL_BAR_BLUE, out pickUp);
+		pickUp.Teleport(new Vector3(6f, 0f, 3f), Vector3.forward);
+		pickUp.gameObject.SetActive(true);
+		LevelMap.PosData cell = null;
+		LevelMap._pInstance.LookUpPosData(pickUp._pPosition, ref cell);
+		cell._valid = false;	// no path leads there
+		BehaveMoveToPickUp move = (BehaveMoveToPickUp)enemy._pBrain.PushBehaviour((int)EBehaviourCore.MOVE_TOWARDS_PICKUP, EBType.MOVE, false);
+		move.SetPickUp(ref pickUp);
+		Host.Run("wait 2");
+		Assert.Null(enemy._pBrain.GetCurrentBehaviourFromType(EBType.MOVE));
+	}
+
+	[Fact]
 	public void TheAiSwapsWhenItsFighterIsHurt()
 	{
 		StartFight();
