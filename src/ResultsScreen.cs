@@ -467,6 +467,7 @@ public class ResultsScreen : ProjectScreenBase, AchievementSystem.IAchievementLi
         if(studs == nextUnlock)
         {
             deltaStuds = 1.0f;
+            totalStuds = 1.0f;
         }
 
         _fillBar.fillAmount =  deltaStuds * totalStuds;

@@ -25,11 +25,12 @@ public class ResultsTests
 	}
 
 	// Picks the first three heroes and fights; the side that loses is knocked out fighter by fighter.
-	static void Fight(bool playerWins)
+	static void Fight(bool playerWins, int studsCollected = 0)
 	{
 		foreach (string command in new[] { "click Play", "click Add", "click Right", "click Add", "click Right", "click Add", "click Fight", "click Next" })
 			Host.Run(command);
 		Host.Run("wait 4.5");
+		GameDefines.GlobalDefines._inGameStuds += studsCollected;
 		for (int i = 0; i < 3; i++)
 		{
 			ActorFighter loser = Active(playerWins ? EAllegiance.ENEMY : EAllegiance.PLAYER);
@@ -118,6 +119,15 @@ public class ResultsTests
 		Assert.Contains("location Unlocked\nscreen UnlockedScreen\n  Title: \"UNLOCKED!\"\n  Item: \"BATMAN UTILITY BELT\"", Host.Show());
 		Host.Run("click Next");
 		Assert.Equal("SelectFighter", Facades<FlowFacade>.Instance.CurrentLocation);
+	}
+
+	[Fact]
+	public void TheStudBarIsFullWhenTheTallyStopsAtAnUnlock()
+	{
+		StartWithoutProgress();
+		Fight(false, 150);
+		Assert.True(WaitFor("Name: \"HAMMER\""));
+		Assert.Contains("StudBar: sprite StudBar\n  StudProgress: \"100 / 100\"", Host.Show());	// full
 	}
 
 	[Fact]
