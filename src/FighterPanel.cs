@@ -107,6 +107,7 @@ public class FighterPanel : MonoBehaviour
         _fighterIndex = index;
 
         _fighterDetails = GameDefines.GlobalDefines._fighters[(int)fighter];
+        _costumeIndex = _fighterDetails._hasOwnSelectPanel ? 0 : 1;
         PersonalLogs.KayLog("FIGHTER NAME : Fighters." + _fighterDetails._type.ToString());
         SetLocalText(_statSpecialMove, SPECIAL_MOVE_PREFIX + "." + _fighterDetails._localidationIdSpecialMove);
 

@@ -198,6 +198,8 @@ public class HUD : ProjectScreenBase
 		_firstUpdateSinceShown = true;
 
         _countDownState = 1;
+        _countdownText.text = "3";
+        _finishTimer = -1.0f;
 
         _countdownTweenFinal.enabled = false;
         _countdownFinal.enabled = false;

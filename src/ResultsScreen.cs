@@ -390,6 +390,7 @@ public class ResultsScreen : ProjectScreenBase, AchievementSystem.IAchievementLi
         _achiList.Clear();
 
         _unlockPanelTween.enabled = false;
+        _unlockPanel.SetActive(false);
 
         updateAchievementStats();
         _unlockCatIndices = AchievementSystem.Instance.GetAchievementIndexesInCategory("Unlocks");

@@ -61,6 +61,38 @@ public class PauseInfoTutorialTests : IDisposable
 	}
 
 	[Fact]
+	public void APauseInTheCountdownCountsAgainFromThree()
+	{
+		Engine.Reset();
+		Host.Start();
+		foreach (string button in new[] { "Play", "Random", "Next" })
+			Host.Run("click " + button);
+		Host.Run("wait 2.2");
+		Host.Run("click Pause");	// the countdown shows "1" by now
+		Host.Run("click Resume");
+		Assert.Contains("Countdown: \"3\"", Host.Show());
+	}
+
+	[Fact]
+	public void QuittingWhileTheFinishMessageShowsDoesNotEndTheNextFight()
+	{
+		StartAndClick("Play", "Random", "Next");
+		for (int i = 0; i < 3; i++)
+		{
+			ActorFighter enemy = Active(EAllegiance.ENEMY);
+			enemy.TakeDamage(enemy._pHealth, enemy._pPosition, Vector3.up);
+			Host.Run(i < 2 ? "wait 4" : "wait 1");
+		}
+		Assert.Contains("FinishMessage:", Host.Show());
+		Host.Run("click Pause");
+		Host.Run("click Quit");
+		foreach (string button in new[] { "Play", "Random", "Next" })
+			Host.Run("click " + button);
+		Host.Run("wait 10");
+		Assert.Equal("Game", Location);
+	}
+
+	[Fact]
 	public void InfoShowsTheTopicsPagesFromTheStrings()
 	{
 		StartAndClick("HowToPlay");

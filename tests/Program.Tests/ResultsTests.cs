@@ -131,6 +131,18 @@ public class ResultsTests
 	}
 
 	[Fact]
+	public void LeavingThroughTheUnlockPopUpLeavesItClosedForTheNextResults()
+	{
+		StartWithoutProgress();
+		Fight(true);
+		Assert.True(WaitFor("Continue: button\n"));
+		Host.Run("click Unlocked");
+		Host.Run("click Next");
+		Fight(false);
+		Assert.DoesNotContain("NEW ITEM UNLOCKED!", Host.Show());
+	}
+
+	[Fact]
 	public void RetryStartsAFreshFightAndNextGoesToTeamSelection()
 	{
 		StartWithoutProgress();

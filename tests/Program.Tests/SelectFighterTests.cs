@@ -45,6 +45,9 @@ public class SelectFighterTests
 		Assert.DoesNotContain("Costume:", Play("click Play"));
 		Assert.Contains("Name: \"SPACE BATMAN\"", Play("click Play", "click Right", "click Costume"));
 		Assert.Contains("Name: \"BATMAN\"", Play("click Play", "click Right", "click Costume", "click Costume"));
+		// a costume shown before Back is not the one the pips mark on the next visit
+		Assert.Contains("Name: \"BATMAN\"\n  Strength: \"3\"\n  Speed: \"4\"\n  Life: \"3\"\n  SpecialMove: \"BATARANG STORM\"\n  CostumeBar: sprite CostumeBar\n  Pip0: sprite SelectedPip",
+			Play("click Play", "click Right", "click Costume", "click Back", "click Play", "click Right"));
 	}
 
 	[Fact]
