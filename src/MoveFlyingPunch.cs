@@ -8,12 +8,11 @@ public class MoveFlyingPunch : MoveFlyingKick
 	public new const int			MOVE_PRIORITY = 5;
 	public new const uint			MOVE_STATIC_HASH = 309842015;	//Crc.CreateHash("MoveFlyingPunch");
 	
-	private const float				RANGE_ARRIVAL = 0.25f;
-	private const float				RANGE_STOP_SHORT_OF_TARGET = 1.0f;
+	private const float				RANGE_ARRIVAL = 0.05f;
+	private const float				RANGE_STOP_SHORT_OF_TARGET = 0.3f;	//Within reach of the fists
 	private const float				DIST_FLIGHT_NO_TARGET = 4.0f;
 	private const float				SPEED_FLIGHT = 15.0f;
 	
-	private float	_heightLanding		= 0f;
 	private Vector3	_destination		= Vector3.zero;
 	
 	public MoveFlyingPunch(MovementSystemFighter movementSystem) : base(movementSystem) {}
@@ -26,14 +25,14 @@ public class MoveFlyingPunch : MoveFlyingKick
 		return attackType == (int)EAttackTypeAir.FLYING_FISTS;
 	}
 	
-	//Fly at the target, or straight on without one, to land at the height the jump left from
+	//Fly at the target, or straight on without one, down to the floor
 	public override bool	Start()
 	{
 		if (!base.Start())									return false;
 		
 		float distFlight = _actorFighterOwner._pHasTargetValid ? Mathf.Max(0f, _actorFighterOwner._pBrain._pTargetInfo._distToTargetFlat - RANGE_STOP_SHORT_OF_TARGET) : DIST_FLIGHT_NO_TARGET;
 		_destination = _actorFighterOwner._pPosition + (_dirAttack * distFlight);
-		_destination.y = _heightLanding;
+		_destination.y = _actorFighterOwner._pMapFloorHeight;
 		return true;
 	}
 	
@@ -51,15 +50,5 @@ public class MoveFlyingPunch : MoveFlyingKick
 		if (!_pHasOwnerValid)								return;
 		
 		_actorFighterOwner._pPosition = Vector3.MoveTowards(_actorFighterOwner._pPosition, _destination, SPEED_FLIGHT * Time.fixedDeltaTime);
-	}
-	
-	protected override void	UpdateWaitingToStart()
-	{
-		base.UpdateWaitingToStart();
-		
-		if (_movesPrevious.Count == 0)											return;
-		if (_movesPrevious[0]._pHashId != MoveJumpLoop.MOVE_STATIC_HASH)		return;
-		
-		_heightLanding = ((MoveJumpLoop)_movesPrevious[0])._pHeightInitial;		//Height the jump left from
 	}
 }

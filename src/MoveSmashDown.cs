@@ -21,4 +21,12 @@ public class MoveSmashDown : MoveFlyingKick
 	{
 		return attackType == (int)EAttackTypeAir.SMASH_DOWN;
 	}
+	
+	//A charge held on into the landing is spent by the smash
+	protected override void OnFinishAndAbort()
+	{
+		if (_pHasInputValid)		_pInput.ClearBuffedInputsOfType(EInput.ATTACK_CHARGE);
+		
+		base.OnFinishAndAbort();
+	}
 }

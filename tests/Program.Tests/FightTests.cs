@@ -73,6 +73,42 @@ public class FightTests
 	}
 
 	[Fact]
+	public void FlyingFistsReachAnEnemyOutOfKickingRangeAfterAJumpOrADoubleJump()
+	{
+		StartFight(true, 6, 0, 1);	// SUPERMAN's air attack
+		foreach (int jumps in new[] { 1, 2 })
+		{
+			ActorFighter enemy = FaceStillEnemy(6f);
+			float health = enemy._pHealth;
+			for (int i = 0; i < jumps; i++)
+			{
+				Host.Run("key Alpha2");
+				Host.Run("wait 0.25");
+			}
+			Host.Run("key Alpha3");
+			Host.Run("wait 2");
+			Assert.True(enemy._pHealth < health);
+			Assert.Equal(0f, Active(EAllegiance.PLAYER)._pPosition.y, 2);
+		}
+	}
+
+	[Fact]
+	public void AChargeHeldIntoTheSmashDownIsSpentByIt()
+	{
+		StartFight(true, 7, 0, 2);	// WONDER WOMAN's air charge
+		FaceStillEnemy(2f);
+		ActorFighter player = Active(EAllegiance.PLAYER);
+		Host.Run("key Alpha2");
+		Host.Run("wait 0.13");
+		Host.Run("hold Alpha3 0.4");
+		for (int i = 0; i < 120; i++)
+		{
+			Engine.Frame();
+			Assert.IsNotType<MoveAttackCharge>(player._pMovementSystem._pCurrentMove);
+		}
+	}
+
+	[Fact]
 	public void AttacksChainCrumpleTheEnemyAndDropStudsForTheSuperBar()
 	{
 		StartFight();
