@@ -11,11 +11,12 @@ public static class Arena
 	{
 		List<GameObject> roots = new List<GameObject>();
 
+		// a flat floor reaching 8 m from the centre each way, where the AI aims to back off to (BehaveMoveAvoidPlayer)
 		LevelMap map = Root("LevelMap", roots).AddComponent<LevelMap>();
-		map._origin = new Vector3(-10f, 0f, -6f);
+		map._origin = new Vector3(-10f, 0f, -8f);
 		map._cellSize = 1f;
 		map._numCellsX = 21;
-		map._numCellsZ = 13;
+		map._numCellsZ = 17;
 
 		// start points on the floor; swap points high above, where fighters leave to and drop in from
 		ManagerPositions positions = Root("ManagerPositions", roots).AddComponent<ManagerPositions>();

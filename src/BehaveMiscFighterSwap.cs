@@ -24,7 +24,7 @@ public class BehaveMiscFighterSwap : BehaveBase
     { 
         get 
         {
-            return Random.Range(0.0f, 1.0f) < CHANGE_OF_SPECIAL_MIN + (SPECIAL_BAR_FOR_SPECIAL_MAX - CHANGE_OF_SPECIAL_MIN) * ManagerDifficulty._pInstance._pMultiplierInv;
+            return Random.Range(0.0f, 1.0f) < CHANGE_OF_SPECIAL_MIN + (CHANGE_OF_SPECIAL_MAX - CHANGE_OF_SPECIAL_MIN) * ManagerDifficulty._pInstance._pMultiplierInv;
         } 
     }
 

@@ -38,8 +38,8 @@ public class BrainActorBase
 	public EAllegiance _pAllegiance { get; set; }
 	public TargetInfo _pTargetInfo { get { return _targetInfo; } }
 	public bool _pHasTargetValid { get { return _hasTarget; } }
-	public bool _pIsAtCurrentDestination {
-		get { return _ownerActor != null && (_ownerActor._pPosition - _destination).sqrMagnitude <= _pArrivalRange * _pArrivalRange; }
+	public bool _pIsAtCurrentDestination {	// a brain that has stopped has no destination to be at
+		get { return _ownerActor != null && _speedNormalised > 0f && (_ownerActor._pPosition - _destination).sqrMagnitude <= _pArrivalRange * _pArrivalRange; }
 	}
 	public virtual float _pSpeedNormalised { get { return _speedNormalised; } }
 	#endregion

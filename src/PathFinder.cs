@@ -46,6 +46,7 @@ public abstract class PathFinder
         _foundDestination = false;
         _inError = false;
         _aborted = false;
+        _isWorking = false;
         _stepsPerFrame = stepsPerFrame;
         _numIterationsTotal = 0;
     }

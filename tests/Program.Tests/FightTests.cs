@@ -219,6 +219,36 @@ public class FightTests
 		Assert.Null(enemy._pBrain.GetCurrentBehaviourFromType(EBType.MOVE));
 	}
 
+	// The AI's enemy with only this move behaviour, 2 m in front of the player at the centre line
+	static ActorFighter EnemyMovingBy(EBehaviourCore behaviour)
+	{
+		ActorFighter enemy = FaceStillEnemy(2f);
+		Active(EAllegiance.PLAYER).Teleport(new Vector3(0f, 0f, 1f), Vector3.right);
+		enemy.Teleport(new Vector3(2f, 0f, 1f), -Vector3.right);
+		enemy._pBrain.PushBehaviour((int)behaviour, EBType.MOVE, false);
+		Host.Run("wait 2");
+		return enemy;
+	}
+
+	[Fact]
+	public void TheAiFineTunesItsPlaceAgainWhenThePlayerStepsBack()
+	{
+		StartFight();
+		ActorFighter enemy = EnemyMovingBy(EBehaviourCore.MOVE_TOWARDS_ENEMY_FINETUNE);
+		Vector3 settled = enemy._pPosition;
+		Active(EAllegiance.PLAYER).Teleport(new Vector3(-1.2f, 0f, 1f), Vector3.right);
+		Host.Run("wait 3");
+		Assert.True((enemy._pPosition - settled).magnitude > 0.5f);
+	}
+
+	[Fact]
+	public void TheAiWithARangedWeaponMovesAwayFromThePlayer()
+	{
+		StartFight();
+		ActorFighter enemy = EnemyMovingBy(EBehaviourCore.MOVE_TOWARDS_ENEMY_RANGED);
+		Assert.True((enemy._pPosition - new Vector3(2f, 0f, 1f)).magnitude > 1f);
+	}
+
 	[Fact]
 	public void TheAiSwapsWhenItsFighterIsHurt()
 	{

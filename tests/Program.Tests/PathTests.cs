@@ -41,6 +41,25 @@ public class PathTests
 	}
 
 	[Fact]
+	public void APathFinderReturnedWhileWorkingIsNotWorkingOnANewPathThatCannotStart()
+	{
+		Engine.Reset();
+		MakeMap();
+		PathFinderPool._pInstance.ClearPathFindPool();
+		PathAi path = new PathAi();
+		PathFinder finder = null;
+		PathFinderPool._pInstance.GetPathFinder(EPathFinders.TO_DEST_IN_DIRECTION, ref finder);
+		finder.SetUp(ref path, Vector3.zero, new Vector3(4f, 0f, 3f), 2f, 1);
+		Assert.True(finder.Start());
+		PathFinderPool._pInstance.ReturnPathFinder(ref finder);
+
+		PathFinderPool._pInstance.GetPathFinder(EPathFinders.TO_DEST_IN_DIRECTION, ref finder);
+		finder.SetUp(ref path, Vector3.zero, new Vector3(40f, 0f, 0f), 2f, 1);	// off the map
+		Assert.False(finder.Start());
+		Assert.False(finder._pIsWorking);
+	}
+
+	[Fact]
 	public void PathFinderPoolHandsBackAReturnedPathFinder()
 	{
 		PathFinderPool._pInstance.ClearPathFindPool();
