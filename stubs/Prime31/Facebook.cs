@@ -1,8 +1,8 @@
 // Stand-in for Prime31's Facebook plugin (the native Facebook SDK on iOS and Android), the members that
-// FacebookBackend_Prime31 calls: the session that the device holds, signed in as Facebook's test user
-// (FacebookTestUser), and the plugin's Graph API calls for the user and the user's friends, answered to the completion
-// handler as (error, result); signing in with permissions and the dialogs (feed, app requests) it shows, kept in
-// `dialogs`.
+// FacebookBackend_Prime31 calls: the session that the device opens when the app signs in with permissions, as
+// Facebook's test user (FacebookTestUser), and the plugin's Graph API calls for the user and the user's friends,
+// answered to the completion handler as (error, result) (an error without a session); the dialogs (feed, app
+// requests) it shows, kept in `dialogs`.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,12 +13,12 @@ public class Facebook
 
 	public static Facebook instance { get { return _instance ?? (_instance = new Facebook()); } }
 
-	// The session's access token.
+	// The session's access token; empty until the session is open.
 	public string accessToken { get; private set; }
 
 	Facebook()
 	{
-		accessToken = "device-" + FacebookTestUser.ID;
+		accessToken = string.Empty;
 	}
 
 	// The dialogs shown, by method, with their parameters.
@@ -27,6 +27,7 @@ public class Facebook
 	// Opens the session with these permissions: the device's user grants them.
 	public void login(string[] permissions, Action<bool> completionHandler)
 	{
+		accessToken = "device-" + FacebookTestUser.ID;
 		completionHandler(true);
 	}
 
@@ -42,12 +43,22 @@ public class Facebook
 	// GET /me
 	public void getMe(Action<string, FacebookMeResult> completionHandler)
 	{
+		if (accessToken.Length == 0)
+		{
+			completionHandler("No session", null);
+			return;
+		}
 		completionHandler(null, new FacebookMeResult { id = FacebookTestUser.ID, name = FacebookTestUser.NAME, first_name = FacebookTestUser.FIRST_NAME, last_name = FacebookTestUser.LAST_NAME, email = FacebookTestUser.EMAIL });
 	}
 
 	// GET /me/friends
 	public void getFriends(Action<string, FacebookFriendsResult> completionHandler)
 	{
+		if (accessToken.Length == 0)
+		{
+			completionHandler("No session", null);
+			return;
+		}
 		FacebookFriendsResult result = new FacebookFriendsResult { data = new List<FacebookFriend>() };
 		for (int i = 0; i < FacebookTestUser.FRIENDS.GetLength(0); i++)
 			result.data.Add(new FacebookFriend { id = FacebookTestUser.FRIENDS[i, 0] });
