@@ -842,7 +842,7 @@ public class ManagerSpecialMove : MonoBehaviour
 		}
 		
 		// clear the meter
-		ManagerFight._pInstance.ResetSuperValueForTeam(EAllegiance.PLAYER);
+		ManagerFight._pInstance.ResetSuperValueForTeam(_allegiance);
 		
 		// NOW thats all
 		ManagerFight._pInstance.RegisterReEnterFromSpecialMoveRequest();

@@ -8,6 +8,7 @@ public class MoveSmashDown : MoveFlyingKick
 	public new const uint			MOVE_STATIC_HASH = 449265624;	//Crc.CreateHash("MoveSmashDown");
 	
 	private const float				SPEED_SMASH = 20.0f;
+	private const float				TIME_SMASH_MIN = 0.25f;		//The smash's blow (its animation's area damage, 0.2 s in) lands before it ends
 	
 	public MoveSmashDown(MovementSystemFighter movementSystem) : base(movementSystem) {}
 	
@@ -20,6 +21,13 @@ public class MoveSmashDown : MoveFlyingKick
 	protected override bool IsAttackOfThisMove(int attackType)
 	{
 		return attackType == (int)EAttackTypeAir.SMASH_DOWN;
+	}
+	
+	protected override void UpdatePlaying()
+	{
+		base.UpdatePlaying();
+		
+		_complete = _complete && (_timeSinceStart >= TIME_SMASH_MIN);
 	}
 	
 	//A charge held on into the landing is spent by the smash

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.AudioSource, AudioClip and AudioListener (the Unity engine): no sound is played. Play prints
 // the line "[sound] CLIP NAME" (none while the listener's volume is 0) and the source then counts as playing for the
-// clip's length of game time.
+// clip's length of real time, as sound plays whatever the time scale.
 namespace UnityEngine
 {
 	public sealed class AudioClip : Object
@@ -19,16 +19,16 @@ namespace UnityEngine
 		float _endTime;
 
 		public AudioClip clip { get; set; }
-		public bool isPlaying { get { return Time.time < _endTime; } }
+		public bool isPlaying { get { return Time.realtimeSinceStartup < _endTime; } }
 		public bool ignoreListenerPause { get; set; }
 
 		public void Play()
 		{
-			_endTime = Time.time + clip.length;
+			_endTime = Time.realtimeSinceStartup + clip.length;
 			if (AudioListener.volume > 0f)
 				Debug.Log("[sound] " + clip.name);
 		}
 
-		public void Stop() { _endTime = Time.time; }
+		public void Stop() { _endTime = Time.realtimeSinceStartup; }
 	}
 }

@@ -138,12 +138,8 @@ namespace UnityEngine
 			if (angle <= maxRadiansDelta)
 				return to * len;
 			Vector3 axis = Cross(from, to);
-			if (axis.sqrMagnitude < 1e-12f)
-			{
-				axis = Cross(from, up);
-				if (axis.sqrMagnitude < 1e-12f)
-					axis = Cross(from, right);
-			}
+			if (axis.sqrMagnitude < 1e-12f)	// opposite: about an axis square to it, upright for a level direction
+				axis = Math.Abs(from.z) > 0.70710678f ? new Vector3(0f, -from.z, from.y) : new Vector3(-from.y, from.x, 0f);
 			return Quaternion.AngleAxis(maxRadiansDelta * Mathf.Rad2Deg, axis) * from * len;
 		}
 

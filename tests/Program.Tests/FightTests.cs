@@ -57,6 +57,21 @@ public class FightTests
 	}
 
 	[Fact]
+	public void TurningRightRoundKeepsTheFighterUpright()
+	{
+		StartFight();
+		ActorFighter player = Active(EAllegiance.PLAYER);	// facing +x
+		Input.SetKey(KeyCode.A, true);
+		for (int i = 0; i < 40; i++)
+		{
+			Engine.Frame();
+			Assert.Equal(0f, player._pForward.y, 2);
+		}
+		Input.SetKey(KeyCode.A, false);
+		Assert.True(player._pForward.x < -0.9f);
+	}
+
+	[Fact]
 	public void KeysJumpAndJumpAgainInTheAir()
 	{
 		StartFight();
@@ -93,19 +108,45 @@ public class FightTests
 	}
 
 	[Fact]
-	public void AChargeHeldIntoTheSmashDownIsSpentByIt()
+	public void DarkseidsChargedEyeLaserHitsAPlayerClose()
+	{
+		Engine.Reset();
+		Host.Start();
+		Random.Range(0f, 1f);	// the villains that the random team meets: DARKSEID first
+		foreach (string command in new[] { "click Play", "click Random", "click Next", "wait 4.5" })
+			Host.Run(command);
+		ActorFighter player = Active(EAllegiance.PLAYER), enemy = Active(EAllegiance.ENEMY);
+		Assert.Equal(GameDefines.EFighters.DARKSEID, enemy._pTypeFighter);
+		enemy._pBrain.RemoveBehaviour(EBType.NUM_BTYPE);
+		player.Teleport(new Vector3(2f, 0f, 0f), -Vector3.right);
+		enemy.Teleport(new Vector3(0.5f, 0f, 0f), Vector3.right);
+		float health = player._pHealth;
+		for (int i = 0; i < 90; i++)
+		{
+			enemy._pInput.SetInput(EInput.ATTACK_CHARGE, 1f);	// held, as the AI holds it
+			Engine.Frame();
+		}
+		Host.Run("wait 2");
+		Assert.True(player._pHealth < health);
+	}
+
+	[Fact]
+	public void TheSmashDownFromALowJumpHitsAndSpendsTheChargeHeldIntoIt()
 	{
 		StartFight(true, 7, 0, 2);	// WONDER WOMAN's air charge
 		FaceStillEnemy(2f);
 		ActorFighter player = Active(EAllegiance.PLAYER);
 		Host.Run("key Alpha2");
-		Host.Run("wait 0.13");
+		Host.Run("wait 0.45");	// falling again
+		ActorFighter enemy = Active(EAllegiance.ENEMY);
+		float health = enemy._pHealth;
 		Host.Run("hold Alpha3 0.4");
 		for (int i = 0; i < 120; i++)
 		{
 			Engine.Frame();
 			Assert.IsNotType<MoveAttackCharge>(player._pMovementSystem._pCurrentMove);
 		}
+		Assert.True(enemy._pHealth < health);	// the smash's blow, from a low jump too
 	}
 
 	[Fact]
@@ -272,6 +313,25 @@ public class FightTests
 		Host.Run("wait 20");
 		Assert.False(GameDefines.GlobalDefines._pSpecialMoveActive);
 		Assert.True(enemy._pHealth < health);
+	}
+
+	[Fact]
+	public void TheVillainsSpecialMoveSmashesWithItsOwnSmashAndLeavesThePlayersSuperBar()
+	{
+		StartFight();
+		Assert.Equal(GameDefines.EFighters.GRODD, ManagerFight._pInstance._pTeamEnemy2);
+		ManagerFight._pInstance.RegisterSuperCollected(Active(EAllegiance.PLAYER)._pIdActor, EAllegiance.PLAYER, 60f);
+		ManagerSpecialMove._pInstance.StartSpecialMove(EAllegiance.ENEMY);
+		bool specialSmash = false;
+		for (int frame = 0; frame < 25 * 60 && (frame < 60 || GameDefines.GlobalDefines._pSpecialMoveActive); frame++)
+		{
+			Engine.Frame();
+			specialSmash |= ActorBaseProject._pListActorsProject.Exists(actor => actor._pIsInUse && actor is ActorAreaDamage
+				&& ((ActorAreaDamage)actor)._type == GameDefines.EAreaDamageType.GROUND_SMASH_SPECIAL);
+		}
+		Assert.False(GameDefines.GlobalDefines._pSpecialMoveActive);
+		Assert.True(specialSmash);	// GRODD's bomb
+		Assert.True(ManagerFight._pInstance.GetSuperValueForTeam(EAllegiance.PLAYER) >= 60f);
 	}
 
 	[Fact]

@@ -90,6 +90,22 @@ public class SoundTouchTests
 	}
 
 	[Fact]
+	public void AFighterSoundPlaysAgainOnceItHasEndedInTheKnockOutsSlowMotion()
+	{
+		StartFight();
+		ManagerSoundFighter sounds = Player()._pSoundManager;
+		Time.timeScale = 0.1f;	// as a knock-out slows the game
+		string printed = Printed(() =>
+		{
+			sounds.PlaySfx(GameDefines.ESfxInstance.PUNCH);
+			Run("wait 1.5");	// longer than the sound
+			sounds.PlaySfx(GameDefines.ESfxInstance.PUNCH);
+		});
+		Time.timeScale = 1f;
+		Assert.Equal(2, printed.Split("[sound] PUNCH_").Length - 1);
+	}
+
+	[Fact]
 	public void OnAPhoneTheStickMovesThePlayerAndTheTouchButtonsJumpAttackAndSwap()
 	{
 		try
