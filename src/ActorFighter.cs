@@ -342,7 +342,7 @@ public class ActorFighter : ActorMapLimited
 	
 	public override void OnDeath (bool quiet = false)
 	{
-		if (_brain != null)
+		if (_brain != null && _inUse)
 		{
 			// let the fight manager know
 			ManagerFight._pInstance.RegisterTeamMemberDeath(_brain._pAllegiance, _idActorFighter);

@@ -119,7 +119,7 @@ public class InputHandlerFighter
 
   public void Initialise()
   {
-    this.ClearAllInput();
+    this.WipeAllInput();
 
     if( _actorFighterOwner == null ) return;
 

@@ -478,6 +478,8 @@ public class ManagerFight : MonoBehaviour
 		_inFightScene = true;
 		_swapTeamPlayer = false;
 		_swapTeamEnemy = false;
+		_fighterLeadingspecialMove = null;
+		GameDefines.GlobalDefines._pSpecialMoveActive = false;
 		_indexActiveTeamPlayer = 0;
 		_indexActiveTeamEnemy = 0;
 
@@ -1908,6 +1910,7 @@ public class ManagerFight : MonoBehaviour
 
 	private void OnFightFinish( EAllegiance winningSide )
 	{
+		if (_pHasFinished) return;
 		_winningSide = winningSide;
 
 		// notify the difficulty controller

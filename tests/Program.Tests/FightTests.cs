@@ -335,6 +335,28 @@ public class FightTests
 	}
 
 	[Fact]
+	public void AKnockOutAfterTheFightIsWonDoesNotTurnItIntoADefeat()
+	{
+		StartFight();
+		for (int i = 0; i < 2; i++)
+		{
+			ActorFighter player = Active(EAllegiance.PLAYER);
+			player.TakeDamage(player._pHealth, player._pPosition, Vector3.up);
+			Host.Run("wait 4");
+		}
+		ActorFighter last = Active(EAllegiance.PLAYER);
+		for (int i = 0; i < 3; i++)
+		{
+			ActorFighter enemy = Active(EAllegiance.ENEMY);
+			enemy.TakeDamage(enemy._pHealth, enemy._pPosition, Vector3.up);
+			Host.Run(i < 2 ? "wait 4" : "wait 1");
+		}
+		last.TakeDamage(last._pHealth, last._pPosition, Vector3.up);	// a blow that lands after the win
+		Host.Run("wait 5");
+		Assert.Contains("Victory: \"VICTORY!\"", Host.Show());
+	}
+
+	[Fact]
 	public void AKnockOutBringsInTheNextFighterAndTheLastEndsTheFight()
 	{
 		StartFight();

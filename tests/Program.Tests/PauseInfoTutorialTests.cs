@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using GameDefines;
@@ -90,6 +91,55 @@ public class PauseInfoTutorialTests : IDisposable
 			Host.Run("click " + button);
 		Host.Run("wait 10");
 		Assert.Equal("Game", Location);
+	}
+
+	// Pause and Quit, then the next fight with the team picked at these places of the select list
+	static void QuitAndFightAgain(params string[] teamClicks)
+	{
+		Host.Run("click Pause");
+		Host.Run("click Quit");
+		foreach (string button in new[] { "Play" }.Concat(teamClicks).Concat(new[] { "Next" }))
+			Host.Run("click " + button);
+	}
+
+	[Fact]
+	public void QuittingDuringAKnockOutLeavesTheNextFightWhole()
+	{
+		StartAndClick("Play", "Random", "Next");
+		ActorFighter enemy = Active(EAllegiance.ENEMY), player = Active(EAllegiance.PLAYER);
+		enemy._pHitManager.OnDefensiveBoxHit(player._pIdActor, 0, enemy._pHealth + 1f, 5f, enemy._pPosition, Vector3.right);
+		Host.Run("wait 0.3");	// in the knock-out's slow motion
+		QuitAndFightAgain("Random");
+		Host.Run("wait 4.5");
+		enemy = Active(EAllegiance.ENEMY);
+		Assert.True(enemy._pIsFighting);
+		Assert.Equal(ManagerFight._pInstance._pTeamEnemy1, enemy._pTypeFighter);
+	}
+
+	[Fact]
+	public void QuittingDuringTheSpecialMoveLeavesOneFighterASideInTheNextFight()
+	{
+		StartAndClick("Play", "Add", "Right", "Add", "Right", "Add", "Fight", "Next");	// AQUAMAN leads
+		ManagerFight._pInstance.RegisterSuperCollected(Active(EAllegiance.PLAYER)._pIdActor, EAllegiance.PLAYER, 100f);
+		Host.Run("key Alpha1");
+		Host.Run("wait 2");
+		QuitAndFightAgain("Right", "Add", "Left", "Add", "Right", "Right", "Add", "Fight");	// BATMAN leads
+		Host.Run("wait 4.5");
+		Assert.Single(ActorFighter._pListActorsFighter, fighter => fighter._pIsInUse && fighter._pIsFighting && fighter._pBrain._pAllegiance == EAllegiance.PLAYER);
+	}
+
+	[Fact]
+	public void ATagPressedBeforeAQuitIsNotMadeInTheNextFight()
+	{
+		StartAndClick("Play", "Add", "Right", "Add", "Right", "Add", "Fight", "Next");
+		Host.Run("key Alpha2");
+		Host.Run("wait 0.1");
+		Host.Run("key Alpha1");	// in the air: kept for when it lands
+		Host.Run("wait 0.1");
+		QuitAndFightAgain("Add", "Right", "Add", "Right", "Add", "Fight");
+		Host.Run("wait 4.5");
+		Assert.False(GlobalDefines._taggedTeamMate);
+		Assert.Equal(EFighters.AQUAMAN, Active(EAllegiance.PLAYER)._pTypeFighter);
 	}
 
 	[Fact]
