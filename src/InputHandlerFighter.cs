@@ -74,6 +74,7 @@ public class InputHandlerFighter
   public static void SetInputPlayer( EInput input, float value = 1f )
   {
     if( (int)input >= (int)EInput.NUM_INPUTS ) return;
+    if( ManagerFight._pInstance._pHasFinished ) return;
     _inputCurrentPlayer[ (int)input ] += value;
   }
 

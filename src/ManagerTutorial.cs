@@ -356,6 +356,8 @@ public class ManagerTutorial : MonoBehaviour
 
     private void LoadOutFight()
     {
+        GlobalDefines._randomTeam = false;
+
         // Load out correct heroes and villains
         if (GlobalDefines._pMarvel)
         {

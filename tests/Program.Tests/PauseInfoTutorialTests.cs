@@ -201,6 +201,17 @@ public class PauseInfoTutorialTests : IDisposable
 	}
 
 	[Fact]
+	public void TheTutorialsTeamIsNotARandomOneLeftFromAQuitFight()
+	{
+		StartAndClick("Play", "Random", "Next");
+		Host.Run("click Pause");
+		Host.Run("click Quit");
+		foreach (string button in new[] { "Tutorial", "Next", "Next" })
+			Host.Run("click " + button);
+		Assert.False(GlobalDefines._randomTeam);	// no LUCK OF THE DRAW for winning it
+	}
+
+	[Fact]
 	public void QuittingTheTutorialFromThePauseStopsIt()
 	{
 		StartAndClick("Tutorial", "Next", "Next");

@@ -124,6 +124,19 @@ public class SoundTouchTests
 			Assert.True(player._pIsAttacking);
 			Run("wait 1", "press Swap", "release Swap", "wait 2");
 			Assert.NotEqual(player, Player());
+
+			// once the fight is over, touch drives nobody, as the keys don't
+			player = Player();
+			for (int i = 0; i < 3; i++)
+			{
+				ActorFighter enemy;
+				ManagerFight._pInstance.GetFighterCurrentlyActive(EAllegiance.ENEMY, out enemy);
+				enemy.TakeDamage(enemy._pHealth, enemy._pPosition, Vector3.up);
+				Run(i < 2 ? "wait 4" : "wait 0.5");
+			}
+			Vector3 at = player._pPosition;
+			Run("press Jump", "release Jump", "drag Stick 20 0", "wait 1", "release Stick");
+			Assert.Equal(at, player._pPosition);
 		}
 		finally
 		{
