@@ -232,6 +232,17 @@ public class FightTests
 	}
 
 	[Fact]
+	public void AFighterTargetsTheOpponentInTheFightNotOneWaitingToBeTaggedIn()
+	{
+		StartFight();
+		ActorFighter player = Active(EAllegiance.PLAYER), enemy = FaceStillEnemy(2f);
+		player.Teleport(new Vector3(7f, 0f, -7f), Vector3.right);
+		enemy.Teleport(new Vector3(-7f, 0f, 7f), Vector3.right);	// farther than the enemy's benched team mates
+		Engine.Frame();
+		Assert.Equal((enemy._pTargetPos - player._pTargetPos).magnitude, player._pBrain._pTargetInfo._distToTarget, 2);
+	}
+
+	[Fact]
 	public void TheAiApproachesAndAttacks()
 	{
 		StartFight();
