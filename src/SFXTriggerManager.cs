@@ -2,8 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Singleton that plays the game's sound groups by name, each as a clip of the group's name, from a pool of
-/// AudioSources on its own GameObject (a source is used again once it has finished). Kept across scene loads.
+/// Singleton that plays the game's sound groups by name, each as a clip of the group's name, from an AudioSource of
+/// its own on the manager's GameObject, removed once it has finished: a caller may keep the source it is handed to
+/// ask whether its sound still plays or stop it. Kept across scene loads.
 /// </summary>
 public class SFXTriggerManager : MonoBehaviour
 {
@@ -17,6 +18,18 @@ public class SFXTriggerManager : MonoBehaviour
 		DontDestroyOnLoad(gameObject);
 	}
 
+	void Update()
+	{
+		for (int i = _sources.Count - 1; i >= 0; --i)
+		{
+			if (!_sources[i].isPlaying)
+			{
+				Destroy(_sources[i]);
+				_sources.RemoveAt(i);
+			}
+		}
+	}
+
 	public AudioSource Fire(string groupName)
 	{
 		return Fire(groupName, null);
@@ -25,12 +38,8 @@ public class SFXTriggerManager : MonoBehaviour
 	// target is where the sound comes from (null for a flat sound); there is no positional sound to place here.
 	public AudioSource Fire(string groupName, Transform target)
 	{
-		AudioSource source = _sources.Find(s => !s.isPlaying);
-		if (source == null)
-		{
-			source = gameObject.AddComponent<AudioSource>();
-			_sources.Add(source);
-		}
+		AudioSource source = gameObject.AddComponent<AudioSource>();
+		_sources.Add(source);
 		source.clip = new AudioClip { name = groupName };
 		source.ignoreListenerPause = false;
 		source.Play();

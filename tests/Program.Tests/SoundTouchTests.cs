@@ -106,6 +106,21 @@ public class SoundTouchTests
 	}
 
 	[Fact]
+	public void AFighterSoundIsNotHeldBackByAnotherSoundPlayingAfterIt()
+	{
+		StartFight();
+		ManagerSoundFighter sounds = Player()._pSoundManager;
+		string printed = Printed(() =>
+		{
+			sounds.PlaySfx(GameDefines.ESfxInstance.JUMP);
+			Run("wait 1.5");	// the jump's sound is over
+			SFXTriggerManager.Instance.Fire("GUIPress");
+			sounds.PlaySfx(GameDefines.ESfxInstance.JUMP);
+		});
+		Assert.Equal(2, printed.Split("[sound] JUMP_").Length - 1);
+	}
+
+	[Fact]
 	public void OnAPhoneTheStickMovesThePlayerAndTheTouchButtonsJumpAttackAndSwap()
 	{
 		try
