@@ -36,7 +36,8 @@ public static class Host
 				if (!Run(line))
 					break;
 			}
-			catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
+			catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException
+				|| e is System.Security.Cryptography.CryptographicException)
 			{
 				Console.WriteLine("? " + line + " (" + e.Message + ")");
 			}
@@ -101,7 +102,13 @@ public static class Host
 
 	static float Number(string word) { return float.Parse(word, CultureInfo.InvariantCulture); }
 
-	static KeyCode Key(string word) { return Enum.Parse<KeyCode>(word, true); }
+	static KeyCode Key(string word)
+	{
+		KeyCode key;
+		if (!Enum.TryParse(word, true, out key) || !Enum.IsDefined(key))
+			throw new ArgumentException("no key " + word);
+		return key;
+	}
 
 	static void Hold(KeyCode key, float seconds)
 	{
@@ -180,17 +187,20 @@ public static class Host
 		return screens;
 	}
 
+	// a widget is seen while it is enabled and not fully transparent (screens hide some by their colour)
+	static bool Seen(UIWidget widget) { return widget != null && widget.enabled && widget.color.a > 0f; }
+
 	static void ShowWidgets(Transform t, StringBuilder text)
 	{
 		StringBuilder line = new StringBuilder();
 		UILabel label = t.GetComponent<UILabel>();
-		if (label != null && label.enabled)
+		if (Seen(label))
 			line.Append(" \"" + label.text + "\"");
 		UISprite sprite = t.GetComponent<UISprite>();
-		if (sprite != null && sprite.enabled)
+		if (Seen(sprite))
 			line.Append(" sprite " + sprite.spriteName + (sprite.fillAmount < 1f ? " fill " + sprite.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) : ""));
 		UITexture picture = t.GetComponent<UITexture>();
-		if (picture != null && picture.enabled && picture.mainTexture != null)
+		if (Seen(picture) && picture.mainTexture != null)
 			line.Append(" picture " + picture.mainTexture.name);
 		UIButton button = t.GetComponent<UIButton>();
 		if (button != null)
