@@ -237,7 +237,7 @@ public class PoolPickUp
 					}
 				}
 
-				_activeSpecialPickups.Add(pickUpScript._pIdActorPickUp); 
+				if(IsPickUpTypeSpecial(type)) _activeSpecialPickups.Add(pickUpScript._pIdActorPickUp); 
 			}
 		}
 

@@ -223,6 +223,24 @@ public class FightTests
 	}
 
 	[Fact]
+	public void AWeaponPickUpOnTheFloorIsNotTakenForTheCapOnSpecialBars()
+	{
+		StartFight();
+		ActorPickUp pickUp;
+		for (int i = 0; i < 100; i++)	// the weapon pick-ups of many broken boxes, as many as the special bars' cap
+		{
+			PoolPickUp._pInstance.GetInstance(GameDefines.EPickupType.FISH, out pickUp);
+			pickUp.ReturnActor();
+		}
+		PoolPickUp._pInstance.GetInstance(GameDefines.EPickupType.FISH, out pickUp);
+		pickUp.Teleport(new Vector3(0f, 0f, 5f), Vector3.forward);
+		pickUp.gameObject.SetActive(true);
+		ActorPickUp bar;
+		PoolPickUp._pInstance.GetInstance(GameDefines.EPickupType.SPECIAL_BAR_WHITE, out bar);
+		Assert.True(pickUp._pIsInUse);
+	}
+
+	[Fact]
 	public void SwapKeyTagsInTheNextTeamMate()
 	{
 		StartFight();

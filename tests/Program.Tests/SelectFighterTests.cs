@@ -43,6 +43,7 @@ public class SelectFighterTests
 	public void CostumeTogglesOnlyWhereTheFighterHasOne()
 	{
 		Assert.DoesNotContain("Costume:", Play("click Play"));
+		Assert.DoesNotContain("Pip0:", Play("click Play"));	// no costume pips either
 		Assert.Contains("Name: \"SPACE BATMAN\"", Play("click Play", "click Right", "click Costume"));
 		Assert.Contains("Name: \"BATMAN\"", Play("click Play", "click Right", "click Costume", "click Costume"));
 		// a costume shown before Back is not the one the pips mark on the next visit
