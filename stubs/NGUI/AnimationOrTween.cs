@@ -1,3 +1,4 @@
+// Stand-in for NGUI's AnimationOrTween enums (Tasharen NGUI): the direction a tween plays in.
 namespace AnimationOrTween
 {
 	public enum Direction
@@ -5,18 +6,5 @@ namespace AnimationOrTween
 		Reverse = -1,
 		Toggle,
 		Forward = 1
-	}
-
-	public enum DisableCondition
-	{
-		DisableAfterReverse = -1,
-		DoNotDisable,
-		DisableAfterForward = 1
-	}
-
-	public enum EnableCondition
-	{
-		DoNothing,
-		EnableThenPlay,
 	}
 }

@@ -44,7 +44,7 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		static readonly Dictionary<(Type, string), MethodInfo> _messageCache = new Dictionary<(Type, string), MethodInfo>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> _messageCache = new Dictionary<(Type, string, int), MethodInfo>();
 
 		internal bool _awoken;
 		internal bool _started;
@@ -52,21 +52,26 @@ namespace UnityEngine
 
 		internal bool IsRunning { get { return !_destroyed && _awoken && enabled && _gameObject.activeInHierarchy; } }
 
-		// The named message of this script's class or the nearest base that declares it, whatever its access.
-		internal static MethodInfo FindMessage(Type type, string message)
+		// The named message taking that many parameters, of this script's class or the nearest base that declares it,
+		// whatever its access.
+		internal static MethodInfo FindMessage(Type type, string message, int parameters = 0)
 		{
 			lock (_messageCache)
 			{
-				if (_messageCache.TryGetValue((type, message), out MethodInfo found))
+				if (_messageCache.TryGetValue((type, message, parameters), out MethodInfo found))
 					return found;
-				for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+				for (Type t = type; found == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 				{
-					found = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-					if (found != null)
-						break;
+					foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						if (m.Name == message && m.GetParameters().Length == parameters)
+						{
+							found = m;
+							break;
+						}
+					}
 				}
-				_messageCache[(type, message)] = found;
-				return found;
+				return _messageCache[(type, message, parameters)] = found;
 			}
 		}
 
@@ -80,34 +85,18 @@ namespace UnityEngine
 		// to its parameter's type (or takes none, without one), as Unity's SendMessage does for each script.
 		internal void CallMessage(string method, object arg)
 		{
-			for (Type t = GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-			{
-				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					ParameterInfo[] ps = m.GetParameters();
-					if (m.Name != method || ps.Length != (arg == null ? 0 : 1))
-						continue;
-					object[] args = arg == null ? null : new[] { ps[0].ParameterType.IsInstanceOfType(arg) ? arg : Convert.ChangeType(arg, ps[0].ParameterType, CultureInfo.InvariantCulture) };
-					try { m.Invoke(this, args); }
-					catch (TargetInvocationException e) { Engine.ReportException(e.InnerException); }
-					return;
-				}
-			}
+			MethodInfo m = FindMessage(GetType(), method, arg == null ? 0 : 1);
+			if (m == null)
+				return;
+			Type parameter = arg == null ? null : m.GetParameters()[0].ParameterType;
+			object[] args = arg == null ? null : new[] { parameter.IsInstanceOfType(arg) ? arg : Convert.ChangeType(arg, parameter, CultureInfo.InvariantCulture) };
+			try { m.Invoke(this, args); }
+			catch (TargetInvocationException e) { Engine.ReportException(e.InnerException ?? e); }
 		}
 
 		internal void SendMessageInternal(string message)
 		{
-			MethodInfo mi = FindMessage(GetType(), message);
-			if (mi == null)
-				return;
-			try
-			{
-				mi.Invoke(this, null);
-			}
-			catch (TargetInvocationException e)
-			{
-				Engine.ReportException(e.InnerException ?? e);
-			}
+			CallMessage(message, null);
 		}
 
 		// Called when the script's GameObject is (or becomes) active in the hierarchy.

@@ -42,6 +42,12 @@ namespace UnityEngine
 				return;
 			bool was = activeInHierarchy;
 			_activeSelf = value;
+			ActiveChanged(was);
+		}
+
+		// Wakes or sends to sleep the object's scripts when its activity in the hierarchy has changed from what it was.
+		internal void ActiveChanged(bool was)
+		{
 			bool now = activeInHierarchy;
 			if (!was && now)
 				Activate();

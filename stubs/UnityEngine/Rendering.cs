@@ -1,5 +1,5 @@
 // Stand-in for the parts of the Unity engine that draw, play effects and take debug drawing (the Unity engine).
-// Nothing is drawn: these keep the values the game sets and play for their set lengths of game time.
+// Nothing is drawn: these keep the values the game sets.
 namespace UnityEngine
 {
 	// A perspective camera looking down its transform's forward.
@@ -84,9 +84,7 @@ namespace UnityEngine
 	{
 		public float duration { get; internal set; } = 1f;
 		public Color startColor { get; set; } = Color.white;
-		internal bool isPlaying { get; private set; }
-
-		public void Play() { isPlaying = true; }
+		public void Play() { }
 	}
 
 	public sealed class AnimationClip : Object
@@ -97,10 +95,8 @@ namespace UnityEngine
 	public sealed class Animation : Behaviour, System.Collections.IEnumerable
 	{
 		public AnimationClip clip { get; set; }
-		internal float time { get; private set; }
-
-		public bool Play() { time = 0f; return clip != null; }
-		public void Rewind() { time = 0f; }
+		public bool Play() { return clip != null; }
+		public void Rewind() { }
 
 		public System.Collections.IEnumerator GetEnumerator() { yield break; }
 	}

@@ -40,11 +40,7 @@ namespace UnityEngine
 				}
 				position = pos;
 				rotation = rot;
-				bool isActive = gameObject.activeInHierarchy;
-				if (!wasActive && isActive)
-					gameObject.Activate();
-				else if (wasActive && !isActive)
-					gameObject.Deactivate();
+				gameObject.ActiveChanged(wasActive);
 			}
 		}
 
