@@ -49,6 +49,7 @@ public class ActorFighter : ActorMapLimited
 		get {return _isFighting && _inUse;}
 		set {_isFighting = value;}
 	}
+	public override bool _pIsTargetable { get { return _pIsFighting; } }	// not a team mate waiting to be tagged in
 	// whether this fighter is currently in a swap-out period
 	public bool _pIsSwapping
 	{

@@ -8,13 +8,12 @@ using UnityEngine;
 public class DatabaseFacade
 {
 	private const string PREFS_PREFIX = "Leaderboard.";
-	private static DatabaseFacade _instance = null;
 
 	public UserData _userData = new UserData { _name = "Player" };
 
 	public static DatabaseFacade Instance
 	{
-		get { return _instance ?? (_instance = new DatabaseFacade()); }
+		get { return Facades<DatabaseFacade>.Instance; }
 	}
 
 	public void saveUserToAllActiveDatabases(UserData data, Action onSuccess, Action onFail)

@@ -33,7 +33,7 @@ public class LocalisationNode
 		JsonData node = _data;
 		foreach (string name in path.Split('.'))
 		{
-			node = node.IsObject ? node.TryGet(name) : null;
+			node = node.TryGet(name);
 			if (node == null)
 			{
 				return null;

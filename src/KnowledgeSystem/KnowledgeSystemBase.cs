@@ -4,8 +4,7 @@ using LitJson;
 
 namespace KnowledgeSystem
 {
-	// What a brain knows of the actors around it: the opposing actors that think (have a brain), can be targeted and
-	// are in the fight (not a fighter waiting to be tagged in),
+	// What a brain knows of the actors around it: the opposing actors that think (have a brain) and can be targeted,
 	// each remembered for _memoryTime after it was last sensed and scored (ScoreKnowledge) so the brain can pick its
 	// target, the best scored.
 	public class KnowledgeSystemBase
@@ -58,7 +57,6 @@ namespace KnowledgeSystem
 				ActorBase actor = actors[i];
 				if(actor == _ownerActor || actor._pBrain == null || !actor._pIsTargetable || !actor._pIsAlive || !actor._pIsInUse) { continue; }
 				if(actor._pAllegiance == EAllegiance.NEUTRAL || actor._pAllegiance == ours) { continue; }
-				if(actor is ActorFighter && !((ActorFighter)actor)._pIsFighting) { continue; }	// a team mate waiting to be tagged in
 
 				int index = _knowledge.FindIndex(known => known._idActor == actor._pIdActor);
 				Knowledge knowledge = (index >= 0) ? _knowledge[index] : new Knowledge { _idActor = actor._pIdActor };
