@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static Fighters;
 
 // The fight, run from the start: AQUAMAN, BATMAN and BEASTBOY against three villains picked by the game.
 [Collection("Engine")]
@@ -22,13 +23,6 @@ public class FightTests
 		Host.Run("click Next");
 		if (waitForCountdown)
 			Host.Run("wait 4.5");
-	}
-
-	static ActorFighter Active(EAllegiance side)
-	{
-		ActorFighter fighter;
-		ManagerFight._pInstance.GetFighterCurrentlyActive(side, out fighter);
-		return fighter;
 	}
 
 	// The enemy stands still (its brain has no behaviours) right in front of the player.
@@ -369,15 +363,13 @@ public class FightTests
 		StartFight();
 		for (int i = 0; i < 2; i++)
 		{
-			ActorFighter player = Active(EAllegiance.PLAYER);
-			player.TakeDamage(player._pHealth, player._pPosition, Vector3.up);
+			KnockOut(EAllegiance.PLAYER);
 			Host.Run("wait 4");
 		}
 		ActorFighter last = Active(EAllegiance.PLAYER);
 		for (int i = 0; i < 3; i++)
 		{
-			ActorFighter enemy = Active(EAllegiance.ENEMY);
-			enemy.TakeDamage(enemy._pHealth, enemy._pPosition, Vector3.up);
+			KnockOut(EAllegiance.ENEMY);
 			Host.Run(i < 2 ? "wait 4" : "wait 1");
 		}
 		last.TakeDamage(last._pHealth, last._pPosition, Vector3.up);	// a blow that lands after the win
@@ -395,8 +387,7 @@ public class FightTests
 		Assert.NotEqual(first, Active(EAllegiance.ENEMY));
 		for (int i = 0; i < 2; i++)
 		{
-			ActorFighter enemy = Active(EAllegiance.ENEMY);
-			enemy.TakeDamage(enemy._pHealth, enemy._pPosition, Vector3.up);
+			KnockOut(EAllegiance.ENEMY);
 			Host.Run(i == 0 ? "wait 4" : "wait 1");
 		}
 		Assert.Contains("FinishMessage: \"YOU WIN!\"", Host.Show());

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Fighters;
 using GameDefines;
 
 // Around the fight, run from the start: the pause, the info pages, the tutorial and the front end's buttons.
@@ -15,13 +16,6 @@ public class PauseInfoTutorialTests : IDisposable
 	}
 
 	static string Location { get { return Facades<FlowFacade>.Instance.CurrentLocation; } }
-
-	static ActorFighter Active(EAllegiance side)
-	{
-		ActorFighter fighter;
-		ManagerFight._pInstance.GetFighterCurrentlyActive(side, out fighter);
-		return fighter;
-	}
 
 	// From the start through the flow's clicks to the fight, past its countdown.
 	static void StartAndClick(params string[] buttons)
@@ -80,8 +74,7 @@ public class PauseInfoTutorialTests : IDisposable
 		StartAndClick("Play", "Random", "Next");
 		for (int i = 0; i < 3; i++)
 		{
-			ActorFighter enemy = Active(EAllegiance.ENEMY);
-			enemy.TakeDamage(enemy._pHealth, enemy._pPosition, Vector3.up);
+			KnockOut(EAllegiance.ENEMY);
 			Host.Run(i < 2 ? "wait 4" : "wait 1");
 		}
 		Assert.Contains("FinishMessage:", Host.Show());

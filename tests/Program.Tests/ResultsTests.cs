@@ -1,6 +1,7 @@
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
+using static Fighters;
 
 // After the fight, from the start: the results tally, achievements and unlocks, the saved progress, the unlocks gallery.
 [Collection("Engine")]
@@ -17,13 +18,6 @@ public class ResultsTests
 		Host.Start();
 	}
 
-	static ActorFighter Active(EAllegiance side)
-	{
-		ActorFighter fighter;
-		ManagerFight._pInstance.GetFighterCurrentlyActive(side, out fighter);
-		return fighter;
-	}
-
 	// Picks the first three heroes and fights; the side that loses is knocked out fighter by fighter.
 	static void Fight(bool playerWins, int studsCollected = 0)
 	{
@@ -33,8 +27,7 @@ public class ResultsTests
 		GameDefines.GlobalDefines._inGameStuds += studsCollected;
 		for (int i = 0; i < 3; i++)
 		{
-			ActorFighter loser = Active(playerWins ? EAllegiance.ENEMY : EAllegiance.PLAYER);
-			loser.TakeDamage(loser._pHealth, loser._pPosition, Vector3.up);
+			KnockOut(playerWins ? EAllegiance.ENEMY : EAllegiance.PLAYER);
 			Host.Run("wait 4");
 		}
 		Host.Run("wait 2");
@@ -159,8 +152,7 @@ public class ResultsTests
 		Host.Run("wait 3.5");
 		for (int i = 0; i < 3; i++)
 		{
-			ActorFighter enemy = Active(EAllegiance.ENEMY);
-			enemy.TakeDamage(enemy._pHealth, enemy._pPosition, Vector3.up);
+			KnockOut(EAllegiance.ENEMY);
 			Host.Run("wait 4");
 		}
 		Assert.True(WaitFor("Victory: \"VICTORY!\""));

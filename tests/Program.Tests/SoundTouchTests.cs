@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static Fighters;
 
 // Sound as `[sound]` lines (mute, music per state, fighter sounds) and the touch controls of a phone, from the start.
 [Collection("Engine")]
@@ -38,12 +39,7 @@ public class SoundTouchTests
 		Run("click Play", "click Random", "click Next", "wait 4.5");
 	}
 
-	static ActorFighter Player()
-	{
-		ActorFighter fighter;
-		ManagerFight._pInstance.GetFighterCurrentlyActive(EAllegiance.PLAYER, out fighter);
-		return fighter;
-	}
+	static ActorFighter Player() { return Active(EAllegiance.PLAYER); }
 
 	[Fact]
 	public void MuteOnTheSelectScreenStopsTheSoundLinesAndUnmuteInTheFightBringsThemBack()
@@ -66,9 +62,7 @@ public class SoundTouchTests
 		string ending = "";
 		for (int i = 0; i < 3; i++)
 		{
-			ActorFighter enemy;
-			ManagerFight._pInstance.GetFighterCurrentlyActive(EAllegiance.ENEMY, out enemy);
-			enemy.TakeDamage(enemy._pHealth, enemy._pPosition, Vector3.up);
+			KnockOut(EAllegiance.ENEMY);
 			ending += Printed(() => Run("wait 4"));
 		}
 		Assert.Contains("[sound] Battle_Win", ending + Printed(() => Run("wait 4")));
@@ -78,8 +72,7 @@ public class SoundTouchTests
 	public void FighterSoundsPlayInTheFight()
 	{
 		StartFight();
-		ActorFighter player = Player(), enemy;
-		ManagerFight._pInstance.GetFighterCurrentlyActive(EAllegiance.ENEMY, out enemy);
+		ActorFighter player = Player(), enemy = Active(EAllegiance.ENEMY);
 		enemy._pBrain.RemoveBehaviour(EBType.NUM_BTYPE);
 		enemy.Teleport(new Vector3(2f, 0f, 0f), -Vector3.right);
 		player.Teleport(new Vector3(1.2f, 0f, 0f), Vector3.right);
@@ -144,9 +137,7 @@ public class SoundTouchTests
 			player = Player();
 			for (int i = 0; i < 3; i++)
 			{
-				ActorFighter enemy;
-				ManagerFight._pInstance.GetFighterCurrentlyActive(EAllegiance.ENEMY, out enemy);
-				enemy.TakeDamage(enemy._pHealth, enemy._pPosition, Vector3.up);
+				KnockOut(EAllegiance.ENEMY);
 				Run(i < 2 ? "wait 4" : "wait 0.5");
 			}
 			Vector3 at = player._pPosition;
