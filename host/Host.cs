@@ -1,7 +1,7 @@
 // The start: does what the Unity player does for this game and no more. It makes what the first scene holds, registers
 // a builder for each scene the flow loads, shows the flow's first location and runs the engine's frame loop on commands
 // read from a script file (the first argument) or from standard input, one a line. `--mobile` starts it as a phone would
-// (GlobalDefines.IS_MOBILE: the fight shows its touch controls).
+// (GlobalDefines.IS_MOBILE: the fight shows its touch controls); `--marvel` starts the Marvel game (GlobalDefines._pMarvel).
 //   wait S         run S seconds of frames
 //   key NAME       press a KeyCode for one frame
 //   hold NAME S    hold a KeyCode for S seconds
@@ -25,9 +25,9 @@ public static class Host
 {
 	public static int Main(string[] args)
 	{
-		string script = Array.Find(args, a => a != "--mobile");
+		string script = Array.Find(args, a => a != "--mobile" && a != "--marvel");
 		TextReader commands = script != null ? new StreamReader(script) : Console.In;
-		Start(Array.IndexOf(args, "--mobile") >= 0);
+		Start(Array.IndexOf(args, "--mobile") >= 0, Array.IndexOf(args, "--marvel") >= 0);
 		string line;
 		while ((line = commands.ReadLine()) != null)
 		{
@@ -45,10 +45,12 @@ public static class Host
 		return 0;
 	}
 
-	// What the first scene holds (on a phone or not), the scenes the flow loads, and the flow's first location.
-	public static void Start(bool mobile = false)
+	// What the first scene holds (on a phone or not, for the Marvel game or the DC one), the scenes the flow loads, and the
+	// flow's first location.
+	public static void Start(bool mobile = false, bool marvel = false)
 	{
 		GameDefines.GlobalDefines.IS_MOBILE = mobile;
+		GameDefines.GlobalDefines._pMarvel = marvel;
 		new GameObject("SFXTriggerManager").AddComponent<SFXTriggerManager>();
 		MusicFlowHandlerProject music = new GameObject("MusicFlowHandler").AddComponent<MusicFlowHandlerProject>();
 		// the front-end scene plays the front end's music (the connection named as the scene)
