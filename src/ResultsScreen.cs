@@ -52,6 +52,7 @@ public class ResultsScreen : ProjectScreenBase, AchievementSystem.IAchievementLi
     private float		     _scTimer;
     private float			 _tempStuds;
     private float            _baseStuds;
+    private int              _studsAtShow;
     private float			 _studsAwarded;
 	private int				 _achiIndex;
 
@@ -201,6 +202,18 @@ public class ResultsScreen : ProjectScreenBase, AchievementSystem.IAchievementLi
     public void OnNewUnlocked()
     {
         Navigate("Unlocked", false);
+
+        // left before the tally ends: the rest of it is counted (up to each unlock in turn) and saved, as its end does
+        if (!_achiDone)
+        {
+            _baseStuds = _studsAtShow + _totalScoreForSavingPurposes;
+            _tempStuds = 0.0f;
+            for (int i = 0; i <= _unlockCount; ++i)
+                updateStudsProgress();
+            _achiDone = true;
+            onIntroFinished();
+            AchievementSystem.Instance.saveAchievementsToPrefs();
+        }
     }
 
     public void OnUnlockButton()
@@ -396,6 +409,7 @@ public class ResultsScreen : ProjectScreenBase, AchievementSystem.IAchievementLi
         _unlockCatIndices = AchievementSystem.Instance.GetAchievementIndexesInCategory("Unlocks");
         _unlockCount = _unlockCatIndices.Length;
 		_baseStuds = AchievementSystem.Instance.stats.GetStatInteger("totalStuds");
+		_studsAtShow = (int)_baseStuds;
 		updateStudsProgress();
 
 		_scoreIndex                 = 0;

@@ -109,7 +109,7 @@ public class ResultsTests
 		Assert.True(WaitFor("Name: \"HAMMER\"\n  Item: sprite HAMMER"));
 		Assert.Contains("StudProgress: \"100 / 2000\"", Host.Show());
 		Host.Run("click Unlocked");
-		Assert.Contains("location Unlocked\nscreen UnlockedScreen\n  Title: \"UNLOCKED!\"\n  Item: \"BATMAN UTILITY BELT\"", Host.Show());
+		Assert.Contains("location Unlocked\nscreen UnlockedScreen\n  Title: \"UNLOCKED!\"\n  Item: \"HAMMER\"", Host.Show());
 		Host.Run("click Next");
 		Assert.Equal("SelectFighter", Facades<FlowFacade>.Instance.CurrentLocation);
 	}
@@ -124,15 +124,18 @@ public class ResultsTests
 	}
 
 	[Fact]
-	public void LeavingThroughTheUnlockPopUpLeavesItClosedForTheNextResults()
+	public void LeavingThroughTheUnlockPopUpSavesTheTallyAndLeavesThePopUpClosedForTheNextResults()
 	{
 		StartWithoutProgress();
 		Fight(true);
+		int total = WonFightStuds() + 100 + 250;
 		Assert.True(WaitFor("Continue: button\n"));
 		Host.Run("click Unlocked");
+		Assert.Equal(total, ObscuredPrefs.GetInt("HighScore"));
 		Host.Run("click Next");
 		Fight(false);
 		Assert.DoesNotContain("NEW ITEM UNLOCKED!", Host.Show());
+		Assert.Contains("StudProgress: \"" + total + " / 2000\"", Host.Show());
 	}
 
 	[Fact]
@@ -182,8 +185,11 @@ public class ResultsTests
 			Assert.Equal(ActorPickUp.RequiredStuds(PoolPickUp.GetTypeFromString(unlock.GetMetaString("PICKUP"))),
 				AchievementSystem.Instance.stats.GetStatInteger(unlock.rulePairs[0].valBName));
 		}
+		AchievementSystem.Instance.stats.SetStatBoolean("BattleWon", true);
 		Host.Run("click Achievements");
-		Assert.Contains("Name: \"FIRST VICTORY\"", Host.Show());
+		shown = Host.Show();
+		Assert.Contains("Name: \"FIRST VICTORY\"\n  Description: \"Win a battle.\"\n  Stud: sprite Stud\n  Reward: \"100\"\n  Open: sprite", shown);
+		Assert.Contains("Reward: \"250\"\n  Locked: sprite Locked", shown);	// FLAWLESS VICTORY, not won
 		Host.Run("click Back");
 		Host.Run("click Back");
 		Assert.Equal("FrontEnd", Facades<FlowFacade>.Instance.CurrentLocation);
