@@ -80,7 +80,7 @@ public class ManagerDifficulty : MonoBehaviour
 	public void OnFightComplete(bool playerWon)
 	{
 		float difficultyCurrentBaseLast = _difficultyCurrentBase;
-		_difficultyCurrentBase += (playerWon) ? DIFFICULTY_DELTA_ON_WIN : -DIFFICULTY_DELTA_ON_WIN;
+		_difficultyCurrentBase += (playerWon) ? -DIFFICULTY_DELTA_ON_WIN : DIFFICULTY_DELTA_ON_WIN;
 		_difficultyCurrentBase = Mathf.Clamp(_difficultyCurrentBase, MIN, MAX);
 		
 		UnityEngine.Debug.Log("DIFFICULTY CHANGE - Player Won?: "+playerWon+", Old Difficulty: "+(difficultyCurrentBaseLast)+", New Difficulty: "+_difficultyCurrentBase);

@@ -12,6 +12,9 @@ public class MoveFlyingKick : MoveFighter
 	protected const float			DIST_FROMGROUND_TO_FINISH = 0.1f;
 	private const float				SPEED_HORIZ = 7.5f;
 	private const float				SPEED_DIVE = 9.0f;
+	private const float				RANGE_KICK_MAX = 4.0f;		//Out to where the jump loop kicks rather than flying fists
+	private const float				REACH_KICK = 0.3f;			//Feet ahead of the body
+	private const float				HEIGHT_KICK = 0.4f;			//Feet at the target's hips
 	
 	protected bool 	_complete 			= false;					//If completed
 	protected int	_attackType			= 0;						//EAttackTypeAir the jump loop waits for
@@ -22,6 +25,7 @@ public class MoveFlyingKick : MoveFighter
 	private int		_attackPickUpDrop	= 0;
 	
 	protected Vector3	_dirAttack		= Vector3.forward;
+	private float		_speedHoriz		= SPEED_HORIZ;
 	protected Vector3	_dummyVector	= Vector3.zero;
 	
 	public MoveFlyingKick(MovementSystemFighter movementSystem) : base(movementSystem) {}
@@ -89,6 +93,15 @@ public class MoveFlyingKick : MoveFighter
 		_complete 	= false;
 		_dirAttack	= _actorFighterOwner._pHasTargetValid ? _actorFighterOwner._pBrain._pTargetInfo._dirToTargetFlat : _actorFighterOwner._pForward;
 		
+		//A target in kicking range is dived at so that the feet meet it, else the dive goes straight on
+		_speedHoriz = _pSpeedHoriz;
+		float heightAboveKick = _actorFighterOwner._pPosition.y - _actorFighterOwner._pMapFloorHeight - HEIGHT_KICK;
+		if ((_speedHoriz > 0f) && _actorFighterOwner._pHasTargetValid && (heightAboveKick > 0f)
+			&& (_actorFighterOwner._pBrain._pTargetInfo._distToTargetFlat <= RANGE_KICK_MAX))
+		{
+			_speedHoriz = Mathf.Max(0f, _actorFighterOwner._pBrain._pTargetInfo._distToTargetFlat - REACH_KICK) * _pSpeedDive / heightAboveKick;
+		}
+		
 		if (base.Start())
 		{
 			_pAnimator.SetInteger(GlobalDefines.ANIM_PARAM_INT_ATTACK, _attackType);
@@ -126,7 +139,7 @@ public class MoveFlyingKick : MoveFighter
 		if (!_pHasOwnerValid)								return;
 		
 		//Dive forwards down to the floor
-		_dummyVector = _actorFighterOwner._pPosition + (_dirAttack * (_pSpeedHoriz * Time.fixedDeltaTime));
+		_dummyVector = _actorFighterOwner._pPosition + (_dirAttack * (_speedHoriz * Time.fixedDeltaTime));
 		_dummyVector.y = Mathf.Max(_dummyVector.y - (_pSpeedDive * Time.fixedDeltaTime), _actorFighterOwner._pMapFloorHeight);
 		_actorFighterOwner._pPosition = _dummyVector;
 		_dummyVector = Vector3.zero;

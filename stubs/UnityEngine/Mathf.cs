@@ -44,9 +44,9 @@ namespace UnityEngine
 	public static class Random
 	{
 		const int SEED = 12345;
-		static System.Random _random = new System.Random(SEED);
+		static System.Random _random = new System.Random();	// seeded anew at each launch, as Unity does
 
-		internal static void Reset() { _random = new System.Random(SEED); }
+		internal static void Reset() { _random = new System.Random(SEED); }	// a fixed seed for the tests
 
 		// A float in [min, max], both ends included.
 		public static float Range(float min, float max)

@@ -102,6 +102,22 @@ public class FightTests
 	}
 
 	[Fact]
+	public void TheFlyingKickDivesAtAnEnemyInKickingRange()
+	{
+		StartFight(true, 0, 1, 2);	// AQUAMAN's air attack
+		foreach ((float distance, string wait) in new[] { (3f, "0.2"), (0.6f, "0.4") })	// further off, and close under a high jump
+		{
+			ActorFighter enemy = FaceStillEnemy(distance);
+			float health = enemy._pHealth;
+			Host.Run("key Alpha2");
+			Host.Run("wait " + wait);
+			Host.Run("key Alpha3");
+			Host.Run("wait 1.5");
+			Assert.True(enemy._pHealth < health);
+		}
+	}
+
+	[Fact]
 	public void DarkseidsChargedEyeLaserHitsAPlayerClose()
 	{
 		Engine.Reset();
@@ -122,6 +138,18 @@ public class FightTests
 		}
 		Host.Run("wait 2");
 		Assert.True(player._pHealth < health);
+	}
+
+	[Fact]
+	public void TheInAirEyeLaserAimsDownAtANearEnemy()
+	{
+		StartFight(true, 3, 0, 1);	// CYBORG's air charge
+		ActorFighter enemy = FaceStillEnemy(2.5f);
+		float health = enemy._pHealth;
+		Host.Run("key Alpha2");
+		Host.Run("hold Alpha3 1.5");
+		Host.Run("wait 1");
+		Assert.True(enemy._pHealth < health - 8f);	// the laser's full burst, not its flat sweep as the fighter lands
 	}
 
 	[Fact]

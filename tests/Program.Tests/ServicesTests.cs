@@ -31,13 +31,16 @@ public class ServicesTests
 	public void DifficultyLearntInOneRunIsTheStartOfTheNext()
 	{
 		StartWithoutProgress();
-		ManagerDifficulty._pInstance.OnFightComplete(false);	// 1.0 down to 0.915, saved
+		ManagerDifficulty._pInstance.OnFightComplete(true);	// a win: from 1.0 (the easiest AI) down to 0.915, saved
 
 		Engine.Reset();
 		ManagerDifficulty difficulty = ManagerDifficulty._pInstance;
 		Engine.Frame();
 
 		Assert.Equal(0.915f, difficulty._pMultiplier, 4);
+		difficulty.OnFightComplete(false);	// a loss: easier again
+		Engine.Frame();
+		Assert.Equal(1f, difficulty._pMultiplier, 4);
 	}
 
 	[Fact]
