@@ -53,14 +53,20 @@ public static class Arena
 		specialCamera._cameraFadePlane = Point("FadePlane", specialCameraPoint, specialCameraPoint.position).gameObject.AddComponent<MeshRenderer>();
 		specialCamera._backgroundObjectsMarvel = Point("BackgroundMarvel", specialMove.transform, new Vector3(0f, 0f, 25f)).gameObject;
 		specialCamera._backgroundObjectsDC = Point("BackgroundDC", specialMove.transform, new Vector3(0f, 0f, 25f)).gameObject;
-		specialCamera.backgroundScalersMarvel = new TweenObjectScale[0];
-		specialCamera.backgroundScalersDC = new TweenObjectScale[0];
+		specialCamera.backgroundScalersMarvel = new[] { Scaler(specialCamera._backgroundObjectsMarvel) };
+		specialCamera.backgroundScalersDC = new[] { Scaler(specialCamera._backgroundObjectsDC) };
 		specialMove._camera = specialCamera;
 
 		Root("ManagerLevelPopulator", roots).AddComponent<ManagerLevelPopulator>();
 		Spawner("SpawnerBoxLeft", roots, new Vector3(-7f, 0f, 4f));
 		Spawner("SpawnerBoxRight", roots, new Vector3(7f, 0f, -4f));
 		Root("ManagerFrameAndTime", roots).AddComponent<ManagerFrameAndTime>();
+
+		// the javelin prop at the back of the arena, played now and then
+		GameObject javelin = Root("Javelin", roots);
+		javelin.transform.position = new Vector3(0f, 0f, 9f);
+		javelin.AddComponent<Animator>().controller = "Animators/Javelin";
+		javelin.AddComponent<JavelinController>();
 
 		foreach (GameObject root in roots)
 		{
@@ -83,6 +89,14 @@ public static class Arena
 		t.parent = parent;
 		t.position = position;
 		return t;
+	}
+
+	// The background's scaler: it grows from nothing when the special move's camera turns on (not of itself).
+	static TweenObjectScale Scaler(GameObject background)
+	{
+		TweenObjectScale scaler = background.AddComponent<TweenObjectScale>();
+		scaler.playAutomatically = false;
+		return scaler;
 	}
 
 	// A camera rail at x: [0] its far end, [1] its near end (the camera controller runs it from [1] to [0]).

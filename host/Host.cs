@@ -11,7 +11,7 @@
 //   drag NAME X Y  drag the touch on it by X, Y pixels
 //   show           print the shown location and, for each shown screen, its labels, sprites, pictures and buttons
 //   quit           stop
-//   facebook ..., legoid ..., build, encrypt, decrypt, dragtest, pathtest, swapper, debugcamera: the parts that no
+//   facebook ..., legoid ..., build, encrypt, decrypt, dragtest, pathtest, swapper, debugcamera, sabre: the parts that no
 //                  screen reaches (FacebookExample.cs, LegoIdExample.cs, RestExample.cs; see the README)
 // Debug.Log output and the `[sound] NAME` lines of what the game plays are printed as they happen.
 using System;

@@ -6,6 +6,7 @@
 //   pathtest X1 Z1 X2 Z2    run the path finder's test bench (PathFindTesterCAID) from one point to the other
 //   swapper FIGHTER X Z     put a character swapper holding FIGHTER at X Z: walk the player into it to swap
 //   debugcamera             put the combat arena's development camera in the scene: it follows the player
+//   sabre                   hold a blade (SabreEffect), holster it and draw it again, printing its length as it animates
 // The last three need the arena (a fight).
 using System;
 using System.Globalization;
@@ -43,6 +44,9 @@ public static class RestExample
 				swapper.transform.position = Point(words[2], words[3]);
 				swapper.AddComponent<CharacterSwapperCombatArena>()._fighterToHold = Enum.Parse<GameDefines.EFighters>(words[1], true);
 				return true;
+			case "sabre":
+				Sabre();
+				return true;
 			case "debugcamera":
 				GameObject camera = new GameObject("CameraCombatArena");
 				camera.AddComponent<Camera>();
@@ -71,6 +75,42 @@ public static class RestExample
 		UICamera.Notify(go, "OnPress", false);
 		if (!drags)
 			UICamera.Notify(go, "OnClick", null);
+	}
+
+	// A blade of 1 m, seen by the main camera (one is put in for it where there is none), holstered and drawn again.
+	static void Sabre()
+	{
+		Camera viewer = Camera.main == null ? new GameObject("Main Camera").AddComponent<Camera>() : null;
+		GameObject blade = new GameObject("Sabre");
+		blade.SetActive(false);
+		SabreEffect sabre = blade.AddComponent<SabreEffect>();
+		sabre.start = new GameObject("Start").transform;
+		sabre.start.parent = blade.transform;
+		sabre.end = new GameObject("End").transform;
+		sabre.end.parent = blade.transform;
+		sabre.end.localPosition = Vector3.forward;
+		blade.SetActive(true);
+		sabre.Holster();
+		Animate(sabre, "holster");
+		sabre.Unholster();
+		Animate(sabre, "unholster");
+		UnityEngine.Object.Destroy(blade);
+		if (viewer != null)
+			UnityEngine.Object.Destroy(viewer.gameObject);
+		Engine.Frame();	// gone before the next command
+	}
+
+	// The blade's length every 3 frames, over its holster time and a little more.
+	static void Animate(SabreEffect sabre, string what)
+	{
+		string lengths = "";
+		for (int frame = 0; frame <= 15; frame++)
+		{
+			if (frame % 3 == 0)
+				lengths += " " + Vector3.Distance(sabre.start.position, sabre.end.position).ToString("0.00", CultureInfo.InvariantCulture);
+			Engine.Frame();
+		}
+		Console.WriteLine("[sabre] " + what + ":" + lengths);
 	}
 
 	// The bench as a developer sets it: start and end markers, heading for the end, a new path find run to its end;

@@ -40,13 +40,13 @@ namespace UnityEngine
 		}
 	}
 
-	// Seeded, so that a run can be repeated.
+	// Seeded anew at each launch; Engine.Reset gives it a fixed seed, so that a test can be repeated.
 	public static class Random
 	{
 		const int SEED = 12345;
-		static System.Random _random = new System.Random();	// seeded anew at each launch, as Unity does
+		static System.Random _random = new System.Random();
 
-		internal static void Reset() { _random = new System.Random(SEED); }	// a fixed seed for the tests
+		internal static void Reset() { _random = new System.Random(SEED); }
 
 		// A float in [min, max], both ends included.
 		public static float Range(float min, float max)

@@ -367,6 +367,28 @@ public class FightTests
 	}
 
 	[Fact]
+	public void TheArenasJavelinPlaysNowAndThenAndTheSpecialMovesBackgroundGrowsIn()
+	{
+		StartFight();
+		Animator javelin = GameObject.Find("Javelin").GetComponent<Animator>();
+		int playState = Animator.StringToHash("Base Layer.Play");
+		bool played = false;
+		for (int frame = 0; frame < 31 * 60 && !played; frame++)
+		{
+			Engine.Frame();
+			played = javelin.GetCurrentAnimatorStateInfo(0).nameHash == playState;
+		}
+		Assert.True(played);
+
+		Transform background = GameObject.Find("BackgroundDC").transform;
+		Assert.Equal(0f, background.localScale.x);
+		ManagerFight._pInstance.RegisterSuperCollected(Active(EAllegiance.PLAYER)._pIdActor, EAllegiance.PLAYER, 100f);
+		Host.Run("key Alpha1");
+		Host.Run("wait 2");
+		Assert.Equal(1f, background.localScale.x);
+	}
+
+	[Fact]
 	public void TheVillainsSpecialMoveSmashesWithItsOwnSmashAndLeavesThePlayersSuperBar()
 	{
 		StartFight();

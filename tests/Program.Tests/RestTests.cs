@@ -71,6 +71,13 @@ public class RestTests
 	}
 
 	[Fact]
+	public void ASabreHolstersAndIsDrawnAgainOverItsHolsterTime()
+	{
+		Engine.Reset();
+		Assert.Equal("[sabre] holster: 1.00 0.75 0.50 0.25 0.00 0.00\n[sabre] unholster: 0.00 0.25 0.50 0.75 1.00 1.00\n", Output("sabre"));
+	}
+
+	[Fact]
 	public void PathFindTesterRunsAPathFindStepByStepToItsEnd()
 	{
 		Engine.Reset();

@@ -89,9 +89,9 @@ public class ResultsTests
 
 		Engine.Reset();
 		Host.Start();
+		Assert.Equal(total, AchievementSystem.Instance.stats.GetStatInteger("totalStuds"));
 		Fight(false);
 		Assert.Contains("Victory: \"DEFEAT!\"", Host.Show());
-		Assert.Contains("StudProgress: \"" + total + " / 2000\"", Host.Show());
 		Assert.True(WaitFor("Retry: button\n"));
 		Assert.DoesNotContain("Continue", Host.Show());
 		AchievementSystem achievements = AchievementSystem.Instance;
@@ -132,10 +132,11 @@ public class ResultsTests
 		Assert.True(WaitFor("Continue: button\n"));
 		Host.Run("click Unlocked");
 		Assert.Equal(total, ObscuredPrefs.GetInt("HighScore"));
+		AchievementSystem.Instance.loadAchievementsFromPrefs();	// what is saved
+		Assert.Equal(total, AchievementSystem.Instance.stats.GetStatInteger("totalStuds"));
 		Host.Run("click Next");
 		Fight(false);
 		Assert.DoesNotContain("NEW ITEM UNLOCKED!", Host.Show());
-		Assert.Contains("StudProgress: \"" + total + " / 2000\"", Host.Show());
 	}
 
 	[Fact]
