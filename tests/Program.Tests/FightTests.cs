@@ -355,15 +355,7 @@ public class FightTests
 	public void AFullSuperBarRunsTheTeamSpecialMove()
 	{
 		StartFight();
-		ActorFighter enemy = Active(EAllegiance.ENEMY);
-		float health = enemy._pHealth;
-		ManagerFight._pInstance.RegisterSuperCollected(Active(EAllegiance.PLAYER)._pIdActor, EAllegiance.PLAYER, 100f);
-		Host.Run("key Alpha1");
-		Host.Run("wait 1");
-		Assert.True(GameDefines.GlobalDefines._pSpecialMoveActive);
-		Host.Run("wait 20");
-		Assert.False(GameDefines.GlobalDefines._pSpecialMoveActive);
-		Assert.True(enemy._pHealth < health);
+		Assert.True(SpecialMoveDamage() > 0f);
 	}
 
 	[Fact]

@@ -27,14 +27,7 @@ public class MarvelTests
 
 			Host.Run("click Next");
 			Host.Run("wait 4.5");
-			ActorFighter enemy = Active(EAllegiance.ENEMY);
-			float health = enemy._pHealth;
-			ManagerFight._pInstance.RegisterSuperCollected(Active(EAllegiance.PLAYER)._pIdActor, EAllegiance.PLAYER, 100f);
-			Host.Run("key Alpha1");
-			Host.Run("wait 1");
-			Assert.True(GameDefines.GlobalDefines._pSpecialMoveActive);
-			Host.Run("wait 20");
-			Assert.True(enemy._pHealth < health);
+			Assert.True(SpecialMoveDamage() > 0f);
 		}
 		finally
 		{
