@@ -3,10 +3,10 @@
 //   encrypt TEXT            print TEXT encrypted as a saved object's text is (MirevexEncryption)
 //   decrypt TEXT            print encrypted TEXT decrypted
 //   dragtest X Y            touch an object that has FastDragTest, dragging it by X Y (0 0: a tap), as NGUI does
+//   sabre                   hold a blade (SabreEffect), holster it and draw it again, printing its length as it animates
 //   pathtest X1 Z1 X2 Z2    run the path finder's test bench (PathFindTesterCAID) from one point to the other
 //   swapper FIGHTER X Z     put a character swapper holding FIGHTER at X Z: walk the player into it to swap
 //   debugcamera             put the combat arena's development camera in the scene: it follows the player
-//   sabre                   hold a blade (SabreEffect), holster it and draw it again, printing its length as it animates
 // The last three need the arena (a fight).
 using System;
 using System.Globalization;
