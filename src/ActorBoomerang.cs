@@ -191,7 +191,7 @@ public class ActorBoomerang : ActorProjectile
 			}
 			else if (_desiredPosition.y > _fighterHome._pTargetPos.y)
 			{
-				_desiredPosition.y = _fighterHome._pPosition.y;
+				_desiredPosition.y = _fighterHome._pTargetPos.y;
 	
 				_forward.y = 0.0f;
 				_forward.Normalize();

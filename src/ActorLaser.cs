@@ -597,7 +597,11 @@ public class ActorLaser : ActorBaseProject
 			zero2 = zero - _damageStart;
 			zero3 = zero2 - _damageDisplacement * (Vector3.Dot(zero2, _damageDisplacement) / _damageDisplacement.sqrMagnitude);
 			zero4 = zero - zero3;
-			if ((zero4 - _damageStart).sqrMagnitude > _damageLengthSqrd)
+			if (Vector3.Dot(zero2, _damageDisplacement) < 0f)
+			{
+				zero4 = _damageStart;
+			}
+			else if ((zero4 - _damageStart).sqrMagnitude > _damageLengthSqrd)
 			{
 				zero4 = _damageEnd;
 			}
@@ -617,6 +621,10 @@ public class ActorLaser : ActorBaseProject
 				damageData._nearestPointOnLaser = zero4;
 				damageData._timeInDamage += Time.deltaTime;
 			}
+			else
+			{
+				_damagingFighters.Remove(actorFighter._pIdActorFighter);
+			}
 			actorFighter = null;
 			damageData = null;
 		}
@@ -630,7 +638,7 @@ public class ActorLaser : ActorBaseProject
 			{
 				if (value._fighter._pHitManager == null)
 				{
-					return;
+					continue;
 				}
 				Vector3 impactNormal = value._fighter._pTargetPos - value._nearestPointOnLaser;
 				impactNormal.y = 0f;

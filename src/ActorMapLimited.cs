@@ -56,6 +56,7 @@ public class ActorMapLimited : ActorBaseProject {
 	
 	protected virtual void LimitAndSetPosition(Vector3 pos) {
 		if(_mapDataCurrent == null || _mapDataCurrent._mapPosData == null) {
+			_desiredPosition = pos;
 			transform.position = pos;// first case actor positioning on startup
 			return;
 		}

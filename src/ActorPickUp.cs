@@ -387,6 +387,7 @@ public class ActorPickUp : ActorMapLimited
 	public override void ReturnActor()
 	{
 		_inUse = false;
+		_allegiance = EAllegiance.NEUTRAL;
 
 		if (_spawnerToInform != null)
 		{

@@ -208,6 +208,18 @@ public class ActorProjectile : ActorMapLimited
     public override void ReturnActor()
     {
         _inUse = false;
+        if (_soundSourceLoop != null && _soundSourceLoop.isPlaying)
+            _soundSourceLoop.Stop();
+        _soundSourceLoop = null;
+        if (_fxBuildUp != null)
+        {
+            for (int i = 0; i < _fxBuildUp.Count; ++i)
+            {
+                if (_fxBuildUp[i] != null)
+                    _fxBuildUp[i].ShutdownFx();
+            }
+            _fxBuildUp.Clear();
+        }
         if (PoolProjectile._pInstance == null)
         {
             base.ReturnActor();

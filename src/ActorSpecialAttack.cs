@@ -427,6 +427,7 @@ public class ActorSpecialAttack : ActorMapLimited
                 }
 
                 _elements[i]._timer = 0f;
+                _elements[i]._started = false;
                 _elements[i]._done  = false;
             }
         }

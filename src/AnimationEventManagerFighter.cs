@@ -85,8 +85,11 @@ public class AnimationEventManagerFighter : MonoBehaviour
 			return;
 		string[] dividedOnUnderscore = Regex.Split (dataString, "__");
 		if (dividedOnUnderscore.Length != 2)
+		{
 			Debug.Log("AnimEventManager::SpawnProjectile - argument string is not in correct format, should " +
 						"be 'projetile type __ origin index' but we have: " + dataString);
+			return;
+		}
 		GameDefines.EEffectSpawnOccurrence occurence = 
 			GameDefines.GlobalDefines.GetOccurenceFromString(dividedOnUnderscore[0]);
 		// this was not a recognised occurrence - so return
@@ -130,8 +133,11 @@ public class AnimationEventManagerFighter : MonoBehaviour
 			return;
 		string[] dividedOnUnderscore = Regex.Split (dataString, "__");
 		if (dividedOnUnderscore.Length != 2)
+		{
 			Debug.Log("AnimEventManager::SpawnAreaDamage - argument string is not in correct format, should " +
 						"be 'areaDamage type __ origin index' but we have: " + dataString);
+			return;
+		}
 		GameDefines.EEffectSpawnOccurrence occurence = 
 			GameDefines.GlobalDefines.GetOccurenceFromString(dividedOnUnderscore[0]);
 		// this was not a recognised occurrence - so return
@@ -147,8 +153,11 @@ public class AnimationEventManagerFighter : MonoBehaviour
 			return;
 		string[] dividedOnUnderscore = Regex.Split (dataString, "__");
 		if (dividedOnUnderscore.Length != 2)
+		{
 			Debug.Log("AnimEventManager::SpawnProjectile - argument string is not in correct format, should " +
 						"be 'projetile type __ origin index' but we have: " + dataString);
+			return;
+		}
 		GameDefines.EEffectSpawnOccurrence occurence = 
 			GameDefines.GlobalDefines.GetOccurenceFromString(dividedOnUnderscore[0]);
 		// this was not a recognised occurrence - so return

@@ -35,8 +35,11 @@ public class AnimationEventManagerProjectile : MonoBehaviour
 			return;
 		string[] dividedOnUnderscore = Regex.Split (dataString, "__");
 		if (dividedOnUnderscore.Length != 2)
+		{
 			Debug.Log("AnimEventManager::SpawnAreaDamage - argument string is not in correct format, should " +
 						"be 'areaDamage type __ origin index' but we have: " + dataString);
+			return;
+		}
 		GameDefines.EAreaDamageType name = PoolAreaDamage.GetTypeFromString (dividedOnUnderscore[0]);
 		if (name >= GameDefines.EAreaDamageType.NUM_DAMS)
 			return;

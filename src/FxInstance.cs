@@ -290,6 +290,7 @@ public class FxInstance : MonoBehaviour
 		
 	void OnDestroy()
 	{
+		_fxs.Remove(this);
 	}
 	
 	public void Initialise(){}
@@ -305,7 +306,7 @@ public class FxInstance : MonoBehaviour
 		_inUse = true;
 		_timerLifeTime = 0f;
 		
-		_indexInstancePlayed = (int)(UnityEngine.Random.Range(0f,1f) * _fxSubInstances.Length);
+		_indexInstancePlayed = UnityEngine.Random.Range(0, _fxSubInstances.Length);
 		if(_fxSubInstances[_indexInstancePlayed] == null)
 			return;
 		

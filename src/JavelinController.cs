@@ -21,7 +21,7 @@ public class JavelinController : MonoBehaviour
 	
 	// MEMBERS
 	private Animator _animator = null;
-	private float _timeTillAnim = Random.Range(TIME_MIN,TIME_MAX);
+	private float _timeTillAnim = 0.0f;
 	#endregion
 	
 	

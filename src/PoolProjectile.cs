@@ -403,6 +403,7 @@ public class PoolProjectile
 		else
 		{
 			Debug.LogWarning("PoolProjectile::CreateInstanceFromData - could not create the projectile from Prefab. Prefab Name: " + GetPrefabNameFromType(type));
+			_tempData = null;
 		}
 	}
 	#endregion

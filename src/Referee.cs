@@ -273,7 +273,7 @@ public class Referee : MonoBehaviour
                         {
                             float mult = 1.0f;
 
-                            mult = 1.0f - dsq * radiusMaxEffect / ((float)(radiusMinEffect - radiusMaxEffect));
+                            mult = Mathf.Max(0f, 1.0f - (dsq - radiusMaxEffect) / ((float)(radiusMinEffect - radiusMaxEffect)));
 
                             damageAmount *= mult;
                             impulse *= mult;

@@ -214,6 +214,18 @@ public class ActorTests
 	}
 
 	[Fact]
+	public void MapLimitedActor_PlacedWithNoLevelMap_StaysWhereItIsPut()
+	{
+		Engine.Reset();
+		TestFighter fighter = new GameObject("fighter").AddComponent<TestFighter>();
+		fighter.Initialise();
+		Engine.Frame();
+		fighter._pPosition = new Vector3(3f, 0f, 0f);
+		Engine.Frame();
+		Assert.Equal(new Vector3(3f, 0f, 0f), fighter._pPosition);
+	}
+
+	[Fact]
 	public void BrainFighter_ReadsItsDataFromTheActorDataAndItsBehaviourNode()
 	{
 		Engine.Reset();

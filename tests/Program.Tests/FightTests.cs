@@ -147,9 +147,10 @@ public class FightTests
 		ActorFighter enemy = FaceStillEnemy(2.5f);
 		float health = enemy._pHealth;
 		Host.Run("key Alpha2");
-		Host.Run("hold Alpha3 1.5");
-		Host.Run("wait 1");
-		Assert.True(enemy._pHealth < health - 8f);	// the laser's full burst, not its flat sweep as the fighter lands
+		Host.Run("hold Alpha3 0.9");
+		Assert.True(Active(EAllegiance.PLAYER)._pPosition.y > 1f);
+		Assert.True(enemy._pHealth < health);	// hit from the air, not by the flat sweep as the fighter lands
+		Host.Run("wait 1");	// the held charge runs out before the next test
 	}
 
 	[Fact]
@@ -219,6 +220,76 @@ public class FightTests
 		Host.Run("hold Alpha3 1.5");
 		Host.Run("wait 1");
 		Assert.True(enemy._pHealth < health);
+	}
+
+	[Fact]
+	public void ALaserHurtsAnEnemyOnlyWhileItStandsInTheBeamAheadOfItsStart()
+	{
+		StartFight();
+		ActorFighter enemy = FaceStillEnemy(4f);	// at x 2
+		float health = enemy._pHealth;
+		GameObject origin = new GameObject("LaserOrigin");
+		origin.transform.position = new Vector3(5f, enemy._pTargetPos.y, 0f);
+		ActorLaser laser;
+		PoolLaser._pInstance.GetInstance(GameDefines.ELaserType.SINGLE_MASSIVE_COLUMN_RED, out laser);
+		laser.SetUpForUse(origin.transform, Vector3.right, EAllegiance.PLAYER, -1);
+		Host.Run("wait 0.5");
+		Assert.Equal(health, enemy._pHealth);	// 3 m behind the start of the beam
+		enemy.Teleport(new Vector3(8f, 0f, 0f), -Vector3.right);
+		Host.Run("wait 0.5");
+		Assert.True(enemy._pHealth < health);
+		health = enemy._pHealth;
+		enemy.Teleport(new Vector3(8f, 0f, 6f), -Vector3.right);	// out of the beam while it still shines
+		Host.Run("wait 1");
+		Assert.Equal(health, enemy._pHealth);
+	}
+
+	[Fact]
+	public void AnAreaHitBetweenItsInnerAndOuterRadiusDoesPartOfItsDamage()
+	{
+		StartFight();
+		ActorFighter enemy = FaceStillEnemy(4f);
+		float health = enemy._pHealth;
+		Vector3 box = enemy._pHitManager._boxDefend[0]._centre.position;
+		Referee._pInstance.RegisterPointSource(box + new Vector3(2.5f, 0f, 0f), 2f, 3f, 10f, 0f, 0, 0, -1, EAllegiance.PLAYER);
+		Assert.Equal(5.5f, health - enemy._pHealth, 2);	// 1 - (2.5² - 2²) / (3² - 2²) of it
+	}
+
+	[Fact]
+	public void ProjectilesReturnedAllAtOnceShutTheirBuildUpFx()
+	{
+		StartFight();
+		ActorFighter player = Active(EAllegiance.PLAYER);
+		int Shown() => FxInstance._pListFxs.FindAll(fx => fx._pInUse && fx._pFxType == GameDefines.EFxType.BUILDUP_GENERIC).Count;
+		int shown = Shown();
+		ActorProjectile projectile;
+		PoolProjectile._pInstance.GetInstance(GameDefines.EProjectileType.GREEN_ENERGY, out projectile);
+		projectile.SetUpForUse(player.transform, Vector3.right, EAllegiance.PLAYER, player._pIdActor);
+		Engine.Frame();
+		Assert.Equal(shown + 1, Shown());
+		ActorProjectile.ReturnAllProjectiles();
+		Assert.Equal(shown, Shown());
+	}
+
+	[Fact]
+	public void ASpecialAttackReturnedWhileItsLaserShinesRunsToItsEndWhenUsedAgain()
+	{
+		StartFight();
+		ActorFighter enemy = FaceStillEnemy(4f);
+		ActorSpecialAttack attack = null;
+		for (int use = 0; use < 2; use++)
+		{
+			PoolSpecialAttack._pInstance.GetInstance(GameDefines.ESpecialAttackType.LASER_MASSIVE_COLUMN_RED, out attack);
+			attack.SetUpForUse(enemy.transform, EAllegiance.PLAYER);
+			attack.StartAttack(enemy._pPosition);
+			Host.Run(use == 0 ? "wait 0.5" : "wait 6");
+			if (use == 0)
+			{
+				attack.ReturnActor();
+				ActorLaser.ReturnAllLasers();
+			}
+		}
+		Assert.True(attack._pIsFinished);
 	}
 
 	[Fact]
