@@ -124,7 +124,7 @@ public class BehaveMoveAvoidPlayer : BehaveMoveToDestTraversePath
     private void CreateMovementAway()
     {
         // get the opposite direction to the player.
-        _posToMoveTo = _posPlayerCurrent.normalized * -1.0f;
+        _posToMoveTo = (_ourPosCurrent - _posPlayerCurrent).normalized;
         _posToMoveTo = _posPlayerCurrent + _posToMoveTo * DIST_TO_AIM_FOR;
 
         PathFinder pathMethod = null;

@@ -202,7 +202,7 @@ public class BehaveMoveToWeapon : BehaveMoveToDestTraversePath {
 				}
 			}
 			else {
-				SwitchToState(STATE.MTW_WAITING);
+				SwitchToState(_pIsFinishedInError ? STATE.MTW_FINISHED : STATE.MTW_WAITING);
 				return;
 			}
 		}
@@ -240,7 +240,7 @@ public class BehaveMoveToWeapon : BehaveMoveToDestTraversePath {
 				}
 			}
 			else {
-				SwitchToState(STATE.MTW_WAITING);
+				SwitchToState(_pIsFinishedInError ? STATE.MTW_FINISHED : STATE.MTW_WAITING);
 				return;
 			}
 		}

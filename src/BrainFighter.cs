@@ -49,7 +49,7 @@ public class BrainFighter : BrainActorBaseProject
             Vector3 horzVel = _ownerActorFighter._pVelocity;
             horzVel.y = 0;
 
-            float mag =  horzVel.sqrMagnitude;
+            float mag =  horzVel.magnitude;
             if (mag == 0)
             {
                 return 0;
@@ -60,7 +60,7 @@ public class BrainFighter : BrainActorBaseProject
                 return 0;
             }
 
-            return Mathf.Clamp01(mag / (_ownerActorFighter._pController._pSpeedCurrent * _ownerActorFighter._pController._pSpeedCurrent));
+            return Mathf.Clamp01(mag / _ownerActorFighter._pController._pSpeedCurrent);
         }
     }
 

@@ -451,7 +451,7 @@ public class CameraControllerAreana : MonoBehaviour
         // We find our percent dist along in respect to our lookpos point
         _railSub.FindNearestPointOnRail(_posLookAtCurrent);
 
-        _distAlongSubRailNorm = (_railSub._nearestPoint - _rails[MIDDLE]._nearestPoint).sqrMagnitude / _railSub._lengthSqrd;
+        _distAlongSubRailNorm = Mathf.Sqrt((_railSub._nearestPoint - _rails[MIDDLE]._nearestPoint).sqrMagnitude / _railSub._lengthSqrd);
     }
 
     private void UpdateOffsetBackDistance()
@@ -671,7 +671,11 @@ public class CameraControllerAreana : MonoBehaviour
             _nearestPoint = pos - _dispLookAtPosToRail;
 
             // clamp our nearest point 
-            if ((_nearestPoint - _start).sqrMagnitude > _lengthSqrd)
+            if (Vector3.Dot(_dispStartToLookAtPos, _displacement) < 0.0f)
+            {
+                _nearestPoint = _start;
+            }
+            else if ((_nearestPoint - _start).sqrMagnitude > _lengthSqrd)
             {
                 _nearestPoint = _finish;
             }

@@ -42,10 +42,10 @@ public class MoveAttackNormal : MoveFighter {
 	private float _attackDelay						= DELAY_TO_INITIAL_PUNCHES;
 	private float _shortAttackDelayTimer			= 0.0f;
 
-	private int[] _attackAnimIds;
-	private int[] _attackPickUps;
-	private float[] _attackDamages;
-	private float[] _attackImpules;
+	private int[] _attackAnimIds = new int[6];
+	private int[] _attackPickUps = new int[6];
+	private float[] _attackDamages = new float[6];
+	private float[] _attackImpules = new float[6];
 
 	private Vector3 _posAtStartOfAttack				= Vector3.zero;
 	private Vector3 _posAtSuckFinish				= Vector3.zero;

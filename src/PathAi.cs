@@ -139,6 +139,7 @@ public class PathAi : KeyedCollection<int, PathPlot>
         destPlot._posWorld = pos;
         destPlot._nodeUId = UID_LAST_PLOT;
 
+        _pLengthTotal -= _dummyPlot._distToNextPlot;
         _dummyPlot._dirToNextPlot = destPlot._posWorld - _dummyPlot._posWorld;
         _dummyPlot._distToNextPlot = _dummyPlot._dirToNextPlot.magnitude;
         _dummyPlot._heightDiff = _dummyPlot._dirToNextPlot.y;
@@ -148,7 +149,7 @@ public class PathAi : KeyedCollection<int, PathPlot>
         _dummyPlot._next = destPlot;
 
         _uIdLastPlot = destPlot._nodeUId;
-        _pLengthTotal = _dummyPlot._distToNextPlot;
+        _pLengthTotal += _dummyPlot._distToNextPlot;
 
         if (!Contains(UID_LAST_PLOT))
         {
@@ -285,7 +286,7 @@ public class PathAi : KeyedCollection<int, PathPlot>
         {
             if (plotPrevInt == uIdCurrentPlot)
             {
-                return totalLength + (posOnPath - this[_uIdFirstPlot]._posWorld).magnitude;
+                return totalLength + (posOnPath - this[plotPrevInt]._posWorld).magnitude;
             }
 
             totalLength += this[plotPrevInt]._distToNextPlot;
@@ -299,7 +300,7 @@ public class PathAi : KeyedCollection<int, PathPlot>
                 break;
             }
 
-        }while (uIdCurrentPlot != plotPrevInt);
+        }while (true);
 
         return totalLength;
     }

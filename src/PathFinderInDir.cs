@@ -117,7 +117,7 @@ public class PathFinderInDir : PathFinder
             }
 
             numPathPlotSinceSolution++;
-            if (_path.Count > 1)
+            if (_path.Count > 1 || numPathPlotSinceSolution > 1)
             {
                 if ((numPathPlotSinceSolution >= _path.Count) && !hasLooped)
                 {

@@ -66,6 +66,23 @@ public class FightTests
 	}
 
 	[Fact]
+	public void AFighterSlidingAlongTheArenasEdgeGoesAtItsShareOfItsSpeed()
+	{
+		StartFight();
+		ActorFighter player = Active(EAllegiance.PLAYER);
+		Active(EAllegiance.ENEMY)._pBrain.RemoveBehaviour(EBType.NUM_BTYPE);
+		player.Teleport(new Vector3(0f, 0f, 7.5f), Vector3.right);
+		Input.SetKey(KeyCode.W, true);	// on a slant into the far edge: it slides along it
+		Input.SetKey(KeyCode.D, true);
+		Engine.Run(1f);
+		Input.SetKey(KeyCode.W, false);
+		Input.SetKey(KeyCode.D, false);
+		float share = player._pVelocity.magnitude / player._pController._pSpeedCurrent;
+		Assert.InRange(share, 0.5f, 0.9f);	// held back by the edge
+		Assert.Equal(share, player._pBrain._pSpeedNormalised, 3);
+	}
+
+	[Fact]
 	public void KeysJumpAndJumpAgainInTheAir()
 	{
 		StartFight();
@@ -364,20 +381,39 @@ public class FightTests
 		Assert.True(ManagerFight._pInstance.GetSuperValueForTeam(EAllegiance.ENEMY) > 0f);
 	}
 
+	// A pick-up of the type on the floor at (6, 0, 3), where no path leads.
+	static ActorPickUp UnreachablePickUp(GameDefines.EPickupType type)
+	{
+		ActorPickUp pickUp;
+		PoolPickUp._pInstance.GetInstance(type, out pickUp);
+		pickUp.Teleport(new Vector3(6f, 0f, 3f), Vector3.forward);
+		pickUp.gameObject.SetActive(true);
+		LevelMap.PosData cell = null;
+		LevelMap._pInstance.LookUpPosData(pickUp._pPosition, ref cell);
+		cell._valid = false;
+		return pickUp;
+	}
+
 	[Fact]
 	public void AnAiThatFindsNoPathToAPickUpGivesItUp()
 	{
 		StartFight();
 		ActorFighter enemy = FaceStillEnemy(3f);
-		ActorPickUp pickUp;
-		PoolPickUp._pInstance.GetInstance(GameDefines.EPickupType.SPECIAL_BAR_BLUE, out pickUp);
-		pickUp.Teleport(new Vector3(6f, 0f, 3f), Vector3.forward);
-		pickUp.gameObject.SetActive(true);
-		LevelMap.PosData cell = null;
-		LevelMap._pInstance.LookUpPosData(pickUp._pPosition, ref cell);
-		cell._valid = false;	// no path leads there
+		ActorPickUp pickUp = UnreachablePickUp(GameDefines.EPickupType.SPECIAL_BAR_BLUE);
 		BehaveMoveToPickUp move = (BehaveMoveToPickUp)enemy._pBrain.PushBehaviour((int)EBehaviourCore.MOVE_TOWARDS_PICKUP, EBType.MOVE, false);
 		move.SetPickUp(ref pickUp);
+		Host.Run("wait 2");
+		Assert.Null(enemy._pBrain.GetCurrentBehaviourFromType(EBType.MOVE));
+	}
+
+	[Fact]
+	public void AnAiThatFindsNoPathToAWeaponGivesItUpAfterItsAttempts()
+	{
+		StartFight();
+		ActorFighter enemy = FaceStillEnemy(3f);
+		ActorPickUp weapon = UnreachablePickUp(GameDefines.EPickupType.FISH);
+		BehaveMoveToWeapon move = (BehaveMoveToWeapon)enemy._pBrain.PushBehaviour((int)EBehaviourCore.MOVE_TOWARDS_WEAPON, EBType.MOVE, false);
+		move.SetWeapon(ref weapon);
 		Host.Run("wait 2");
 		Assert.Null(enemy._pBrain.GetCurrentBehaviourFromType(EBType.MOVE));
 	}
@@ -410,6 +446,27 @@ public class FightTests
 		StartFight();
 		ActorFighter enemy = EnemyMovingBy(EBehaviourCore.MOVE_TOWARDS_ENEMY_RANGED);
 		Assert.True((enemy._pPosition - new Vector3(2f, 0f, 1f)).magnitude > 1f);
+		Assert.True(enemy._pPosition.x > 4f);	// straight on, away from the player on its -x side
+	}
+
+	[Fact]
+	public void TheArenaCameraSwingsAcrossAsFarAsTheFightersStandToTheSide()
+	{
+		StartFight();
+		ActorFighter enemy = Active(EAllegiance.ENEMY);
+		enemy._pBrain.RemoveBehaviour(EBType.NUM_BTYPE);
+		enemy.Teleport(new Vector3(5f, 0f, 0f), -Vector3.right);
+		Active(EAllegiance.PLAYER).Teleport(new Vector3(3f, 0f, 0f), Vector3.right);
+		Host.Run("wait 6");	// looked at half way from the middle rail (x 0) to the right one: the camera rides half way to the left one (x -8)
+		Assert.True(GameDefines.GlobalDefines._pActiveCamera._pCameraPos.x < -3f);
+	}
+
+	[Fact]
+	public void AnArenaCameraRailHoldsAPointFarBehindItsStartAtItsStart()
+	{
+		CameraControllerAreana.Rail rail = new CameraControllerAreana.Rail { _finish = new Vector3(0f, 0f, 10f), _displacement = new Vector3(0f, 0f, 10f), _lengthSqrd = 100f };
+		rail.FindNearestPointOnRail(new Vector3(1f, 0f, -15f));
+		Assert.Equal(Vector3.zero, rail._nearestPoint);
 	}
 
 	[Fact]

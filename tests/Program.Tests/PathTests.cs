@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -38,6 +39,50 @@ public class PathTests
 		Assert.Equal(start, path[path._uIdFirstPlot]._posWorld);
 		Assert.Equal(new Vector3(4.2f, 0.5f, 2.9f), path._pLastPlot._posWorld);	// on the floor of its cell
 		Assert.Equal(new Vector3(4f, 0.5f, 3f), path._pLastPlot._prev._posWorld);
+	}
+
+	// Runs the path finder from start to dest on the map until it stops.
+	static PathFinder FindPath(PathAi path, Vector3 start, Vector3 dest)
+	{
+		PathFinder finder = null;
+		PathFinderPool._pInstance.GetPathFinder(EPathFinders.TO_DEST_IN_DIRECTION, ref finder);
+		finder.SetUp(ref path, start, dest, 2f, 300);
+		((PathFinderInDir)finder)._pDirection = (dest - start).normalized;
+		finder.Start();
+		for (int i = 0; i < 10 && finder._pIsWorking; i++)
+			finder.Update();
+		return finder;
+	}
+
+	[Fact]
+	public void APathsLengthAndTheDistanceAlongItCountEveryPlot()
+	{
+		Engine.Reset();
+		MakeMap();
+		PathAi path = new PathAi();
+		Assert.True(FindPath(path, new Vector3(0f, 0.5f, 0f), new Vector3(4f, 0f, 0f))._pHasFoundDestination);
+
+		Assert.Equal(4f, path._pLengthTotal, 3);
+		Vector3 onThirdStep = new Vector3(2.5f, 0.5f, 0f);
+		Assert.Equal(2.5f, path.GetDistanceAlongPath(2, ref onThirdStep), 3);	// from the cell at x 2 (uId 2)
+	}
+
+	[Fact]
+	public async Task APathFromAStartWithNoWayOutFails()
+	{
+		Engine.Reset();
+		LevelMap map = MakeMap();
+		LevelMap.PosData cell = null;
+		foreach (Vector3 next in new[] { new Vector3(1f, 0f, 0f), new Vector3(0f, 0f, 1f), new Vector3(1f, 0f, 1f) })
+		{
+			map.LookUpPosData(next, ref cell);
+			cell._valid = false;
+		}
+		Task<PathFinder> find = Task.Run(() => FindPath(new PathAi(), new Vector3(0f, 0.5f, 0f), new Vector3(4f, 0f, 3f)));
+		Assert.Same(find, await Task.WhenAny(find, Task.Delay(5000)));	// no endless search
+		PathFinder finder = await find;
+		Assert.False(finder._pHasFoundDestination);
+		Assert.False(finder._pIsWorking);
 	}
 
 	[Fact]

@@ -119,6 +119,6 @@ public class RestTests
 		Camera camera = GameDefines.GlobalDefines._pActiveCameraDebug;
 		Assert.Equal("CameraCombatArena", camera.name);
 		Assert.Equal(10f, (Player()._pPosition - camera.transform.position).magnitude, 3);
-		Assert.Equal(camera.transform.forward, (Player()._pPosition - camera.transform.position).normalized);
+		Assert.True(camera.transform.forward == (Player()._pPosition - camera.transform.position).normalized);	// as the engine compares
 	}
 }
