@@ -116,6 +116,8 @@ public class BehaveMiscFighterSwap : BehaveBase
     protected override void OnShutdown() 
     {
         _pointsCurrent = 0;
+        ManagerFight._pInstance._onCollectedPickUp -= OnCollectedPickUp;
+        ActorBase._onTakeDamageAnyActor -= OnTakeDamageAnyActor;
     }
     protected override void OnPause() 
     {

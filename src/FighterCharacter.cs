@@ -100,7 +100,8 @@ public class FighterCharacter : MonoBehaviour
          
         _ko.depth = 105 - (highlightIndex * 2);
         _fighterCharacter.depth = 102 - (highlightIndex * 2);
-        _overlay.depth = 101 - (highlightIndex * 2);
+        if (_overlay != null)
+        { _overlay.depth = 101 - (highlightIndex * 2); }
         _fighterImage.depth = 100 - (highlightIndex * 2);
         
         if (transitionTime == 0 || !activeAlready)

@@ -84,7 +84,7 @@ public class InputHandlerFighter
     {
       if( ActorFighter._pListActorsFighter[i] == null ) continue;
 
-      if( ActorFighter._pListActorsFighter[i]._pInput == null ) return;
+      if( ActorFighter._pListActorsFighter[i]._pInput == null ) continue;
 
       if( ActorFighter._pListActorsFighter[i]._pBrain != null )
         ActorFighter._pListActorsFighter[i]._pBrain.StopAllMovement(false);

@@ -223,7 +223,7 @@ public class ManagerFight : MonoBehaviour
 		get
 		{
 			if (_villans == null ||
-				_heros.Count <= 0)
+				_villans.Count <= 0)
 			{
 				PopulateListsOfAllHerosAndVillansInRelease();
 			}
@@ -237,7 +237,7 @@ public class ManagerFight : MonoBehaviour
 		get
 		{
 			if (_villans == null ||
-				_heros.Count <= 0)
+				_villans.Count <= 0)
 			{
 				PopulateListsOfAllHerosAndVillansInRelease();
 			}
@@ -478,6 +478,8 @@ public class ManagerFight : MonoBehaviour
 		_inFightScene = true;
 		_swapTeamPlayer = false;
 		_swapTeamEnemy = false;
+		_exitTeamPlayer = false;
+		_exitTeamEnemy = false;
 		_fighterLeadingspecialMove = null;
 		GameDefines.GlobalDefines._pSpecialMoveActive = false;
 		_indexActiveTeamPlayer = 0;

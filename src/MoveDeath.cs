@@ -128,7 +128,7 @@ SystemEnd:
         if ( _pHasMoveSysValid == false ) { goto SystemEnd; }
         if ( GlobalDefines._pPauseScreenActive == true ) { goto SystemEnd; }
         
-        _shouldUpdatePosAndOri = ( _pMoveSys.IsBlendingOrInAnimatorState( GlobalDefines.ANIM_STATE_BASE_CRUMPLE_STAND ) == false );
+        _shouldUpdatePosAndOri = ( _pMoveSys.IsBlendingOrInAnimatorState( GlobalDefines.ANIM_STATE_BASE_DEATH_LAND ) == false );
         if ( _shouldUpdatePosAndOri == true )
         {
             _actorOwner._pForward = Vector3.RotateTowards( _actorOwner._pForward, -_dirOfDamage, ( _angVelTurnRad * Time.fixedDeltaTime ), 0f );

@@ -230,7 +230,7 @@ public class MoveHopStart : MoveFighter {
 		} 
 		float timeToHitNormalised = _pMoveSysFighter._pAnimEvents._pInAirLandTimeNorm - _dummyStateInfo.normalizedTime;
 
-		float timeToHit = _dummyStateInfo.length * _pAnimator.speed;
+		float timeToHit = _dummyStateInfo.length / _pAnimator.speed;
 		_timeLeftToTurn = timeToHit * timeToHitNormalised;
 		_timeLeftToTurn *= TIME_NERF_MULTIPLIER;
 
