@@ -301,7 +301,7 @@ public class HUD : ProjectScreenBase
 			{
 				Vector3 rotation = _fxButtonLightning.transform.localEulerAngles;
 				rotation.z += 360.0f * Time.deltaTime;
-				_fxButtonLightning.transform.eulerAngles = rotation;
+				_fxButtonLightning.transform.localEulerAngles = rotation;
 			}
 
 			_swapButton.transform.localPosition = new Vector3(UnityEngine.Random.Range(-BUZZ_MAGNITUDE, BUZZ_MAGNITUDE), UnityEngine.Random.Range(-BUZZ_MAGNITUDE, BUZZ_MAGNITUDE), 0.0f);

@@ -26,7 +26,7 @@ public class InitialisationObject : MonoBehaviour
 		}
 		if (_currentState != InitialisationState.FINISHED)
 		{
-			updateInitialisation();
+			_currentState = updateInitialisation();
 		}
 	}
 

@@ -87,7 +87,7 @@ public class UnlocksScreen : ProjectScreenBase {
 		float tIntervalScale = 1.0f/(nextStudValue-lastStudValue);
 		float tIntervalCurrent = totalStudsCollected-lastStudValue;
 		if(totalStudsCollected==nextStudValue)
-			tIntervalCurrent = 1.0f;
+			tIntervalScale = tIntervalCurrent = 1.0f;
 		
 		_progressFill.fillAmount = (tIntervalCurrent*tIntervalScale);
 		

@@ -35,7 +35,7 @@ public class VersesScreen : ProjectScreenBase {
 	
 	protected override void OnInitialise()
 	{
-		 _lastHint = Random.Range(1, NUM_HINTS + (GameDefines.GlobalDefines._pMarvel ? NUM_HINTS_MARVEL : NUM_HINTS_DC + 1));
+		 _lastHint = Random.Range(1, NUM_HINTS + (GameDefines.GlobalDefines._pMarvel ? NUM_HINTS_MARVEL : NUM_HINTS_DC) + 1);
 	}
 	
 	protected override void OnShowScreen()

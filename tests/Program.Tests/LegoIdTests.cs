@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
@@ -74,6 +75,19 @@ public class LegoIdTests
 		Assert.False(handler.Authenticated);
 		Assert.Equal(new[] { "No session id" }, Answers(handler, () => Id.GetSessionID()));
 		Assert.Equal(new[] { "User name already taken" }, InWindow(handler, true, "Bat", "other"));
+	}
+
+	[Fact]
+	public void APostedFileKeepsItsBytes()
+	{
+		LEGOIDCallbackHandlerExample handler = Begin();
+		byte[] png = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0xFF, 0x00 };
+
+		List<string> lines = Answers(handler, () => Id.PostFileRequest(LEGOIDService.URL + "echo",
+			new Dictionary<string, string>(), new[] { new LEGOIDFacade.FileInformation("icon.png", png, "image/png") }));
+
+		string posted = JsonDocument.Parse(lines[1]).RootElement.GetProperty("Data").GetProperty("icon.png").GetString();
+		Assert.Equal(png, Convert.FromBase64String(posted));
 	}
 
 	[Fact]

@@ -129,6 +129,24 @@ public class PathTests
 		Assert.Equal(InitialisationState.INITIALISING, populator.updateInitialisation());	// no fight scene to populate yet
 	}
 
+	// Reports it has finished without setting the state itself.
+	class InitialisedAtOnce : InitialisationObject
+	{
+		public int _updates;
+		public override InitialisationState updateInitialisation() { _updates++; return InitialisationState.FINISHED; }
+	}
+
+	[Fact]
+	public void InitialisationStopsOnceUpdateReportsItFinished()
+	{
+		Engine.Reset();
+		InitialisedAtOnce init = new GameObject("Init").AddComponent<InitialisedAtOnce>();
+		Engine.Frame();
+		Engine.Frame();
+
+		Assert.Equal(1, init._updates);
+	}
+
 	[Fact]
 	public void LinksOffTheMapOrToAnInvalidPositionAreNotPotential()
 	{
