@@ -18,15 +18,9 @@ public class PathTests
 		return map;
 	}
 
-	[Fact]
-	public void PathFinderInDirReachesTheCellOfTheDestination()
+	// Runs the path finder from start to dest on the map until it stops.
+	static PathFinder FindPath(PathAi path, Vector3 start, Vector3 dest)
 	{
-		Engine.Reset();
-		MakeMap();
-		PathAi path = new PathAi();
-		Vector3 start = new Vector3(0f, 0.5f, 0f);
-		Vector3 dest = new Vector3(4.2f, 0f, 2.9f);
-
 		PathFinder finder = null;
 		Assert.True(PathFinderPool._pInstance.GetPathFinder(EPathFinders.TO_DEST_IN_DIRECTION, ref finder));
 		finder.SetUp(ref path, start, dest, 2f, 300);
@@ -34,24 +28,21 @@ public class PathTests
 		Assert.True(finder.Start());
 		for (int i = 0; i < 10 && finder._pIsWorking; i++)
 			finder.Update();
+		return finder;
+	}
 
-		Assert.True(finder._pHasFoundDestination);
+	[Fact]
+	public void PathFinderInDirReachesTheCellOfTheDestination()
+	{
+		Engine.Reset();
+		MakeMap();
+		PathAi path = new PathAi();
+		Vector3 start = new Vector3(0f, 0.5f, 0f);
+
+		Assert.True(FindPath(path, start, new Vector3(4.2f, 0f, 2.9f))._pHasFoundDestination);
 		Assert.Equal(start, path[path._uIdFirstPlot]._posWorld);
 		Assert.Equal(new Vector3(4.2f, 0.5f, 2.9f), path._pLastPlot._posWorld);	// on the floor of its cell
 		Assert.Equal(new Vector3(4f, 0.5f, 3f), path._pLastPlot._prev._posWorld);
-	}
-
-	// Runs the path finder from start to dest on the map until it stops.
-	static PathFinder FindPath(PathAi path, Vector3 start, Vector3 dest)
-	{
-		PathFinder finder = null;
-		PathFinderPool._pInstance.GetPathFinder(EPathFinders.TO_DEST_IN_DIRECTION, ref finder);
-		finder.SetUp(ref path, start, dest, 2f, 300);
-		((PathFinderInDir)finder)._pDirection = (dest - start).normalized;
-		finder.Start();
-		for (int i = 0; i < 10 && finder._pIsWorking; i++)
-			finder.Update();
-		return finder;
 	}
 
 	[Fact]
