@@ -295,7 +295,7 @@ public class PoolAreaDamage
 			_tempData._areaDamageScript = _tempData._areaDamageObj.GetComponent<ActorAreaDamage>();
 			if (_tempData._areaDamageScript == null)
 			{				
-				Debug.LogWarning("PoolAreaDamage::CreatEAreaDamageTypeInstanceFromData - SETUP ISSUE this areaDamage prefab does not have a areaDamage script component, it needs one.... Type: " + type.ToString());
+				Debug.LogWarning("PoolAreaDamage::CreateInstanceFromData - SETUP ISSUE this areaDamage prefab does not have a areaDamage script component, it needs one.... Type: " + type.ToString());
 				Object.Destroy(_tempData._areaDamageObj);
 				_tempData = null;
 			}
@@ -309,7 +309,7 @@ public class PoolAreaDamage
 		}
 		else
 		{
-			Debug.LogWarning("PoolAreaDamage::CreatEAreaDamageTypeInstanceFromData - could not create the areaDamage from Prefab. Prefab Name: " + GetPrefabNameFromType(type));
+			Debug.LogWarning("PoolAreaDamage::CreateInstanceFromData - could not create the areaDamage from Prefab. Prefab Name: " + GetPrefabNameFromType(type));
 		}
 	}
 	#endregion

@@ -271,7 +271,7 @@ public class PoolDestructible
 			_tempData._destructibleScript = _tempData._destructibleObj.GetComponent<ActorDestructible>();
 			if (_tempData._destructibleScript == null)
 			{				
-				Debug.LogWarning("PoolDestructible::CreatEDestructibleTypeInstanceFromData - SETUP ISSUE this destructible prefab does not have a destructible script component, it needs one.... Type: " + type.ToString());
+				Debug.LogWarning("PoolDestructible::CreateInstanceFromData - SETUP ISSUE this destructible prefab does not have a destructible script component, it needs one.... Type: " + type.ToString());
 				Object.Destroy(_tempData._destructibleObj);
 				_tempData = null;
 			}
@@ -285,7 +285,7 @@ public class PoolDestructible
 		}
 		else
 		{
-			Debug.LogWarning("PoolDestructible::CreatEDestructibleTypeInstanceFromData - could not create the destructible from Prefab. Prefab Name: " + GetPrefabNameFromType(type));
+			Debug.LogWarning("PoolDestructible::CreateInstanceFromData - could not create the destructible from Prefab. Prefab Name: " + GetPrefabNameFromType(type));
 		}
 	}
 	#endregion

@@ -114,11 +114,11 @@ public class PoolFighter
     private PoolFighter()
     {
         _fighters = new Dictionary<GameDefines.EFighters, List<FighterData>>((int)GameDefines.EFighters.NUM_FIGHTERS);
-        for (GameDefines.EFighters eLv = GameDefines.EFighters.DEV_FIGHTER_MINIFIG; eLv < GameDefines.EFighters.NUM_FIGHTERS; eLv++)
+        for (GameDefines.EFighters type = GameDefines.EFighters.DEV_FIGHTER_MINIFIG; type < GameDefines.EFighters.NUM_FIGHTERS; type++)
         {
             List<FighterData> fighterDataList = new List<FighterData>();
 
-            _fighters.Add(eLv, fighterDataList);
+            _fighters.Add(type, fighterDataList);
         }
 
         _fighterPoolObj = new GameObject(FIGHTER_POOL_OBJ_NAME);

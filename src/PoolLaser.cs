@@ -271,11 +271,11 @@ public class PoolLaser
     private PoolLaser()
     {
         _lasers = new Dictionary<GameDefines.ELaserType, List<LaserData>>((int)GameDefines.ELaserType.NUM_LASERS);
-        for (GameDefines.ELaserType eLv = GameDefines.ELaserType.DEV_LASR; eLv < GameDefines.ELaserType.NUM_LASERS; eLv++)
+        for (GameDefines.ELaserType type = GameDefines.ELaserType.DEV_LASR; type < GameDefines.ELaserType.NUM_LASERS; type++)
         {
             List<LaserData> laserList = new List<LaserData>();
 
-            _lasers.Add(eLv, laserList);
+            _lasers.Add(type, laserList);
         }
 
         _laserPoolObj = new GameObject(NAME_LASER_POOL_HOLDER);

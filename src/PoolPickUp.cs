@@ -395,7 +395,7 @@ public class PoolPickUp
 
 			if(_tempData._pickUpScript == null)
 			{
-				Debug.LogWarning("PoolPickUp::CreatEPickupTypeInstanceFromData - SETUP ISSUE this pickup prefab does not have a pickup script component, it needs one.... Type: " + type.ToString());
+				Debug.LogWarning("PoolPickUp::CreateInstanceFromData - SETUP ISSUE this pickup prefab does not have a pickup script component, it needs one.... Type: " + type.ToString());
 
 				GameObject.Destroy(_tempData._pickUpObj);
 
@@ -411,7 +411,7 @@ public class PoolPickUp
 		}
 		else
 		{
-			Debug.LogWarning("PoolPickUp::CreatEPickupTypeInstanceFromData - could not create the pickup from Prefab. Prefab Name: " + GetPrefabNameFromType(type));
+			Debug.LogWarning("PoolPickUp::CreateInstanceFromData - could not create the pickup from Prefab. Prefab Name: " + GetPrefabNameFromType(type));
 		}
 	}
 

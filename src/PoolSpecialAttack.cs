@@ -344,11 +344,11 @@ public class PoolSpecialAttack
 
 
 		this._tempData = new SpecialAttackData ();
-		this._tempData._specialAttackObj = ( GameObject )GameObject.Instantiate( Resources.Load(  PoolSpecialAttack.GetPrefabNameFromType(type) ) ) as GameObject;
+		this._tempData._specialAttackObj = ( GameObject )GameObject.Instantiate( Resources.Load(  PoolSpecialAttack.GetPrefabNameFromType(type) ) );
 		if (this._tempData._specialAttackObj != null) {
 			this._tempData._specialAttackScript = this._tempData._specialAttackObj.GetComponent<ActorSpecialAttack>();
 			if (this._tempData._specialAttackScript == null) {
-				Debug.LogWarning ("PoolSpecialAttack::CreatESpecialAttackTypeInstanceFromData - SETUP ISSUE this specialAttack prefab does not have a specialAttack script component, it needs one.... Type: " + type.ToString ());
+				Debug.LogWarning ("PoolSpecialAttack::CreateInstanceFromData - SETUP ISSUE this specialAttack prefab does not have a specialAttack script component, it needs one.... Type: " + type.ToString ());
 
 				Object.Destroy (this._tempData._specialAttackObj);
 				this._tempData = null;
@@ -361,7 +361,7 @@ public class PoolSpecialAttack
 			}
 		}
 		else {
-			Debug.LogWarning("PoolSpecialAttack::CreatESpecialAttackTypeInstanceFromData - could not create the specialAttack from Prefab. Prefab Name: " + PoolSpecialAttack.GetPrefabNameFromType(type));
+			Debug.LogWarning("PoolSpecialAttack::CreateInstanceFromData - could not create the specialAttack from Prefab. Prefab Name: " + PoolSpecialAttack.GetPrefabNameFromType(type));
 		}
 
 	}

@@ -306,11 +306,11 @@ public class PoolWeapon
 
 
 		this._tempData = new WeaponData ();
-		this._tempData._weaponObj = ( GameObject )GameObject.Instantiate( Resources.Load(  PoolWeapon.GetPrefabNameFromType(type) ) ) as GameObject;
+		this._tempData._weaponObj = ( GameObject )GameObject.Instantiate( Resources.Load(  PoolWeapon.GetPrefabNameFromType(type) ) );
 		if (this._tempData._weaponObj != null) {
 			this._tempData._weaponScript = this._tempData._weaponObj.GetComponent<ActorWeapon>();
 			if (this._tempData._weaponScript == null) {
-				Debug.LogWarning( "PoolWeapon::CreatEWeaponTypeInstanceFromData - SETUP ISSUE this weapon prefab does not have a weapon script component, it needs one.... Type: " + type.ToString() );
+				Debug.LogWarning( "PoolWeapon::CreateInstanceFromData - SETUP ISSUE this weapon prefab does not have a weapon script component, it needs one.... Type: " + type.ToString() );
 				
 				Object.Destroy( this._tempData._weaponObj );
 				this._tempData = null;
@@ -324,7 +324,7 @@ public class PoolWeapon
 			}
 		}
 		else {
-			Debug.LogWarning("PoolWeapon::CreatEWeaponTypeInstanceFromData - could not create the weapon from Prefab. Prefab Name: " + PoolWeapon.GetPrefabNameFromType(type));
+			Debug.LogWarning("PoolWeapon::CreateInstanceFromData - could not create the weapon from Prefab. Prefab Name: " + PoolWeapon.GetPrefabNameFromType(type));
 		}
 
 	}
