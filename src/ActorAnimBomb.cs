@@ -48,7 +48,7 @@ public class ActorAnimBomb : ActorProjectile
         SwitchToState(EStateB.START);
     }
 
-    public override void SpawnAreaDaamge(GameDefines.EAreaDamageType type, int originIndex)
+    public override void SpawnAreaDamage(GameDefines.EAreaDamageType type, int originIndex)
     {
         if (type >= GameDefines.EAreaDamageType.NUM)
         {

@@ -585,7 +585,7 @@ public class ActorFighter : ActorMapLimited
 	}
 
 	// called in an animation event to spawn an area damage
-	public void SpawnAreaDaamge (GameDefines.EEffectSpawnOccurrence occurrence, int originIndex)
+	public void SpawnAreaDamage (GameDefines.EEffectSpawnOccurrence occurrence, int originIndex)
 	{
 		if (occurrence >= GameDefines.EEffectSpawnOccurrence.NUM_EFFECT_OCCURRENCE)
 			return;

@@ -261,7 +261,7 @@ public class ActorProjectile : ActorMapLimited
         _projectiles.Remove(this);
     }
 
-    public virtual void SpawnAreaDaamge(GameDefines.EAreaDamageType type, int originIndex)
+    public virtual void SpawnAreaDamage(GameDefines.EAreaDamageType type, int originIndex)
     {
         if ((int)type >= (int)GameDefines.EAreaDamageType.NUM_AREA_DAMAGES)
             return;

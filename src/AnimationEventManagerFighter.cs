@@ -144,7 +144,7 @@ public class AnimationEventManagerFighter : MonoBehaviour
 		if (occurence >= GameDefines.EEffectSpawnOccurrence.NUM_EFFECT_OCCURRENCE)
 			return;
 		int index = int.Parse (dividedOnUnderscore[1]);
-		_ownerActorFighter.SpawnAreaDaamge (occurence, index);
+		_ownerActorFighter.SpawnAreaDamage (occurence, index);
 	}
 
 	void SpawnLaser (string dataString)

@@ -40,11 +40,11 @@ public class AnimationEventManagerProjectile : MonoBehaviour
 						"be 'areaDamage type __ origin index' but we have: " + dataString);
 			return;
 		}
-		GameDefines.EAreaDamageType name = PoolAreaDamage.GetTypeFromString (dividedOnUnderscore[0]);
-		if (name >= GameDefines.EAreaDamageType.NUM_DAMS)
+		GameDefines.EAreaDamageType type = PoolAreaDamage.GetTypeFromString (dividedOnUnderscore[0]);
+		if (type >= GameDefines.EAreaDamageType.NUM_DAMS)
 			return;
 		int index = int.Parse (dividedOnUnderscore[1]);
-		_ownerActorProjectile.SpawnAreaDaamge (name, index);
+		_ownerActorProjectile.SpawnAreaDamage (type, index);
 	}
 
 	void PlaySfx (string instanceString)

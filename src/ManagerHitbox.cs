@@ -31,7 +31,7 @@ public class ManagerHitbox : MonoBehaviour {
 	// Impulse Stuff
 	private float _impulseBeforeCrumple = 10.0f;
 	private float _impulseRecoverRate = 1.0f;
-	private float _impulseIndividualImpulseMinForCumple = 3.0f;
+	private float _impulseIndividualImpulseMinForCrumple = 3.0f;
 	
 	private int _damageType;
 	private bool _isAttacking;
@@ -260,7 +260,7 @@ public class ManagerHitbox : MonoBehaviour {
 		}
 		
 
-		if((int)damageType == (int)GameDefines.EHitType.IMPULSE_ONLY || isDeadly || _impulseCounter >= _impulseBeforeCrumple) {
+		if(damageType == (int)GameDefines.EHitType.IMPULSE_ONLY || isDeadly || _impulseCounter >= _impulseBeforeCrumple) {
 			
 			if( !GameDefines.GlobalDefines._pSpecialMoveActive && damageType != (int)GameDefines.EHitType.IMPULSE_ONLY ) {
 				PoolFx._pInstance.FireInstance( GameDefines.EFxType.TEXT_IMPACT , pos );
@@ -275,7 +275,7 @@ public class ManagerHitbox : MonoBehaviour {
 						return;
 					}
 				}
-				else if( _ownerActor._pMovementSystem.PlayMove(GameDefines.GlobalDefines.NAME_MOVE_CRUMPLE_HASH, true, has3DComtext: false ) ) {
+				else if( _ownerActor._pMovementSystem.PlayMove(GameDefines.GlobalDefines.NAME_MOVE_CRUMPLE_HASH, true, queueOtherwise: false ) ) {
 					_impulseAtLastCrumple = _impulseCounter - _impulseBeforeCrumple;
 					_impulseCounter = 0.0f;
 				}
@@ -288,7 +288,7 @@ public class ManagerHitbox : MonoBehaviour {
 
 			// Grief Move (hit reaction)
 			if( _ownerActor._pMovementSystem != null ) {
-				_ownerActor._pMovementSystem.PlayMove(GameDefines.GlobalDefines.NAME_MOVE_GRIEF_HASH, true, has3DComtext: true);
+				_ownerActor._pMovementSystem.PlayMove(GameDefines.GlobalDefines.NAME_MOVE_GRIEF_HASH, true, queueOtherwise: true);
 			}
 		} else if( _ownerAnimator != null ) {
 			_ownerAnimator.SetBool(GameDefines.GlobalDefines.ANIM_PARAM_BOOL_FLINCH, true);
@@ -320,7 +320,7 @@ public class ManagerHitbox : MonoBehaviour {
 		
 		dummyJson = _ownerActor._pDataActor.TryGet ("Impulse_MinForCrumple");
 		if(dummyJson != null)
-			_impulseIndividualImpulseMinForCumple = (float)dummyJson;
+			_impulseIndividualImpulseMinForCrumple = (float)dummyJson;
 	}
 
 	// Add extra attack boxes

@@ -64,8 +64,8 @@ public abstract class MovementSystemBase
 	}
 	
 	//Play move by hash: now if no move plays, or if the current one can abort and the move may follow it or is of higher
-	//priority; otherwise queue it to play when the current one ends (has3DComtext is that "queue otherwise" flag)
-	public virtual bool PlayMove(uint hashId, bool abortCurrentIfPoss = true, bool has3DComtext = true)
+	//priority; otherwise queue it to play when the current one ends
+	public virtual bool PlayMove(uint hashId, bool abortCurrentIfPoss = true, bool queueOtherwise = true)
 	{
 		SetUpMoveChainsOnce();
 		
@@ -80,7 +80,7 @@ public abstract class MovementSystemBase
 			if (StartMove(move))							return true;
 		}
 		
-		if (!has3DComtext)									return false;
+		if (!queueOtherwise)									return false;
 		
 		if ((_moveQueued == null) || (GetMovePriority(hashId) >= _moveQueued._pPriority))
 			_moveQueued = move;

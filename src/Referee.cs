@@ -273,7 +273,7 @@ public class Referee : MonoBehaviour
                         {
                             float mult = 1.0f;
 
-                            mult = Mathf.Max(0f, 1.0f - (dsq - radiusMaxEffect) / ((float)(radiusMinEffect - radiusMaxEffect)));
+                            mult = Mathf.Max(0f, 1.0f - (dsq - radiusMaxEffect) / (radiusMinEffect - radiusMaxEffect));
 
                             damageAmount *= mult;
                             impulse *= mult;
@@ -415,7 +415,7 @@ public class Referee : MonoBehaviour
             return;
         }
 
-        float sqrMag = 0;
+        float dist = 0;
         float minDist = 0;
         float bounce = 0;
 
@@ -441,7 +441,7 @@ public class Referee : MonoBehaviour
                 dummy = right._boxCollision[rhs]._centre.position - left._boxCollision[lhs]._centre.position;
 
                 // dist between hitboxes
-                sqrMag = dummy.magnitude;
+                dist = dummy.magnitude;
 
                 // Two actors are too close together
                 minDist = right._boxCollision[rhs]._radius + left._boxCollision[lhs]._radius;
@@ -450,9 +450,9 @@ public class Referee : MonoBehaviour
                 dummy.Normalize();
 
                 // Nudge, do not constantly nudge
-                if (sqrMag < minDist)
+                if (dist < minDist)
                 {
-                    bounce = (minDist - sqrMag) * 0.5f;
+                    bounce = (minDist - dist) * 0.5f;
 
                     right._pCollisionVector += dummy * bounce * (SPEED_COLLISION_RESOLVE * Time.deltaTime);
                     left._pCollisionVector += dummy * -bounce * (SPEED_COLLISION_RESOLVE * Time.deltaTime);
