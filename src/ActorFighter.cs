@@ -16,7 +16,7 @@ public class ActorFighter : ActorMapLimited
 	bool _isSwapping;
 	bool _isBigFig;
 	bool _isAttacking;
-	bool _hasLookedUpdate;
+	bool _hasLookedUpData;
 	ActorWeapon _weaponCurrent;
 	ManagerHitbox _managerHitBox;
 	GameDefines.ELaserType[] _typesLasers;
@@ -693,9 +693,9 @@ public class ActorFighter : ActorMapLimited
 		if (_typeFighter >= GameDefines.EFighters.NUM_FIGHTERS)
 			return;
 		base.LookUpDataForActorTypeClass ();
-		if (_hasLookedUpdate)
+		if (_hasLookedUpData)
 			return;
-		_hasLookedUpdate = true;
+		_hasLookedUpData = true;
 		TextAsset bindata = Resources.Load (GameDefines.GlobalDefines._fighters[(int)_pTypeFighter]._data, 
 											typeof(TextAsset)) as TextAsset;
 		if (bindata == null) 

@@ -139,17 +139,17 @@ public class ActorLaser : ActorBaseProject
 
 	private int _damageType = 5;
 
-	private float _speedMove = 50f;
+	private float _speedMove = SPEED_MOVE_DEFAULT;
 
-	private float _rateImpulse = 2f;
+	private float _rateImpulse = IMPULSE_DEFAULT;
 
-	private float _rateDamage = 2f;
+	private float _rateDamage = DAMAGE_DEFAULT;
 
-	private float _radius = 0.75f;
+	private float _radius = RADIUS_DEFAULT;
 
-	private float _rangeMax = 40f;
+	private float _rangeMax = RANGE_MAX_DEFAULT;
 
-	private float _duration = 1.5f;
+	private float _duration = DURATION_DEFAULT;
 
 	private float _angleCosAim = 1f;
 
@@ -207,15 +207,15 @@ public class ActorLaser : ActorBaseProject
 
 	public static bool FindActorLaser(int idActorLaser, ref ActorLaser foundLaser)
 	{
-		foreach (ActorLaser pListActorLaser in _pListActorLaser)
+		foreach (ActorLaser laser in _pListActorLaser)
 		{
-			if (pListActorLaser == null)
+			if (laser == null)
 			{
 				continue;
 			}
-			if (pListActorLaser._pIdActor == idActorLaser)
+			if (laser._pIdActor == idActorLaser)
 			{
-				foundLaser = pListActorLaser;
+				foundLaser = laser;
 				return true;
 			}
 		}
@@ -224,13 +224,13 @@ public class ActorLaser : ActorBaseProject
 
 	public static bool DoesActorIdBelongToActorLaser(int idActor)
 	{
-		foreach (ActorLaser pListActorLaser in _pListActorLaser)
+		foreach (ActorLaser laser in _pListActorLaser)
 		{
-			if (pListActorLaser == null)
+			if (laser == null)
 			{
 				continue;
 			}
-			if (pListActorLaser._pIdActor == idActor)
+			if (laser._pIdActor == idActor)
 			{
 				return true;
 			}
@@ -270,7 +270,7 @@ public class ActorLaser : ActorBaseProject
 			return;
 		}
 		_laserData = new List<LaserData>(_pointPairs.Length);
-		float num = 0f;
+		float numPairs = 0f;
 		_posStartLocalAverage = Vector3.zero;
 		for (int i = 0; i < _pointPairs.Length; i++)
 		{
@@ -285,15 +285,15 @@ public class ActorLaser : ActorBaseProject
 						laserData._start = _pointPairs[i]._start;
 						laserData._posStartLocal = laserData._start.transform.localPosition;
 						_posStartLocalAverage += laserData._posStartLocal;
-						num += 1f;
+						numPairs += 1f;
 						_laserData.Add(laserData);
 					}
 				}
 			}
 		}
-		if (num > 0f)
+		if (numPairs > 0f)
 		{
-			_posStartLocalAverage /= num;
+			_posStartLocalAverage /= numPairs;
 		}
 	}
 
@@ -309,8 +309,8 @@ public class ActorLaser : ActorBaseProject
 		_allegiance = allegiance;
 		_idActorFirer = idActorFirer;
 		_dummyVector = _origin.position;
-		float nearestFighterToDir = ManagerFight._pInstance.GetNearestFighterToDir(ref _dummyVector, ref forward, out _fighterTarget, (_allegiance != EAllegiance.ENEMY) ? EAllegiance.ENEMY : EAllegiance.FRIENDLY);
-		if (_fighterTarget != null && nearestFighterToDir >= _angleCosAim)
+		float dot = ManagerFight._pInstance.GetNearestFighterToDir(ref _dummyVector, ref forward, out _fighterTarget, (_allegiance != EAllegiance.ENEMY) ? EAllegiance.ENEMY : EAllegiance.FRIENDLY);
+		if (_fighterTarget != null && dot >= _angleCosAim)
 		{
 			_forward = (_fighterTarget._pTargetPos - _origin.position).normalized;
 		}
@@ -451,14 +451,14 @@ public class ActorLaser : ActorBaseProject
 		{
 			return;
 		}
-		if ((int)_type >= 19)
+		if (_type >= GameDefines.ELaserType.NUM_LASERS)
 		{
 			return;
 		}
 		_hasLookedUpData = true;
 		if (_dataLaserAll == null)
 		{
-			TextAsset textAsset = Resources.Load("DataLazers", typeof(TextAsset)) as TextAsset;
+			TextAsset textAsset = Resources.Load(JSON_FILENAME_LASER, typeof(TextAsset)) as TextAsset;
 			if (textAsset == null)
 			{
 				return;
@@ -475,22 +475,22 @@ public class ActorLaser : ActorBaseProject
 			Debug.LogWarning("ActorPickUp::LookUpDataForActorTypeClass - no data for this type in file, it'll only have default values: " + _type);
 			return;
 		}
-		_dummyData = _dataActor.TryGet("DamageRate");
+		_dummyData = _dataActor.TryGet(JSNNODE_DAMAGE_RATE);
 		if (_dummyData != null)
 		{
 			_rateDamage = (float)_dummyData;
 		}
-		_dummyData = _dataActor.TryGet("ImpulseRate");
+		_dummyData = _dataActor.TryGet(JSNNODE_IMPULSE_RATE);
 		if (_dummyData != null)
 		{
 			_rateImpulse = (float)_dummyData;
 		}
-		_dummyData = _dataActor.TryGet("PickUpDropRate");
+		_dummyData = _dataActor.TryGet(JSNNODE_PICKUPS_RATE);
 		if (_dummyData != null)
 		{
 			_ratePickUpDrop = (float)_dummyData;
 		}
-		_dummyData = _dataActor.TryGet("Duration");
+		_dummyData = _dataActor.TryGet(JSNNODE_DURATION);
 		if (_dummyData != null)
 		{
 			_duration = (float)_dummyData;
@@ -510,12 +510,12 @@ public class ActorLaser : ActorBaseProject
 		{
 			_rangeMax = (float)_dummyData;
 		}
-		_dummyData = _dataActor.TryGet("SpeedTrack");
+		_dummyData = _dataActor.TryGet(JSNNODE_SPEED_TRACK);
 		if (_dummyData != null)
 		{
 			_speedTrack = (float)_dummyData;
 		}
-		_dummyData = _dataActor.TryGet("AngleAim");
+		_dummyData = _dataActor.TryGet(JSNNODE_AIM_ANGLE);
 		if (_dummyData != null)
 		{
 			_angleCosAim = (float)_dummyData;
@@ -573,12 +573,11 @@ public class ActorLaser : ActorBaseProject
 		_damageEnd = _damageStart + _forward * _currentExtension;
 		_damageDisplacement = _damageEnd - _damageStart;
 		_damageLengthSqrd = _damageDisplacement.sqrMagnitude;
-		Vector3 zero = Vector3.zero;
-		Vector3 zero2 = Vector3.zero;
-		Vector3 zero3 = Vector3.zero;
-		Vector3 zero4 = Vector3.zero;
-		float num = 0f;
-		float radiusCollision = 0f;
+		Vector3 posTarget = Vector3.zero;
+		Vector3 startToTarget = Vector3.zero;
+		Vector3 perpendicular = Vector3.zero;
+		Vector3 nearestPoint = Vector3.zero;
+		float distSqrd = 0f;
 		ActorFighter actorFighter = null;
 		DamageData damageData = null;
 		for (int i = 0; i < ActorFighter._pListActorsFighter.Count; i++)
@@ -592,21 +591,20 @@ public class ActorLaser : ActorBaseProject
 				}
 				continue;
 			}
-			radiusCollision = actorFighter._pRadiusCollision;
-			zero = actorFighter._pTargetPos;
-			zero2 = zero - _damageStart;
-			zero3 = zero2 - _damageDisplacement * (Vector3.Dot(zero2, _damageDisplacement) / _damageDisplacement.sqrMagnitude);
-			zero4 = zero - zero3;
-			if (Vector3.Dot(zero2, _damageDisplacement) < 0f)
+			posTarget = actorFighter._pTargetPos;
+			startToTarget = posTarget - _damageStart;
+			perpendicular = startToTarget - _damageDisplacement * (Vector3.Dot(startToTarget, _damageDisplacement) / _damageDisplacement.sqrMagnitude);
+			nearestPoint = posTarget - perpendicular;
+			if (Vector3.Dot(startToTarget, _damageDisplacement) < 0f)
 			{
-				zero4 = _damageStart;
+				nearestPoint = _damageStart;
 			}
-			else if ((zero4 - _damageStart).sqrMagnitude > _damageLengthSqrd)
+			else if ((nearestPoint - _damageStart).sqrMagnitude > _damageLengthSqrd)
 			{
-				zero4 = _damageEnd;
+				nearestPoint = _damageEnd;
 			}
-			num = (zero4 - zero).sqrMagnitude;
-			if (num <= _radius * _radius)
+			distSqrd = (nearestPoint - posTarget).sqrMagnitude;
+			if (distSqrd <= _radius * _radius)
 			{
 				if (!_damagingFighters.ContainsKey(actorFighter._pIdActorFighter))
 				{
@@ -618,7 +616,7 @@ public class ActorLaser : ActorBaseProject
 					damageData = _damagingFighters[actorFighter._pIdActorFighter];
 				}
 				damageData._fighter = actorFighter;
-				damageData._nearestPointOnLaser = zero4;
+				damageData._nearestPointOnLaser = nearestPoint;
 				damageData._timeInDamage += Time.deltaTime;
 			}
 			else
@@ -675,7 +673,7 @@ public class ActorLaser : ActorBaseProject
 
 	private void UpdateExtending()
 	{
-		bool flag = true;
+		bool allExtended = true;
 		for (int i = 0; i < _laserData.Count; i++)
 		{
 			if (_laserData[i] == null)
@@ -683,9 +681,9 @@ public class ActorLaser : ActorBaseProject
 				continue;
 			}
 			_laserData[i]._start.transform.position = Vector3.MoveTowards(_laserData[i]._start.transform.position, _laserData[i]._posEndWorld, _speedMove * Time.deltaTime);
-			if (!GameDefines.GlobalDefines.IsApproximately(_laserData[i]._start.transform.position, _laserData[i]._posEndWorld, 0.05f))
+			if (!GameDefines.GlobalDefines.IsApproximately(_laserData[i]._start.transform.position, _laserData[i]._posEndWorld, TOLLERANCE_ARRIVAL))
 			{
-				flag = false;
+				allExtended = false;
 			}
 		}
 		if (_laserData != null)
@@ -701,7 +699,7 @@ public class ActorLaser : ActorBaseProject
 				}
 			}
 		}
-		if (flag)
+		if (allExtended)
 		{
 			SwitchToState(EState.ACTIVE);
 		}
@@ -720,7 +718,7 @@ public class ActorLaser : ActorBaseProject
 			if (_fighterTarget != null)
 			{
 				_dummyVector = (_fighterTarget._pTargetPos - base.transform.position).normalized;
-				_dummyVector = _fighterTarget._pTargetPos + _dummyVector * 10f;
+				_dummyVector = _fighterTarget._pTargetPos + _dummyVector * DIST_THROUGH_TARGET;
 				for (int i = 0; i < _laserData.Count; i++)
 				{
 					if (_laserData[i] != null)
@@ -749,7 +747,7 @@ public class ActorLaser : ActorBaseProject
 
 	private void UpdateRetracting()
 	{
-		bool flag = true;
+		bool allRetracted = true;
 		for (int i = 0; i < _laserData.Count; i++)
 		{
 			if (_laserData[i] == null)
@@ -757,9 +755,9 @@ public class ActorLaser : ActorBaseProject
 				continue;
 			}
 			_laserData[i]._end.transform.position = Vector3.MoveTowards(_laserData[i]._end.transform.position, _laserData[i]._start.transform.position, _speedMove * Time.deltaTime);
-			if (!GameDefines.GlobalDefines.IsApproximately(_laserData[i]._end.transform.position, _laserData[i]._start.transform.position, 0.05f))
+			if (!GameDefines.GlobalDefines.IsApproximately(_laserData[i]._end.transform.position, _laserData[i]._start.transform.position, TOLLERANCE_ARRIVAL))
 			{
-				flag = false;
+				allRetracted = false;
 			}
 		}
 		if (_laserData != null)
@@ -775,7 +773,7 @@ public class ActorLaser : ActorBaseProject
 				}
 			}
 		}
-		if (flag)
+		if (allRetracted)
 		{
 			SwitchToState(EState.FINISHED);
 		}
@@ -812,14 +810,14 @@ public class ActorLaser : ActorBaseProject
 				if (_state == EState.ACTIVE || _state == EState.EXTENDING)
 				{
 					Gizmos.color = Color.cyan;
-					Gizmos.DrawSphere(_damageStart, 0.2f);
-					Gizmos.DrawSphere(_damageEnd, 0.2f);
+					Gizmos.DrawSphere(_damageStart, DEBUG_SPHERE_RADIUS);
+					Gizmos.DrawSphere(_damageEnd, DEBUG_SPHERE_RADIUS);
 					Gizmos.DrawLine(_damageEnd, _damageStart);
 					Gizmos.color = Color.yellow;
 					foreach (DamageData value in _damagingFighters.Values)
 					{
-						Gizmos.DrawSphere(value._nearestPointOnLaser, 0.2f);
-						Gizmos.DrawSphere(value._fighter._pTargetPos, 0.2f);
+						Gizmos.DrawSphere(value._nearestPointOnLaser, DEBUG_SPHERE_RADIUS);
+						Gizmos.DrawSphere(value._fighter._pTargetPos, DEBUG_SPHERE_RADIUS);
 						Gizmos.DrawLine(value._nearestPointOnLaser, value._fighter._pTargetPos);
 					}
 				}
