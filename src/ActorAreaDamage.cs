@@ -58,7 +58,7 @@ public class ActorAreaDamage : ActorMapLimited
     private float _damage = DAMAGE_DEFAULT;
     private float _radiusEffectMax = RADIUS_EFFECT_MAX_DEFAULT;
     private float _radiusEffectMin = RADIUS_EFFECT_MIN_DEFAULT;
-    private int _numAreaDamageDrop = 0;
+    private int _numPickUpDrop = 0;
 
     // map & physics
     private Vector3 _posAtStart = Vector3.zero;
@@ -295,7 +295,7 @@ public class ActorAreaDamage : ActorMapLimited
         _dummyData = _dataActor.TryGet("DropPickUp");
         if (_dummyData != null)
         {
-            _numAreaDamageDrop = (int)_dummyData;
+            _numPickUpDrop = (int)_dummyData;
         }
         _dummyData = _dataActor.TryGet("SoundGroup");
         if (_dummyData != null)
@@ -351,7 +351,7 @@ public class ActorAreaDamage : ActorMapLimited
                 // apply the damage field immedately.
                 if (Referee._pInstance != null)
                 {
-                    Referee._pInstance.RegisterPointSource(_pPosition, _radiusEffectMax, _radiusEffectMin, _damage, _impulse, _numAreaDamageDrop, _damageType, _idActorFirer, _allegiance);
+                    Referee._pInstance.RegisterPointSource(_pPosition, _radiusEffectMax, _radiusEffectMin, _damage, _impulse, _numPickUpDrop, _damageType, _idActorFirer, _allegiance);
                 }
 
                 // audio

@@ -113,8 +113,8 @@ public class ActorProjectile : ActorMapLimited
     public GameDefines.EFxType[] _fxBuildUpTypes;
     public GameDefines.EFxType[] _fxExplodeTypes;
 
-    protected float _angleToAllowHoming = Mathf.Cos(0.2617994f); // about 15f degrees;
-    protected float _angVelHoming = 2f * Mathf.Deg2Rad;
+    protected float _angleToAllowHoming = Mathf.Cos(ANGLE_TOHOME_DEFAULT * Mathf.Deg2Rad);
+    protected float _angVelHoming = ANGVEL_HOMING_DEFAULT * Mathf.Deg2Rad;
     protected float _timeInState;
     protected float _timeSpawn;
     protected float _delayTrigger;
@@ -554,7 +554,6 @@ public class ActorProjectile : ActorMapLimited
         if (_fighterHome != null && _fighterHome._pIsFighting && _fighterHome._pIsAlive)
         {
             _dummyVector = _fighterHome._pTargetPos - _pPosition;
-            float mag = _dummyVector.sqrMagnitude;
             _dummyVector.Normalize();
             if (Vector3.Dot(_forward, _dummyVector) >= _angleToAllowHoming)
             {
