@@ -310,7 +310,7 @@ public class BehaveAttackFighterBasic : BehaveBase {
 	
 	////*** BOXED DISPLAY PARENT METHODS ***/////
 	public override void OnGUI(int width, ref Vector2 textPos, ref GUIStyle style) {
-		GUI.Box(new Rect((int)textPos.x, (int)textPos.y, (float)(width), 25f), _stateCurrent.ToString(), style);
+		GUI.Box(new Rect((int)textPos.x, (int)textPos.y, width, 25f), _stateCurrent.ToString(), style);
 		textPos.y += 25f;
 	}
 

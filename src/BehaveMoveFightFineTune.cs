@@ -171,7 +171,6 @@ public class BehaveMoveFightFineTune : BehaveBase
         _vecUsToPlayer.Normalize();
 
         // half are larger and split, so check for interfering walls
-        bool playerIsBig = GameDefines.GlobalDefines._pPlayerIsBigFig && !((ActorFighter)_pOwnerActor)._pIsBigFig;
         // NOTE: this only works when the camera is top down XZ.
         _vecPlayerRightFromCam = Vector3.Cross(Vector3.up, _vecCameraToPlayerFlat);
         if (Vector3.Dot(_vecPlayerRightFromCam, _vecUsToPlayer) < 0.0f)

@@ -16,7 +16,7 @@ public class BehaveMoveFollowPlayer : BehaveMoveToDestTraversePath
     private const float DIST_TO_FOLLOW = 2.5f;
     private const float DIST_TO_STOP = 2.0f;
     private const float HEIGHT_TO_FOLLOW = 1.0f;
-    private const float HEIFHT_TO_IGNORE = 0.1f;
+    private const float HEIGHT_TO_IGNORE = 0.1f;
     private const float DIST_PLAYER_MOVED_TO_REPLAN_SQARD = 16.0f;
     private const float DIST_LOOKAHEAD_JUMPING = 0.1f;
 
@@ -141,7 +141,7 @@ public class BehaveMoveFollowPlayer : BehaveMoveToDestTraversePath
         }
 
         // stop if we have reached them, nearly.
-        if (_distToPlayer <= DIST_TO_STOP && GameDefines.GlobalDefines.IsApproximately(_heightDiffToPlayer, 0.0f, DIST_LOOKAHEAD_JUMPING))
+        if (_distToPlayer <= DIST_TO_STOP && GameDefines.GlobalDefines.IsApproximately(_heightDiffToPlayer, 0.0f, HEIGHT_TO_IGNORE))
         {
             SwitchToState(STATE.MFP_WAITING);
             return;

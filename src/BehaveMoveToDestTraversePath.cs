@@ -235,7 +235,7 @@ public abstract class BehaveMoveToDestTraversePath : BehaveBase
     /////////////////////////////////////////////////////////
     // The following methods are being overridden from the
     // BehaveBase class, but implemented here for ALL
-    // concrete classes deriving from BehaveMoveToDestTraspath.
+    // concrete classes deriving from BehaveMoveToDestTraversePath.
     /////////////////////////////////////////////////////////
 
     /// <summary>

@@ -49,7 +49,7 @@ public class BehaveMoveToOrigin : BehaveMoveToDestTraversePath
     /// </summary>
     public override int _pBehaviourType
     {
-        get { return 22; }
+        get { return (int)EBehaviourFsmMove.MOVE_TO_ORIGIN; }
     }
 
     /// <summary>
@@ -149,7 +149,7 @@ public class BehaveMoveToOrigin : BehaveMoveToDestTraversePath
 
             // We've started a new move order, we need to create a new path to move us towards the origin.
             case STATE.MTO_MOVING:
-                CreateMovementAway();
+                CreateMovementTowards();
                 break;
 
             default:
@@ -223,7 +223,7 @@ public class BehaveMoveToOrigin : BehaveMoveToDestTraversePath
     /// <summary>
     /// Creates a pathfind that will move us towards the origin.
     /// </summary>
-    void CreateMovementAway()
+    void CreateMovementTowards()
     {
         PathFinder pathFinder = null;
         if (PathFinderPool._pInstance.GetPathFinder(EPathFinders.TO_DEST_IN_DIRECTION, ref pathFinder) == true && pathFinder != null)

@@ -61,7 +61,7 @@ public class BehaveMoveToPickUp : BehaveMoveToDestTraversePath
     /// </summary>
     public override int _pBehaviourType
     {
-        get { return 14; }
+        get { return (int)EBehaviourCore.MOVE_TOWARDS_PICKUP; }
     }
 
     /// <summary>

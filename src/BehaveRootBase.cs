@@ -67,9 +67,9 @@ public abstract class BehaveRootBase : BehaveBase {
 		}
 		
 		if(_debugLogs ) {
-			Debug.Log(_pOwnerActor._pIdActor + " - adding behaviour " + behaviour + " to " + (EBType)type);
+			Debug.Log(_pOwnerActor._pIdActor + " - adding behaviour " + behaviour + " to " + type);
 		}
-		_dummyBehaviour = _pOwnerBrain.PushBehaviour(behaviour, (EBType)type, replace);
+		_dummyBehaviour = _pOwnerBrain.PushBehaviour(behaviour, type, replace);
 
 		UpdateCurrentBehaviours();
 		

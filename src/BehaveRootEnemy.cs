@@ -130,15 +130,15 @@ public class BehaveRootEnemy : BehaveRootBase {
 		//special move active is not documented in a behaviour tree anywhere
 		//Ideally there'd be a node to deal with this eventuality (project or core?)
 		if(GlobalDefines._pSpecialMoveActive || GlobalDefines._pTutorialActive) {
-			if(_pCurrentMove != (int)EBehaviourProject.MOVE_IDLE_SYVETRO) {
-				SwitchToBehaviour(EBType.MOVE, (int)EBehaviourProject.MOVE_IDLE_SYVETRO, false);
+			if(_pCurrentMove != (int)EBehaviourProject.MOVE_IDLE) {
+				SwitchToBehaviour(EBType.MOVE, (int)EBehaviourProject.MOVE_IDLE, false);
 			}
 
 			return;
 		}
 		else {
-			if(_pCurrentMove == (int)EBehaviourProject.MOVE_IDLE_SYVETRO) {
-				_pOwnerBrain.PopBehaviour((int)EBehaviourProject.MOVE_IDLE_SYVETRO, EBType.NUM_BTYPE);
+			if(_pCurrentMove == (int)EBehaviourProject.MOVE_IDLE) {
+				_pOwnerBrain.PopBehaviour((int)EBehaviourProject.MOVE_IDLE, EBType.NUM_BTYPE);
 			}
 		}
 

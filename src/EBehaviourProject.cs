@@ -2,5 +2,5 @@
 public enum EBehaviourProject
 {
 	ROOT = EBehaviourFsmMove.ROOT_ENEMY,
-	MOVE_IDLE_SYVETRO = EBehaviourFsmMove.MOVE_STAND_STILL,
+	MOVE_IDLE = EBehaviourFsmMove.MOVE_STAND_STILL,
 }

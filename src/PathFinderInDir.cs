@@ -206,7 +206,7 @@ public class PathFinderInDir : PathFinder
                             _dummyPlotNext = _pPathByKey[_dummyData._uId];
                             if (_dummyPlotNext != null && _dummyPlotNext._score > score)
                             {
-                                _dummyPlotNext.ResetFuncitonalData();
+                                _dummyPlotNext.ResetFunctionalData();
                                 _dummyPlotNext._score = score;
                                 _dummyPlotNext._prev = _dummyPlot;
                                 _dummyPlot._linksTraversed++;

@@ -55,7 +55,7 @@ public class PathPlot : IEquatable<PathPlot>
         _posData = null;
     }
 
-    virtual public void ResetFuncitonalData()
+    virtual public void ResetFunctionalData()
     {
         _waitingForIteration = false;
         _backTracked = false;
