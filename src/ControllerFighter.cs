@@ -37,7 +37,7 @@ public class ControllerFighter{
 	//JSON vars:
 	private float _acceleration = 8f;
 	private float _angVelMoveRadPerSec = 12.566371f;
-	private float _angVelOriRadPerSec = 3.1415927f;
+	private float _angVelOriRadPerSec = Mathf.PI;
 	private float _deceleration = 4.5f;
 	private float _distFacePlayer = 2.5f;
 	private float _speedRunMax = 5;
@@ -55,7 +55,7 @@ public class ControllerFighter{
 	
 	
 	//constants:
-	private const string JSNNODE_ACELERATION = "Movement_Acceleration";
+	private const string JSNNODE_ACCELERATION = "Movement_Acceleration";
 	private const string JSNNODE_SPEED_RUNMAX = "Movement_SpeedRunMax";
 	private const string JSNNODE_ANGVEL_ORI_RAD = "Movement_AngVelOri_Rad";
 	private const string JSNNODE_ANGVEL_MOVE_RAD = "Movement_AngVelMove_Rad";
@@ -185,7 +185,7 @@ public class ControllerFighter{
 				if( jsn != null )
 				{	this._speedRunMax = (float)jsn;	}
 				
-				jsn = this._actorFighterOwner._pDataActor.TryGet( JSNNODE_ACELERATION );
+				jsn = this._actorFighterOwner._pDataActor.TryGet( JSNNODE_ACCELERATION );
 				if( jsn != null )
 				{	this._acceleration = (float)jsn;	}
 				
@@ -211,7 +211,7 @@ public class ControllerFighter{
 				if( jsn != null )
 				{	chargeTempInt = (int)jsn;	}
 				
-				if( chargeTempInt >= 0 && chargeTempInt < 4 )
+				if( chargeTempInt >= 0 && chargeTempInt < (int)GameDefines.EAttackTypeCharge.NUM_CHARGE_ATTACK_TYPES )
 				{	this._typeChargeAttack = (GameDefines.EAttackTypeCharge)chargeTempInt;	}
 				
 			}//------
@@ -550,20 +550,20 @@ public class ControllerFighter{
 		case EInput.JUMP:
 			
 			if( this._movementSystemOwner != null )
-			{	this._movementSystemOwner.PlayMove( 2183712767u, true );	inputCalled = true;	}
+			{	this._movementSystemOwner.PlayMove( MoveJumpInto.MOVE_STATIC_HASH, true );	inputCalled = true;	}
 			
 			break;
 		case EInput.ATTACK:
 			
 			if( this._movementSystemOwner != null && this.IsInAnimatorState( GameDefines.GlobalDefines.ANIM_STATE_BASE_MOVEMENT, GameDefines.GlobalDefines.ANIM_LAYERINDEX_BASE ) )
 			{
-				uint attackMove = 3455185387u;
+				uint attackMove = MoveAttackNormal.MOVE_STATIC_HASH;
 				
 				//if weapon check attack states:
 				if( this._actorFighterOwner._pHasWeaponRanged )
-				{	attackMove = 1585824982u;	}
+				{	attackMove = MoveAttackWeaponRanged.MOVE_STATIC_HASH;	}
 				else if( this._actorFighterOwner._pHasWeaponMelee )
-				{	attackMove = 137857490u;	}
+				{	attackMove = MoveAttackWeaponMelee.MOVE_STATIC_HASH;	}
 				
 				this._movementSystemOwner.PlayMove( attackMove, true );
 				inputCalled = true;
@@ -574,7 +574,7 @@ public class ControllerFighter{
 			
 			if( this._movementSystemOwner != null && this.IsInAnimatorState( GameDefines.GlobalDefines.ANIM_STATE_BASE_MOVEMENT, GameDefines.GlobalDefines.ANIM_LAYERINDEX_BASE ) )
 			{
-				this._movementSystemOwner.PlayMove( 3105832251u, true );
+				this._movementSystemOwner.PlayMove( MoveAttackCharge.MOVE_STATIC_HASH, true );
 				inputCalled = true;
 			}
 			

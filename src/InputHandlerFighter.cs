@@ -8,7 +8,7 @@ public class InputHandlerFighter
   private const float INPUT_ANALOGUE_RUN = 1f;
 
   private const float INPUT_BUFF_TIME = 2f;
-  private float _inputChargeTime = 0.5f;
+  private float _inputChargeTime = INPUT_TIME_TO_REGISTER_CHARGE;
   private const float INPUT_TIME_TO_REGISTER_CHARGE = 0.5f;
 
   private const string REFERENCE_OBJ_NAME = "InputHandlerPlayThing_";
@@ -300,17 +300,17 @@ public class InputHandlerFighter
   {
     if( _referenceTransform == null ) return;
 
-    float movForward = _pInputCurrent[(int)EInput.MOVE_RIGHT] - _pInputCurrent[(int)EInput.MOVE_LEFT];
-    float movRight = _pInputCurrent[(int)EInput.MOVE_FORWARD] - _pInputCurrent[(int)EInput.MOVE_BACKWARD];
+    float movRight = _pInputCurrent[(int)EInput.MOVE_RIGHT] - _pInputCurrent[(int)EInput.MOVE_LEFT];
+    float movForward = _pInputCurrent[(int)EInput.MOVE_FORWARD] - _pInputCurrent[(int)EInput.MOVE_BACKWARD];
 
-    _dummyVec.Set( movForward, 0f, movRight );
+    _dummyVec.Set( movRight, 0f, movForward );
 
     if( GameDefines.GlobalDefines._pTutorialActive && _actorFighterOwner != null && _actorFighterOwner._pIsPlayer )
     {
-      if( movForward < 0f ) ManagerTutorial._pInstance.RegisterInput(EInput.MOVE_LEFT);
-      if( movForward > 0f ) ManagerTutorial._pInstance.RegisterInput(EInput.MOVE_RIGHT);
-      if( movRight < 0f ) ManagerTutorial._pInstance.RegisterInput(EInput.MOVE_BACKWARD);
-      if( movRight > 0f ) ManagerTutorial._pInstance.RegisterInput(EInput.MOVE_FORWARD);
+      if( movRight < 0f ) ManagerTutorial._pInstance.RegisterInput(EInput.MOVE_LEFT);
+      if( movRight > 0f ) ManagerTutorial._pInstance.RegisterInput(EInput.MOVE_RIGHT);
+      if( movForward < 0f ) ManagerTutorial._pInstance.RegisterInput(EInput.MOVE_BACKWARD);
+      if( movForward > 0f ) ManagerTutorial._pInstance.RegisterInput(EInput.MOVE_FORWARD);
     }
 
     _dirMoveWorld = _referenceTransform.TransformDirection( _dummyVec );

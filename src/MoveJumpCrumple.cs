@@ -126,9 +126,9 @@ public class MoveJumpCrumple : MoveFighter {
 			return false;
 		}
 
-		if(		_pMoveSys._pCurrentMoveHash == 513934542u
-			||	_pMoveSys._pCurrentMoveHash == 309842015u
-			||	_pMoveSys._pCurrentMoveHash == 3858891746u
+		if(		_pMoveSys._pCurrentMoveHash == MoveJumpLoop.MOVE_STATIC_HASH
+			||	_pMoveSys._pCurrentMoveHash == MoveFlyingPunch.MOVE_STATIC_HASH
+			||	_pMoveSys._pCurrentMoveHash == MoveFlyingKick.MOVE_STATIC_HASH
 		) {
 			if( _pMoveSys._pCurrentMove._pTimeSinceStart >= Time.time - _pHitManager._pTimeOfLastHitTaken ){
 				return true;

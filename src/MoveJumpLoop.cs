@@ -85,16 +85,16 @@ public class MoveJumpLoop : MoveFighter
 		{
 			get
 			{
-				if (_inAirAttackType == 3)
+				if (_inAirAttackType == (int)EAttackTypeAir.FLYING_FISTS)
 				{
 					if ((_actorFighterOwner != null) && (_actorFighterOwner._pHasTargetValid))
 					{
 						if (_actorFighterOwner._pBrain._pTargetInfo._distToTargetFlat < RANGE_MIN_FOR_FIST_ATTACK)
 						{
-							return 2;
+							return (int)EAttackTypeAir.FLYING_KICK;
 						}
 					}
-					return 3;
+					return (int)EAttackTypeAir.FLYING_FISTS;
 				}
 				else
 				{
@@ -268,7 +268,7 @@ public class MoveJumpLoop : MoveFighter
 					if (_pAnimator.GetCurrentAnimatorStateInfo(GlobalDefines.ANIM_LAYERINDEX_BASE).normalizedTime >= 1f)
 					{
 						//Fancy move that can be interrupted at any point (roll kick)
-						if ((!_spedUpToCharge) && (_inAirAttackType == 1))
+						if ((!_spedUpToCharge) && (_inAirAttackType == (int)EAttackTypeAir.FREE_MOVE_KICK))
 						{
 							_pAnimator.SetInteger(GlobalDefines.ANIM_PARAM_INT_ATTACK, 1);
 							_pAnimator.speed = _animatorSpeedOnStart;

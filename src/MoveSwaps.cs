@@ -12,7 +12,7 @@ public class MoveSwapOut : MoveFighter
     private const string SFX_SWAP_SWITCH = "SWAP_Switch";
 
     private bool _complete;
-    private float _speedAccent = SPEED_MOVE_UP_DEFAULT;
+    private float _speedAscent = SPEED_MOVE_UP_DEFAULT;
     private Vector3 _destination = Vector3.zero;
 
     public MoveSwapOut( MovementSystemFighter movementSystem ):
@@ -110,7 +110,7 @@ SystemEnd:
     {
         base.FixedUpdatePlaying();
     
-        _actorFighterOwner._pPosition = Vector3.MoveTowards( _actorFighterOwner._pPosition, _destination, ( _speedAccent * Time.fixedDeltaTime ) );
+        _actorFighterOwner._pPosition = Vector3.MoveTowards( _actorFighterOwner._pPosition, _destination, ( _speedAscent * Time.fixedDeltaTime ) );
         _actorFighterOwner.transform.Rotate( Vector3.up, SPEED_ROTATION * Time.fixedDeltaTime );
     }
 }
@@ -127,7 +127,7 @@ public class MoveSwapIn : MoveFighter
     private bool _complete;
     private int _safteyCount;
     private float _timeToLand = 0.5f;
-    private float _speedDecent = 1f;
+    private float _speedDescent = 1f;
     private Vector3 _destination = Vector3.zero;
     private Vector3 _lastPosition = Vector3.zero;
 
@@ -184,7 +184,7 @@ SystemEnd:
             _lastPosition = _actorFighterOwner._pPosition;
 
             float distance = ( _actorFighterOwner._pPosition - _destination ).magnitude;
-            _speedDecent = ( distance / _timeToLand );
+            _speedDescent = ( distance / _timeToLand );
             
             if ( _pHasControllerValid == true )
             {
@@ -223,7 +223,7 @@ ErrorReturn:
         if ( _pHasAnimatorValid == false ) { goto SystemEnd; }
         if ( _pHasMoveSysValid == false ) { goto SystemEnd; }
 
-        _actorFighterOwner._pPosition = Vector3.MoveTowards( _actorFighterOwner._pPosition, _destination, ( _speedDecent * Time.deltaTime ) );
+        _actorFighterOwner._pPosition = Vector3.MoveTowards( _actorFighterOwner._pPosition, _destination, ( _speedDescent * Time.deltaTime ) );
 
         if ( ( ( _actorFighterOwner._pPosition - _destination ).sqrMagnitude <= ( RANGE_ARRIVAL * RANGE_ARRIVAL ) ) &&
              ( _pMoveSys.IsInAnimatorState( GlobalDefines.ANIM_STATE_BASE_SWAP_IN ) == true ) )

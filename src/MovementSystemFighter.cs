@@ -203,7 +203,7 @@ public class MovementSystemFighter : MovementSystemProject
 	{
 		switch (hashId)
 		{
-		case MoveHopStart.MOVE_STATIC_HASH:				{	return 1; 										break;	}
+		case MoveHopStart.MOVE_STATIC_HASH:				{	return MoveHopStart.MOVE_PRIORITY; 				break;	}
 			
 		case MoveJumpInto.MOVE_STATIC_HASH:				{	return MoveJumpInto.MOVE_PRIORITY; 				break;	}
 		case MoveJumpLoop.MOVE_STATIC_HASH:				{	return MoveJumpLoop.MOVE_PRIORITY; 				break;	}
