@@ -50,7 +50,7 @@ public class CameraControllerAreana : MonoBehaviour
     private Rail _railSub = new Rail();           // temp rail : nearest point along high / low
     private Rail _railCamera = new Rail();			   // temp rail : suedo player path
 
-    private Rail[] _rails = new Rail[(int)NUM_RAILS];
+    private Rail[] _rails = new Rail[NUM_RAILS];
     private int _indexRailSub;
     private int _indexRailCamera;
     private bool _inError = false;
@@ -417,7 +417,7 @@ public class CameraControllerAreana : MonoBehaviour
 
         _posLookAtCurrent = Vector3.MoveTowards(_posLookAtCurrent, _posLookAtDesired, speedMaxPosLookAt * Time.deltaTime);
 
-        for (int i = 0; i < (int)NUM_RAILS; i++)
+        for (int i = 0; i < NUM_RAILS; i++)
         {
             _rails[i].FindNearestPointOnRail(_posLookAtCurrent);
         }

@@ -7,9 +7,9 @@ public class CameraControllerSpecialMove : MonoBehaviour {
 	
 	private const float CAMERA_LOOK_SPEED = 0.4f;
 	
-	private Vector3 _offsetFromLooAtTrans = Vector3.zero;
+	private Vector3 _offsetFromLookAtTrans = Vector3.zero;
 	private float _startFade = 1f;
-	private bool _lookLookAtTransOffset = false;
+	private bool _lockLookAtTransOffset = false;
 
 	public MeshRenderer _cameraFadePlane = null;
 	private Camera _camera = null;
@@ -39,8 +39,8 @@ public class CameraControllerSpecialMove : MonoBehaviour {
 		if (_camera == null) { return; }
 		
 		if(_lookAtTrans != null) {
-			if(_lookLookAtTransOffset) {
-				transform.position = _lookAtTrans.position + _offsetFromLooAtTrans;
+			if(_lockLookAtTransOffset) {
+				transform.position = _lookAtTrans.position + _offsetFromLookAtTrans;
 				transform.LookAt( _lookAtTrans.position );
 			}
 			else {
@@ -69,9 +69,9 @@ public class CameraControllerSpecialMove : MonoBehaviour {
 	
 	public void SetLookAtTransform(Transform lookAtTrans, bool lockOffset = false) {
 		_lookAtTrans = lookAtTrans;
-		_lookLookAtTransOffset = lockOffset;
+		_lockLookAtTransOffset = lockOffset;
 		if(lockOffset && _lookAtTrans != null) {
-			_offsetFromLooAtTrans = transform.position - _lookAtTrans.position;
+			_offsetFromLookAtTrans = transform.position - _lookAtTrans.position;
 		}
 	}
 	

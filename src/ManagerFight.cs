@@ -582,7 +582,7 @@ public class ManagerFight : MonoBehaviour
 		// pick at random form villan list
 		int index;
 
-		if (_dummyList.Count < 3)
+		if (_dummyList.Count < GameDefines.GlobalDefines.NUM_FIGHTERS_PER_TEAM)
 		{
 			return;
 		}
@@ -1513,7 +1513,7 @@ public class ManagerFight : MonoBehaviour
 	{
 		int result = 0;
 
-		for (int f = 0, team = _teamPlayer.Count; f < team; ++f)
+		for (int f = 0, num = _teamPlayer.Count; f < num; ++f)
 		{
 			if (_teamPlayer[f]._dead == false)
 			{
@@ -1875,37 +1875,37 @@ public class ManagerFight : MonoBehaviour
 		// check to see if they were loaded in before, otherwise use the defaults
 		if (_teamPlayer1 == GameDefines.EFighters.NUM_FIGHTERS)
 		{
-			Debug.LogWarning( "ManagerFight::LoatOutFight - no fighter selected for Player team 1" );
+			Debug.LogWarning( "ManagerFight::LoadOutFight - no fighter selected for Player team 1" );
 			_teamPlayer1 = GameDefines.EFighters.DEV_FIGHTER_MINIFIG;
 		}
 
 		if (_teamPlayer2 == GameDefines.EFighters.NUM_FIGHTERS)
 		{
-			Debug.LogWarning( "ManagerFight::LoatOutFight - no fighter selected for Player team 2" );
+			Debug.LogWarning( "ManagerFight::LoadOutFight - no fighter selected for Player team 2" );
 			_teamPlayer2 = GameDefines.EFighters.DEV_FIGHTER_MINIFIG;
 		}
 
 		if (_teamPlayer3 == GameDefines.EFighters.NUM_FIGHTERS)
 		{
-			Debug.LogWarning( "ManagerFight::LoatOutFight - no fighter selected for Player team 3" );
+			Debug.LogWarning( "ManagerFight::LoadOutFight - no fighter selected for Player team 3" );
 			_teamPlayer3 = GameDefines.EFighters.DEV_FIGHTER_MINIFIG;
 		}
 
 		if (_teamEnemy1 == GameDefines.EFighters.NUM_FIGHTERS)
 		{
-			Debug.LogWarning( "ManagerFight::LoatOutFight - no fighter selected for Enamy team 1" );
+			Debug.LogWarning( "ManagerFight::LoadOutFight - no fighter selected for Enamy team 1" );
 			_teamEnemy1 = GameDefines.EFighters.DEV_FIGHTER_MINIFIG;
 		}
 
 		if (_teamEnemy2 == GameDefines.EFighters.NUM_FIGHTERS)
 		{
-			Debug.LogWarning( "ManagerFight::LoatOutFight - no fighter selected for Enemy team 2" );
+			Debug.LogWarning( "ManagerFight::LoadOutFight - no fighter selected for Enemy team 2" );
 			_teamEnemy2 = GameDefines.EFighters.DEV_FIGHTER_MINIFIG;
 		}
 
 		if (_teamEnemy3 == GameDefines.EFighters.NUM_FIGHTERS)
 		{
-			Debug.LogWarning( "ManagerFight::LoatOutFight - no fighter selected for Enemy team 3" );
+			Debug.LogWarning( "ManagerFight::LoadOutFight - no fighter selected for Enemy team 3" );
 			_teamEnemy3 = GameDefines.EFighters.DEV_FIGHTER_MINIFIG;
 		}
 	}

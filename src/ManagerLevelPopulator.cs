@@ -85,19 +85,19 @@ public class ManagerLevelPopulator : InitialisationObject {
 		// First pass in any marvel / DC independent stuffs
 		LitJson.JsonData dummyJson = _dataGlobalPoolPop.TryGet ("All");
 		if(dummyJson != null) {
-			PopulateElemetnsFromData(ref dummyJson);
+			PopulateElementsFromData(ref dummyJson);
 		}
 
 		// Now pass in any visual styles stuffs
 		dummyJson = _dataGlobalPoolPop.TryGet (GameDefines.GlobalDefines._pMarvel ? "Marvel" : "DC");
 		if(dummyJson != null) {
-			PopulateElemetnsFromData(ref dummyJson);
+			PopulateElementsFromData(ref dummyJson);
 		}
 		
 		return _currentState;
 	}
 	
-	private void PopulateElemetnsFromData(ref LitJson.JsonData data) {
+	private void PopulateElementsFromData(ref LitJson.JsonData data) {
 		// Local Data
 		LitJson.JsonData dummyJson = null;
 		

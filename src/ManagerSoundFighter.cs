@@ -103,7 +103,7 @@ public class ManagerSoundFighter : MonoBehaviour
     if( SFXTriggerManager.Instance == null )
       return;
 
-    if( (int)type >= 20 )
+    if( type >= GameDefines.EWeaponType.NUM_WEAPONS )
       return;
 
     int characterMetalIndex = ( GameDefines.GlobalDefines.IsCharacterMetal( _ownerActorFighter._pTypeFighter ) ) ? INDEX_METAL : INDEX_FLESH;

@@ -882,7 +882,7 @@ public class ManagerSpecialMove : MonoBehaviour
 			_dummyVector += _jumpersActive[ i ]._pLookAtPos;
 		}
 		
-		_dummyVector /= (float)_jumpersActive.Count;
+		_dummyVector /= _jumpersActive.Count;
 		
 		_lookAtPosJumping.position = _dummyVector;
 	}

@@ -12,7 +12,7 @@ public class ManagerTutorial : MonoBehaviour
 
     private const float OFFSET_DAMAGE_SOURCE = 0.1f;
 
-    private const float RADIUS_DAMAMAGE = 0.11f;
+    private const float RADIUS_DAMAGE = 0.11f;
 
     private const float AMOUNT_DAMAGE = 5.0f;
 
@@ -484,7 +484,7 @@ public class ManagerTutorial : MonoBehaviour
 
         Vector3 pos = enemy._pTargetPos + dir * OFFSET_DAMAGE_SOURCE;
 
-        Referee._pInstance.RegisterPointSource(pos, RADIUS_DAMAMAGE, RADIUS_DAMAMAGE, AMOUNT_DAMAGE, AMOUNT_IMPULSE, AMOUNT_PICKUPS, 3, ManagerFight._pInstance.GetActorIdCurrentlyActive(EAllegiance.PLAYER), EAllegiance.PLAYER);
+        Referee._pInstance.RegisterPointSource(pos, RADIUS_DAMAGE, RADIUS_DAMAGE, AMOUNT_DAMAGE, AMOUNT_IMPULSE, AMOUNT_PICKUPS, 3, ManagerFight._pInstance.GetActorIdCurrentlyActive(EAllegiance.PLAYER), EAllegiance.PLAYER);
     }
 
     private void UpdateShutDown()

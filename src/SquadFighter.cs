@@ -3,18 +3,18 @@ using UnityEngine;
 
 public class SquadFighter : SquadBase
 {
-	private static SquadFighter _defaultShipSquad = null;
+	private static SquadFighter _defaultSquad = null;
 	public static SquadFighter _pDefaultSquad
 	{
 		get{
-			if(_defaultShipSquad == null)
+			if(_defaultSquad == null)
 			{
 				GameObject newObj = new GameObject("SquadFighter_DEFAULT");
-				_defaultShipSquad = newObj.AddComponent<SquadFighter>();
-				_defaultShipSquad._pMaxTargetersPerTarget = -1;
+				_defaultSquad = newObj.AddComponent<SquadFighter>();
+				_defaultSquad._pMaxTargetersPerTarget = -1;
 			}
 			
-			return _defaultShipSquad;
+			return _defaultSquad;
 		}
 	}
 
