@@ -7,13 +7,13 @@ public class HUD : ProjectScreenBase
 	private List<FighterCharacter> _fighterCharacters = new List<FighterCharacter>();
 	private List<FighterCharacter> _enemyCharacters = new List<FighterCharacter>();
 
-	private List<GameDefines.EColour> _fighterColors = new List<GameDefines.EColour>(3)
+	private List<GameDefines.EColour> _fighterColors = new List<GameDefines.EColour>(GameDefines.GlobalDefines.NUM_FIGHTERS_PER_TEAM)
 	{
 		GameDefines.EColour.BLUE,
 		GameDefines.EColour.GREEN,
 		GameDefines.EColour.YELLOW,
 	};
-	private List<GameDefines.EColour> _enemyColors = new List<GameDefines.EColour>(3)
+	private List<GameDefines.EColour> _enemyColors = new List<GameDefines.EColour>(GameDefines.GlobalDefines.NUM_FIGHTERS_PER_TEAM)
 	{
 		GameDefines.EColour.RED,
 		GameDefines.EColour.ORANGE,
@@ -463,10 +463,10 @@ public class HUD : ProjectScreenBase
 
 	private void FixedUpdate()
 	{
-		UpdateStudCollectionPosiitons();
+		UpdateStudCollectionPositions();
 	}
 
-	private void UpdateStudCollectionPosiitons()
+	private void UpdateStudCollectionPositions()
 	{
 		_studPosEnemyWorldSpace	= Vector3.zero;
 		_studPosPlayerWorldSpace= Vector3.zero;
@@ -494,16 +494,16 @@ public class HUD : ProjectScreenBase
 
 	private void SetFighters()
 	{
-		if (_fighterCharacters.Count < 3)
+		if (_fighterCharacters.Count < GameDefines.GlobalDefines.NUM_FIGHTERS_PER_TEAM)
 		{
-			while (_fighterCharacters.Count < 3)
+			while (_fighterCharacters.Count < GameDefines.GlobalDefines.NUM_FIGHTERS_PER_TEAM)
 			{
 				AddNewCharacterToList(_fighterCharacters);
 			}
 		}
-		else if (_fighterCharacters.Count > 3)
+		else if (_fighterCharacters.Count > GameDefines.GlobalDefines.NUM_FIGHTERS_PER_TEAM)
 		{
-			while (_fighterCharacters.Count > 3)
+			while (_fighterCharacters.Count > GameDefines.GlobalDefines.NUM_FIGHTERS_PER_TEAM)
 			{
 				RemoveCharacterFromList(_fighterCharacters);
 			}
@@ -532,16 +532,16 @@ public class HUD : ProjectScreenBase
 
 	private void SetEnemies()
 	{
-		if (_enemyCharacters.Count < 3)
+		if (_enemyCharacters.Count < GameDefines.GlobalDefines.NUM_FIGHTERS_PER_TEAM)
 		{
-			while (_enemyCharacters.Count < 3)
+			while (_enemyCharacters.Count < GameDefines.GlobalDefines.NUM_FIGHTERS_PER_TEAM)
 			{
 				AddNewCharacterToList(_enemyCharacters);
 			}
 		}
-		else if (_enemyCharacters.Count > 3)
+		else if (_enemyCharacters.Count > GameDefines.GlobalDefines.NUM_FIGHTERS_PER_TEAM)
 		{
-			while (_enemyCharacters.Count > 3)
+			while (_enemyCharacters.Count > GameDefines.GlobalDefines.NUM_FIGHTERS_PER_TEAM)
 			{
 				RemoveCharacterFromList(_enemyCharacters);
 			}
@@ -619,7 +619,7 @@ public class HUD : ProjectScreenBase
 	{
 		int currentIndex = allegiance == EAllegiance.PLAYER ? _currentIndex: _enemyIndex;
 		++currentIndex;
-		if (currentIndex >= 3)
+		if (currentIndex >= GameDefines.GlobalDefines.NUM_FIGHTERS_PER_TEAM)
 		{
 			currentIndex = 0;
 		}
@@ -648,7 +648,7 @@ public class HUD : ProjectScreenBase
 			int posIndex = characters[i]._fighterIndex - index;
 			if (posIndex < 0)
 			{
-				posIndex = 3 + characters[i]._fighterIndex - index;
+				posIndex = GameDefines.GlobalDefines.NUM_FIGHTERS_PER_TEAM + characters[i]._fighterIndex - index;
 			}
 			characters[i].moveTo(positions[posIndex], transitionTime, posIndex, debugColor);
 		}

@@ -40,7 +40,7 @@ public class ResultsScreen : ProjectScreenBase, AchievementSystem.IAchievementLi
     private int              _unlockCount            = 0;    // Number of unlock achievements
 	private int[]		     _unlockCatIndices;
 	private bool			 _achiPanelFlag          = false;
-   	private bool			 _ulockPanelFlag         = false;
+   	private bool			 _unlockPanelFlag         = false;
 	private bool			 _studTween              = false;
     private bool			 _resultsDone            = false;
     private bool             _achiDone               = false;
@@ -75,7 +75,7 @@ public class ResultsScreen : ProjectScreenBase, AchievementSystem.IAchievementLi
 			return;
 		}
 
-        if (_ulockPanelFlag == true) // Unlock achievement completed
+        if (_unlockPanelFlag == true) // Unlock achievement completed
         {
             return;
         }
@@ -259,7 +259,7 @@ public class ResultsScreen : ProjectScreenBase, AchievementSystem.IAchievementLi
         {
             Debug.LogError(achiName + " completed");
             _unlockList.Add(achi);
-            _ulockPanelFlag = true; // Pause
+            _unlockPanelFlag = true; // Pause
 
             // Show Unlocked panel
             SetLocalText(_unlockLabel, achi.GetMetaString("NODEID"));
@@ -295,7 +295,7 @@ public class ResultsScreen : ProjectScreenBase, AchievementSystem.IAchievementLi
             _unlockPanelTween.PlayForward();
             _unlockPanelTween.ResetToBeginning();
             _unlockPanel.SetActive(false);
-            _ulockPanelFlag = false;
+            _unlockPanelFlag = false;
         }
         else
         {
@@ -378,7 +378,7 @@ public class ResultsScreen : ProjectScreenBase, AchievementSystem.IAchievementLi
         _bonusValueLabel.text = pUpStuds.ToString();
         _totalScoreForSavingPurposes += pUpStuds;
 
-        if( ManagerFight._pInstance.GetTeamMembersAlive() == 3 )
+        if( ManagerFight._pInstance.GetTeamMembersAlive() == GameDefines.GlobalDefines.NUM_FIGHTERS_PER_TEAM )
         {
             _scores.Add(100);
             _totalScoreForSavingPurposes += 100;
@@ -393,7 +393,7 @@ public class ResultsScreen : ProjectScreenBase, AchievementSystem.IAchievementLi
         _scTimer = 0.0f;
         _tempStuds = 0.0f;
         _achiPanelFlag = false;
-        _ulockPanelFlag = false;
+        _unlockPanelFlag = false;
 		
 		_resultsDone = false;
         _scDelta = 0.0f;
@@ -476,16 +476,16 @@ public class ResultsScreen : ProjectScreenBase, AchievementSystem.IAchievementLi
         // Show to player
         _studsValueLabel.text = studs + " / " + nextUnlock;
 
-        float totalStuds = 1.0f / ((float)nextUnlock - (float)lastUnlock);
+        float intervalScale = 1.0f / ((float)nextUnlock - (float)lastUnlock);
         float deltaStuds = (float)studs - (float)lastUnlock; 
 
         if(studs == nextUnlock)
         {
             deltaStuds = 1.0f;
-            totalStuds = 1.0f;
+            intervalScale = 1.0f;
         }
 
-        _fillBar.fillAmount =  deltaStuds * totalStuds;
+        _fillBar.fillAmount =  deltaStuds * intervalScale;
 
         AchievementSystem.Instance.stats.SetStatInteger("totalStuds", studs);
     }
@@ -651,7 +651,7 @@ public class ResultsScreen : ProjectScreenBase, AchievementSystem.IAchievementLi
             highScore = ObscuredPrefs.GetInt("HighScore");
             if(highScore < _totalScoreForSavingPurposes)
             {
-                ObscuredPrefs.SetInt("HighScore", (int) _totalScoreForSavingPurposes);
+                ObscuredPrefs.SetInt("HighScore", _totalScoreForSavingPurposes);
             }
 			else
 			{

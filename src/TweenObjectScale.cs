@@ -36,8 +36,8 @@ public class TweenObjectScale : MonoBehaviour
 
 				if ( elapsedTime < duration )
 				{
-						float z = Easing.Ease( easeType, elapsedTime, duration, 0.0f, 1.0f );
-						transform.localScale = Vector3.Lerp( startScale, endScale, z );
+						float scalePerc = Easing.Ease( easeType, elapsedTime, duration, 0.0f, 1.0f );
+						transform.localScale = Vector3.Lerp( startScale, endScale, scalePerc );
 				}
 				else
 				{

@@ -65,8 +65,8 @@ public class UnlocksScreen : ProjectScreenBase {
 				Debug.LogWarning(AchievementSystem.Instance.achievements[indexInAchievementsDef].achievementName+" has no rules, please FIX");
 				continue;
 			}
-			string tAchievementName = AchievementSystem.Instance.achievements[indexInAchievementsDef].rulePairs[0].valBName;
-			int currentStudCount = AchievementSystem.Instance.stats.GetStatInteger(tAchievementName);
+			string tStudsStatName = AchievementSystem.Instance.achievements[indexInAchievementsDef].rulePairs[0].valBName;
+			int currentStudCount = AchievementSystem.Instance.stats.GetStatInteger(tStudsStatName);
 			panels[i]._studsLabel.text = currentStudCount.ToString();
 		}
 		
@@ -101,8 +101,8 @@ public class UnlocksScreen : ProjectScreenBase {
 			int indexInAchievementsDef = _unlockCatIndices[i];
 			
 			if(AchievementSystem.Instance.achievements[indexInAchievementsDef].completed==false){
-				string tAchievementName = AchievementSystem.Instance.achievements[indexInAchievementsDef].rulePairs[0].valBName;				
-				int catAchievementValue = AchievementSystem.Instance.stats.GetStatInteger(tAchievementName);
+				string tStudsStatName = AchievementSystem.Instance.achievements[indexInAchievementsDef].rulePairs[0].valBName;				
+				int catAchievementValue = AchievementSystem.Instance.stats.GetStatInteger(tStudsStatName);
 				return catAchievementValue;
 			}
 		}
@@ -124,8 +124,8 @@ public class UnlocksScreen : ProjectScreenBase {
 		if(count==0)
 			return 0;
 		
-		string tAchievementName = AchievementSystem.Instance.achievements[highestTempIndex].rulePairs[0].valBName;
-		int catAchievementValue = AchievementSystem.Instance.stats.GetStatInteger(tAchievementName);
+		string tStudsStatName = AchievementSystem.Instance.achievements[highestTempIndex].rulePairs[0].valBName;
+		int catAchievementValue = AchievementSystem.Instance.stats.GetStatInteger(tStudsStatName);
 		
 		return catAchievementValue;
 	}
@@ -163,7 +163,7 @@ public class UnlocksScreen : ProjectScreenBase {
 			newButton.transform.parent = _parentEntryRef.transform;
 			newButton.transform.localScale = Vector3.one;
 			
-			UnlocksPanel panelObj = (UnlocksPanel)newButton.GetComponent<UnlocksPanel>();
+			UnlocksPanel panelObj = newButton.GetComponent<UnlocksPanel>();
 			if(panelObj!=null){
 				panelObj._achiName = achievementName;
 				panelObj._pickUpType = pickUpType;
@@ -181,8 +181,8 @@ public class UnlocksScreen : ProjectScreenBase {
 					Debug.LogWarning(achievementName+" has no rules, please FIX");
 					continue;
 				}
-				string tAchievementName = AchievementSystem.Instance.achievements[indexInAchievementsDef].rulePairs[0].valBName;
-				int currentStudCount = AchievementSystem.Instance.stats.GetStatInteger(tAchievementName);
+				string tStudsStatName = AchievementSystem.Instance.achievements[indexInAchievementsDef].rulePairs[0].valBName;
+				int currentStudCount = AchievementSystem.Instance.stats.GetStatInteger(tStudsStatName);
 				
 				panelObj._studsLabel.text = currentStudCount.ToString();
 			}
