@@ -80,7 +80,7 @@ public class AchievementStats
 		{
 			if (pair.Value._rule != EStatisticsRule.NO_RULE)
 			{
-				saved[pair.Key] = new JsonData((double)pair.Value._value);
+				saved[pair.Key] = new JsonData(pair.Value._value);
 			}
 		}
 		return saved.ToJson();

@@ -55,7 +55,7 @@ public class ActorPickUpWeapon : ActorPickUp
 			SFXTriggerManager.Instance.Fire(SFX_PICKUP_WEAPON);
 		}
 		
-		_fighterHome.SpawnWeapon(GameDefines.GlobalDefines.GetWeaponTypeFormPickUpType(_type));
+		_fighterHome.SpawnWeapon(GameDefines.GlobalDefines.GetWeaponTypeFromPickUpType(_type));
 	} // PickUpSpecificColletion
 
 	protected override void UpdateNearestFighter()

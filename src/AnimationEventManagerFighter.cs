@@ -91,7 +91,7 @@ public class AnimationEventManagerFighter : MonoBehaviour
 			return;
 		}
 		GameDefines.EEffectSpawnOccurrence occurence = 
-			GameDefines.GlobalDefines.GetOccurenceFromString(dividedOnUnderscore[0]);
+			GameDefines.GlobalDefines.GetOccurrenceFromString(dividedOnUnderscore[0]);
 		// this was not a recognised occurrence - so return
 		if (occurence >= GameDefines.EEffectSpawnOccurrence.NUM_EFFECT_OCCURRENCE)
 			return;
@@ -139,7 +139,7 @@ public class AnimationEventManagerFighter : MonoBehaviour
 			return;
 		}
 		GameDefines.EEffectSpawnOccurrence occurence = 
-			GameDefines.GlobalDefines.GetOccurenceFromString(dividedOnUnderscore[0]);
+			GameDefines.GlobalDefines.GetOccurrenceFromString(dividedOnUnderscore[0]);
 		// this was not a recognised occurrence - so return
 		if (occurence >= GameDefines.EEffectSpawnOccurrence.NUM_EFFECT_OCCURRENCE)
 			return;
@@ -159,7 +159,7 @@ public class AnimationEventManagerFighter : MonoBehaviour
 			return;
 		}
 		GameDefines.EEffectSpawnOccurrence occurence = 
-			GameDefines.GlobalDefines.GetOccurenceFromString(dividedOnUnderscore[0]);
+			GameDefines.GlobalDefines.GetOccurrenceFromString(dividedOnUnderscore[0]);
 		// this was not a recognised occurrence - so return
 		if (occurence >= GameDefines.EEffectSpawnOccurrence.NUM_EFFECT_OCCURRENCE)
 			return;

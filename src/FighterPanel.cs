@@ -109,7 +109,7 @@ public class FighterPanel : MonoBehaviour
         _fighterDetails = GameDefines.GlobalDefines._fighters[(int)fighter];
         _costumeIndex = _fighterDetails._hasOwnSelectPanel ? 0 : 1;
         PersonalLogs.KayLog("FIGHTER NAME : Fighters." + _fighterDetails._type.ToString());
-        SetLocalText(_statSpecialMove, SPECIAL_MOVE_PREFIX + "." + _fighterDetails._localidationIdSpecialMove);
+        SetLocalText(_statSpecialMove, SPECIAL_MOVE_PREFIX + "." + _fighterDetails._localisationIdSpecialMove);
 
         SetText(_stat1Label, _fighterDetails._statStrength.ToString());
         SetText(_stat2Label, _fighterDetails._statSpeed.ToString());

@@ -15,7 +15,7 @@ namespace GameDefines
 		public string _prefabJumper;					// Resources path of the special move's jumper prefab
 		public string _sfxSubTypeSuffix;				// appended to the sound cue names (e.g. "PUNCH_" + suffix)
 		public ESpecialAttackType _specialAttackType;
-		public string _localidationIdSpecialMove;		// key under "SpecialMove." in the strings
+		public string _localisationIdSpecialMove;		// key under "SpecialMove." in the strings
 		public int _statStrength;
 		public int _statSpeed;
 		public int _statLife;

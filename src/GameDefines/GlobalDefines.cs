@@ -159,7 +159,7 @@ namespace GameDefines
 			details._hasOwnSelectPanel = hasOwnSelectPanel;
 			details._isBigFig = isBigFig;
 			details._specialAttackType = specialAttackType;
-			details._localidationIdSpecialMove = specialAttackType.ToString();
+			details._localisationIdSpecialMove = specialAttackType.ToString();
 			details._statStrength = strength;
 			details._statSpeed = speed;
 			details._statLife = life;
@@ -245,7 +245,7 @@ namespace GameDefines
 		}
 
 		// the names used by the animation events; anything else is INVALID_OCCURRENCE
-		public static EEffectSpawnOccurrence GetOccurenceFromString(string name)
+		public static EEffectSpawnOccurrence GetOccurrenceFromString(string name)
 		{
 			switch (name)
 			{
@@ -272,7 +272,7 @@ namespace GameDefines
 		}
 
 		// weapon pick-ups carry the weapon of the same name; the others (the special bars) none
-		public static EWeaponType GetWeaponTypeFormPickUpType(EPickupType pickUpType)
+		public static EWeaponType GetWeaponTypeFromPickUpType(EPickupType pickUpType)
 		{
 			EWeaponType weapon;
 			if (System.Enum.TryParse(pickUpType.ToString(), out weapon))
