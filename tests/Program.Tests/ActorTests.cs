@@ -28,7 +28,7 @@ public class ActorTests
 	class TestBrain : BrainActorBaseProject
 	{
 		public TestBrain(ActorBase owner) : base(owner) { }
-		public override int GetBehaviourEnumFromNameString(string name) { return name == "MOVE_FOLLOW_PLAYER" ? 12 : 0; }
+		public override int GetBehaviourEnumFromNameString(string name) { return name == "MOVE_FOLLOW_PLAYER" ? (int)EBehaviourFsmMove.FOLLOW_PLAYER : 0; }
 		public override void CreateBehaviour(int behaviour, ref BehaveBase newBehaviour) { newBehaviour = new TestBehave(behaviour); }
 	}
 
@@ -123,7 +123,7 @@ public class ActorTests
 		TestActor actor = Create(Vector3.zero);
 		BrainActorBase brain = actor._pBrain;
 		TestBehave follow = Current(actor, EBType.MOVE);	// the default from the data
-		Assert.Equal(12, brain.GetCurrentBehaviourIdFromType(EBType.MOVE));
+		Assert.Equal((int)EBehaviourFsmMove.FOLLOW_PLAYER, brain.GetCurrentBehaviourIdFromType(EBType.MOVE));
 
 		TestBehave still = (TestBehave)brain.PushBehaviour(21, EBType.MOVE, false);
 		Assert.Equal(21, brain.GetCurrentBehaviourIdFromType(EBType.MOVE));
@@ -133,7 +133,7 @@ public class ActorTests
 		Assert.Equal(0, follow._updates);
 
 		brain.PopBehaviour(21, EBType.NUM_BTYPE);
-		Assert.Equal(12, brain.GetCurrentBehaviourIdFromType(EBType.MOVE));
+		Assert.Equal((int)EBehaviourFsmMove.FOLLOW_PLAYER, brain.GetCurrentBehaviourIdFromType(EBType.MOVE));
 		Assert.Equal(1, still._shutdowns);
 		Assert.Equal(1, follow._unPauses);
 		Engine.Frame();
@@ -162,7 +162,7 @@ public class ActorTests
 		brain.RemoveBehaviour(EBType.NUM_BTYPE);
 		Assert.Equal(0, brain.GetCurrentBehaviourIdFromType(EBType.ATTACK));
 		brain.RevertToDefaultBehaviours();
-		Assert.Equal(12, brain.GetCurrentBehaviourIdFromType(EBType.MOVE));
+		Assert.Equal((int)EBehaviourFsmMove.FOLLOW_PLAYER, brain.GetCurrentBehaviourIdFromType(EBType.MOVE));
 		Assert.Equal(0, brain.GetCurrentBehaviourIdFromType(EBType.ATTACK));
 	}
 

@@ -4,7 +4,7 @@ using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
-// LEGO ID through the first commit's facade and example handler; the service stand-in answers in the next frame.
+// LEGO ID through the game's facade and example handler; the service stand-in answers in the next frame.
 [Collection("Engine")]
 public class LegoIdTests
 {

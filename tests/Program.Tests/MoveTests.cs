@@ -2,8 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The movement system's rules, seen through small moves whose rules the test sets (the fighter moves wait on
-// animator states, which the Animator stand-in does not run yet).
+// The movement system's rules, seen through small moves whose rules the test sets.
 [Collection("Engine")]
 public class MoveTests
 {

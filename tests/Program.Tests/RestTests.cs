@@ -91,8 +91,8 @@ public class RestTests
 		Assert.Equal("path find: 8 iterations, 8 frames\n", Output("pathtest 0 0 4 3"));
 	}
 
-	// Needs the mend of CharacterSwapperCombatArena.Start (Initialise the fighter it takes from the pool, as
-	// ManagerFight does): without it the held fighter never runs, so the swap undoes itself on the next frame.
+	// CharacterSwapperCombatArena.Start initialises the fighter it takes from the pool, as ManagerFight does: without
+	// that the held fighter never runs, so the swap undoes itself on the next frame.
 	[Fact]
 	public void CharacterSwapperHandsItsFighterToThePlayerWhoWalksIntoIt()
 	{
