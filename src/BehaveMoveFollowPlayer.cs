@@ -18,7 +18,6 @@ public class BehaveMoveFollowPlayer : BehaveMoveToDestTraversePath
     private const float HEIGHT_TO_FOLLOW = 1.0f;
     private const float HEIGHT_TO_IGNORE = 0.1f;
     private const float DIST_PLAYER_MOVED_TO_REPLAN_SQARD = 16.0f;
-    private const float DIST_LOOKAHEAD_JUMPING = 0.1f;
 
     private STATE _stateCurrent = STATE.MFP_WAITING;
     private float _timerBehaviour = 0.0f;
